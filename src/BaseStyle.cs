@@ -210,11 +210,11 @@ namespace C1.Win.CynoLio
         {
             if (newTheme != null && !IsDisposed)
             {
-                ApplyThemeValues(new HierarchicalAppearance(newTheme));
+                ApplyThemeValues(new ThemeApplier(newTheme));
             }
         }
 
-        internal virtual void ApplyThemeValues(HierarchicalAppearance appearance)
+        internal virtual void ApplyThemeValues(ThemeApplier appearance)
         {
             if (appearance == null) return;
 
@@ -290,22 +290,22 @@ namespace C1.Win.CynoLio
                             // The known enums pass an explicit fallback value to GetEnum.
                             if (ty == ty_Alignment)
                             {
-                                SetPropertyValue(appearance.GetEnum(fullName, Alignment.NotSet), styledProperty);
+                                SetPropertyValue(appearance.GetEnumValue(fullName, Alignment.NotSet), styledProperty);
                                 continue;
                             }
                             if (ty == ty_ImageAlignment)
                             {
-                                SetPropertyValue(appearance.GetEnum(fullName, ImageAlignment.LeftTop), styledProperty);
+                                SetPropertyValue(appearance.GetEnumValue(fullName, ImageAlignment.LeftTop), styledProperty);
                                 continue;
                             }
                             if (ty == ty_ImageScaling)
                             {
-                                SetPropertyValue(appearance.GetEnum(fullName, ImageScaling.Clip), styledProperty);
+                                SetPropertyValue(appearance.GetEnumValue(fullName, ImageScaling.Clip), styledProperty);
                                 continue;
                             }
                             if (ty == ty_StringTrimming)
                             {
-                                SetPropertyValue(appearance.GetEnum(fullName, StringTrimming.None), styledProperty);
+                                SetPropertyValue(appearance.GetEnumValue(fullName, StringTrimming.None), styledProperty);
                                 continue;
                             }
                             // Other enums are parsed by name. Enum.Parse throws on an unknown or

@@ -51,7 +51,7 @@ namespace C1.Win.CynoLio
         /// Owned by this renderer and disposed with it. Its PropertyChanged event re-applies every
         /// style.
         /// </summary>
-        private GaugeStyleManager _styleManager;
+        private BulletGraphThemeProvider _styleManager;
 
         private bool _showValue;
 
@@ -97,7 +97,7 @@ namespace C1.Win.CynoLio
         {
             _container = container;
             // The gauge control must be a Control; otherwise this cast throws.
-            _styleManager = new GaugeStyleManager((Control)_container.GaugeControl);
+            _styleManager = new BulletGraphThemeProvider((Control)_container.GaugeHost);
             Caption = new BulletGraphCaption("", StringAlignment.Near, BulletGraphCaptionPosition.Top);
             InitDecorators();
             AddEvents();
@@ -114,7 +114,7 @@ namespace C1.Win.CynoLio
             }
         }
 
-        public GaugeStyleManager StyleManager
+        public BulletGraphThemeProvider StyleManager
         {
             get
             {
@@ -274,7 +274,7 @@ namespace C1.Win.CynoLio
                 if (_valueRange.From != value)
                 {
                     _valueRange.From = value;
-                    _bulletScale.NegativeScaleLine.Value = value;
+                    _bulletScale.Pointer.Value = value;
                     UpdateStateRanges();
                     UpdateBackgroundVisible();
                 }
@@ -342,7 +342,7 @@ namespace C1.Win.CynoLio
             {
                 throw new ArgumentNullException("g");
             }
-            _container.Draw(g, x, y, width, height, inverted, bcImage, (CynoLioImageLayout)imglayout);
+            _container.Paint(g, x, y, width, height, inverted, bcImage, (CynoLioImageLayout)imglayout);
         }
         public void ApplyTheme(object theme)
         {
@@ -362,29 +362,29 @@ namespace C1.Win.CynoLio
 
             _ = theme.Common;
             var ranges = theme.Ranges;
-            ranges.Bar.CopyStyle(_barRange.Range);
-            ranges.Good.CopyStyle(GoodRange.Range);
-            ranges.Bad.CopyStyle(BadRange.Range);
-            ranges.Value.CopyStyle(_valueRange.Range);
+            ranges.Bar.ApplyTo(_barRange.Range);
+            ranges.Good.ApplyTo(GoodRange.Range);
+            ranges.Bad.ApplyTo(BadRange.Range);
+            ranges.Value.ApplyTo(_valueRange.Range);
 
             var marks = theme.Marks;
             marks.Target.CopyStyle(_targetMark);
-            marks.Scale.CopyStyle(_bulletScale.ScaleLine);
-            marks.Value.CopyStyle(_valueMark);
+            marks.Scale.CopyStyle(_bulletScale.Marks);
+            marks.Value.ApplyTo(_valueMark);
             // Both line marks take the target mark's size and then the value range's colour, so
             // they look like ends of the value bar.
             marks.Target.CopyStyle(_lineMark);
             marks.Target.CopyStyle(_lineMark2);
             _lineMark2.Filling.Color = ranges.Value.Color;
             _lineMark.Filling.Color = ranges.Value.Color;
-            _bulletScale.NegativeScaleLine.Filling.Color = ranges.Value.Color;
+            _bulletScale.Pointer.Filling.Color = ranges.Value.Color;
             // The negative line is as thick as the scale line and as long as the bar is wide.
-            _bulletScale.NegativeScaleLine.Width = marks.Scale.Thickness;
-            _bulletScale.NegativeScaleLine.Length = ranges.Bar.Width;
+            _bulletScale.Pointer.Width = marks.Scale.Thickness;
+            _bulletScale.Pointer.Length = ranges.Bar.Width;
 
             var labels = theme.Labels;
             labels.Caption.CopyStyle(_captionLabel);
-            labels.Scale.CopyStyle(_bulletScale.ScaleLabel);
+            labels.Scale.CopyStyle(_bulletScale.Labels);
             labels.Value.CopyStyle(_valueLabel);
 
             _container.EndUpdate();
@@ -492,8 +492,8 @@ namespace C1.Win.CynoLio
         /// </summary>
         private void UpdateStateRanges()
         {
-            double value = _bulletScale.NegativeScaleLine.Value;
-            _bulletScale.NegativeScaleLine.Visible = Minimum < value && Maximum > value && value != double.NaN;
+            double value = _bulletScale.Pointer.Value;
+            _bulletScale.Pointer.Visible = Minimum < value && Maximum > value && value != double.NaN;
         }
 
         /// <summary>
@@ -618,7 +618,7 @@ namespace C1.Win.CynoLio
             Scale = new BulletGraphScale();
             // From is read through _valueRange, so this line must run after _valueRange has been
             // created.
-            Scale.NegativeScaleLine.Value = From;
+            Scale.Pointer.Value = From;
 
             // Add decorators
             _bullet.Decorators.AddRange(new CynoLioDecorator[]{
@@ -628,12 +628,12 @@ namespace C1.Win.CynoLio
                 _valueRange.Range,
                 _lineMark,
                 _lineMark2,
-                Scale.NegativeScaleLine,
+                Scale.Pointer,
                 _targetMark,
                 _valueMark,
                 _valueLabel,
-                Scale.ScaleLine,
-                Scale.ScaleLabel,
+                Scale.Marks,
+                Scale.Labels,
 
             });
 
@@ -839,9 +839,9 @@ namespace C1.Win.CynoLio
             int width = IsZero(Caption.Width) ? ImageSize.Width : (int)Caption.Width;
             int height = IsZero(Caption.Height) ? 20 : (int)Caption.Height;
 
-            // Works out the bottom margin from ImageSize.Width, not Height, so the main gauge's
-            // height depends on the control's width as well.
-            int axisStartY = (int)(ImageSize.Width * (1 - _bullet2.AxisStart - _bullet2.AxisLength));
+            // Works out the bottom margin along the vertical axis from ImageSize.Height, as the
+            // right-hand case does from the width.
+            int axisStartY = (int)(ImageSize.Height * (1 - _bullet2.AxisStart - _bullet2.AxisLength));
             int bullet1Height = ImageSize.Height - height - axisStartY;
 
             _bullet.Viewport.X = 0;
@@ -924,7 +924,7 @@ namespace C1.Win.CynoLio
         {
             get
             {
-                Control ctrl = _container.GaugeControl as Control;
+                Control ctrl = _container.GaugeHost as Control;
 
                 if (ctrl != null)
                 {
@@ -1028,10 +1028,10 @@ namespace C1.Win.CynoLio
             _valueMark.Location = markAngle;
             _lineMark.Location = markAngle;
             _lineMark2.Location = markAngle;
-            Scale.ScaleLine.Location = SCALE_LABEL_POSITION + labelAngle;
-            Scale.NegativeScaleLine.Location = markAngle;
+            Scale.Marks.Location = SCALE_LABEL_POSITION + labelAngle;
+            Scale.Pointer.Location = markAngle;
             _valueLabel.Location = markAngle;
-            Scale.ScaleLabel.Location = VALUE_LABEL_POSITION + labelAngle;
+            Scale.Labels.Location = VALUE_LABEL_POSITION + labelAngle;
         }
 
         #endregion

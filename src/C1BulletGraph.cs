@@ -9,10 +9,7 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using C1;
 using C1.Util.Licensing;
-using C1.Util.Localization;
-using C1.Win.CynoLio.Base;
 using C1.Win.CynoLio.BulletGraph;
-using C1.Win.CynoLio.Serializer;
 using C1.Win.CynoLio.Localization;
 using C1.Win.C1Themes.Shared;
 
@@ -165,9 +162,9 @@ namespace C1.Win.CynoLio
 	[LicenseProvider()]
 	[C1Description("C1BulletGraph")]
 	[Designer(typeof(C1.Win.CynoLio.Design.C1BulletGraphDesigner))]
-	public class C1BulletGraph : System.Windows.Forms.Control, ICynoLioControl, ISupportInitialize, IC1ThemeControl
+	public class C1BulletGraph : System.Windows.Forms.Control, GaugeHost, ISupportInitialize, IC1ThemeControl
 	{
-		GaugeContainerMediator _mediator;
+		BulletGraphRenderer _mediator;
 		private GaugeContainer _container;
 		private const double c_defaultMinimum = 0d;
 		private const double c_defaultMaximum = 100d;
@@ -184,11 +181,11 @@ namespace C1.Win.CynoLio
 			// The graph only displays values, so it never takes focus.
 			this.SetStyle(ControlStyles.Selectable, false);
 			_container = new GaugeContainer(this);
-			_mediator = new GaugeContainerMediator(_container);
+			_mediator = new BulletGraphRenderer(_container);
 			// Initialization is switched off only once the container and mediator both exist.
 			// Until then, OnBindingContextChanged does not pass a binding context to the
 			// container.
-			_container._binitializing = false;
+			_container.IsInitializing = false;
 		}
 
 		/// <summary>
@@ -200,11 +197,11 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.LinearMinimum;
+				return _mediator.Minimum;
 			}
 			set
 			{
-				_mediator.LinearMinimum = value;
+				_mediator.Minimum = value;
 			}
 		}
 
@@ -217,11 +214,11 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.LinearMaximum;
+				return _mediator.Maximum;
 			}
 			set
 			{
-				_mediator.LinearMaximum = value;
+				_mediator.Maximum = value;
 			}
 		}
 
@@ -293,11 +290,11 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.BulletTargetValue;
+				return _mediator.TargetValue;
 			}
 			set
 			{
-				_mediator.BulletTargetValue = value;
+				_mediator.TargetValue = value;
 			}
 		}
 
@@ -310,7 +307,7 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.GraphScale;
+				return _mediator.Scale;
 			}
 		}
 
@@ -319,7 +316,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected internal bool ShouldSerializeGraphScale()
 		{
-			return _mediator.GraphScale.ShouldSerialize();
+			return _mediator.Scale.ShouldSerialize();
 		}
 
 		/// <summary>
@@ -327,7 +324,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected internal void ResetGraphScale()
 		{
-			_mediator.GraphScale.Reset();
+			_mediator.Scale.Reset();
 		}
 
 		/// <summary>
@@ -339,11 +336,11 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.BulletValue;
+				return _mediator.Value;
 			}
 			set
 			{
-				_mediator.BulletValue = value;
+				_mediator.Value = value;
 			}
 		}
 
@@ -356,11 +353,11 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.BulletOrigin;
+				return _mediator.From;
 			}
 			set
 			{
-				_mediator.BulletOrigin = value;
+				_mediator.From = value;
 			}
 		}
 
@@ -443,7 +440,7 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.Styles;
+				return _mediator.CurrentTheme;
 			}
 		}
 
@@ -452,7 +449,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected internal bool ShouldSerializeStyles()
 		{
-			return !_mediator.Styles.IsDefault;
+			return !_mediator.CurrentTheme.IsDefault;
 		}
 
 		/// <summary>
@@ -460,7 +457,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected internal void ResetStyles()
 		{
-			_mediator.Styles.Reset();
+			_mediator.CurrentTheme.Reset();
 		}
 
 		/// <summary>
@@ -472,11 +469,11 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-				return _mediator.LinearShowValue;
+				return _mediator.ShowValue;
 			}
 			set
 			{
-				_mediator.LinearShowValue = value;
+				_mediator.ShowValue = value;
 			}
 		}
 
@@ -486,7 +483,7 @@ namespace C1.Win.CynoLio
 			{
 				// The container's first item is treated as the linear gauge. If it is not a
 				// C1LinearGauge, this property is null and Decorators and FaceShapes throw.
-				return _container.Items[0] as C1LinearGauge;
+				return _container.Gauges[0] as C1LinearGauge;
 			}
 		}
 
@@ -566,7 +563,7 @@ namespace C1.Win.CynoLio
 		/// <seealso cref="GetImage(Int32,Int32,PixelFormat)"/>
 		public void Render(Graphics g, int width, int height)
 		{
-			_mediator.Render(g, width, height, false, BackgroundImage, BackgroundImageLayout);
+			_mediator.Draw(g, width, height, false, BackgroundImage, BackgroundImageLayout);
 		}
 
 		/// <summary>
@@ -577,7 +574,7 @@ namespace C1.Win.CynoLio
 		{
 			// Unlike the width and height overload, this one draws without the control's
 			// background image.
-			_mediator.Render(g, x, y, width, height, false, null, ImageLayout.None);
+			_mediator.Draw(g, x, y, width, height, false, null, ImageLayout.None);
 		}
 
 		/// <summary>
@@ -614,7 +611,7 @@ namespace C1.Win.CynoLio
 			// A binding context is skipped while ISupportInitialize is between BeginInit and
 			// EndInit, and after disposal. A null context never replaces the container's current
 			// one.
-			if (!this._container._binitializing && !IsDisposed)
+			if (!this._container.IsInitializing && !IsDisposed)
 			{
 				BindingContext bindingContext = this.BindingContext;
 
@@ -637,7 +634,7 @@ namespace C1.Win.CynoLio
 			container.CheckForChanges();
 			// While the designer has the control selected, the gauge is not drawn and base.OnPaint
 			// is not called, but the animation timer and change flags are still updated below.
-			if (!container._bdesignerSelection)
+			if (!container.UpdateSuspended)
 			{
 				Render(pe.Graphics, Width, Height);
 				base.OnPaint(pe);
@@ -662,7 +659,7 @@ namespace C1.Win.CynoLio
 			base.OnResize(e);
 			// Both the cached dynamic image and the size cache depend on the client size, so both
 			// are refreshed on every resize.
-			_mediator.InvalidateDynamicImage();
+			_mediator.UpdateCaption();
 			_container.UpdateSizeCache();
 		}
 
@@ -676,11 +673,11 @@ namespace C1.Win.CynoLio
 			// The mediator's default font is updated only while its base styles are alive. During
 			// disposal, a font change still invalidates the gauges but does not reach disposed
 			// styles.
-			if (!IsDisposed && !_mediator.BaseStyles.IsDisposed)
+			if (!IsDisposed && !_mediator.StyleManager.IsDisposed)
 			{
-				_mediator.DefaultFont = Font;
+				_mediator.Font = Font;
 			}
-			_container.InvalidateGauges(true);
+			_container.Invalidate(true);
 		}
 
 		/// <summary>
@@ -690,7 +687,7 @@ namespace C1.Win.CynoLio
 		protected override void OnForeColorChanged(EventArgs e)
 		{
 			base.OnForeColorChanged(e);
-			_container.InvalidateGauges(true);
+			_container.Invalidate(true);
 		}
 
 		/// <summary>
@@ -700,7 +697,7 @@ namespace C1.Win.CynoLio
 		protected override void OnBackColorChanged(EventArgs e)
 		{
 			base.OnBackColorChanged(e);
-			_container.InvalidateGauges(true);
+			_container.Invalidate(true);
 		}
 
 		/// <summary>
@@ -710,7 +707,7 @@ namespace C1.Win.CynoLio
 		protected override void OnBackgroundImageChanged(EventArgs e)
 		{
 			base.OnBackgroundImageChanged(e);
-			_container.InvalidateGauges(true);
+			_container.Invalidate(true);
 		}
 
 		/// <summary>
@@ -720,7 +717,7 @@ namespace C1.Win.CynoLio
 		protected override void OnBackgroundImageLayoutChanged(EventArgs e)
 		{
 			base.OnBackgroundImageLayoutChanged(e);
-			_container.InvalidateGauges(true);
+			_container.Invalidate(true);
 		}
 
 		/// <summary>
@@ -742,16 +739,16 @@ namespace C1.Win.CynoLio
 				else
 				{
 					// clear caches for disabled gauges
-					container._cachedLogicalMouseLocation = null;
-					container._cachedMousePosition = null;
-					container._cachedMouseDown = false;
-					container._captured = false;
-					container._mouseDown = false;
+					container.HoveredItem = null;
+					container.PressedItem = null;
+					container.LeftButtonPressed = false;
+					container.CheckDragging = false;
+					container.DraggingMode = false;
 					container._mouseMove = false;
 					container.StopAnimationTimer();
-					container._animator.Clear();
+					container.HotSpotList.Clear();
 				}
-				container.InvalidateGauges(true);
+				container.Invalidate(true);
 			}
 		}
 
@@ -779,7 +776,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		void ISupportInitialize.BeginInit()
 		{
-			_container._binitializing = true;
+			_container.IsInitializing = true;
 		}
 
 		/// <summary>
@@ -789,7 +786,7 @@ namespace C1.Win.CynoLio
 		{
 			// The size cache is rebuilt after initialization ends, because resizes made during
 			// designer initialization may have happened while the cache was out of date.
-			_container._binitializing = false;
+			_container.IsInitializing = false;
 			_container.UpdateSizeCache();
 		}
 		#endregion ISupportInitialize Members
@@ -827,7 +824,7 @@ namespace C1.Win.CynoLio
 				// This is the theme resolver key for the bullet graph's common back color. A theme
 				// that lacks this key falls through to the conditional reset.
 				string backColorKey = "CynoLio\\BulletGraph\\Common\\BackColor";
-				var resolver = new CynoLioThemeResolver(newTheme);
+				var resolver = new ThemeApplier(newTheme);
 				if (resolver.HasValue(backColorKey))
 				{
 					// The theme color is stored as well as applied, so a later theme change or
@@ -843,7 +840,7 @@ namespace C1.Win.CynoLio
 				this.TestResetDefaultBackColor();
 			// Styles follow the new theme even when it is null, so removing a theme also reaches
 			// the styles, not just the back color.
-			_mediator.SetStylesTheme(newTheme);
+			_mediator.ApplyTheme(newTheme);
 		}
 
 		private void TestResetDefaultBackColor()
@@ -861,7 +858,7 @@ namespace C1.Win.CynoLio
 
 		#endregion IC1ThemeControl Members
 
-		void ICynoLioControl.Invalidate()
+		void GaugeHost.RequestRedraw()
 		{
 			Invalidate();
 		}

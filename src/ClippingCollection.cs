@@ -14,7 +14,7 @@ namespace C1.Win.CynoLio
 
     /// <summary>
     /// A collection of CynoLioClipping objects whose owner is notified through
-    /// OnPropertyChanged(true) after every change.
+    /// Invalidate(true) after every change.
     /// </summary>
     [
     ListBindable(false),
@@ -96,7 +96,7 @@ namespace C1.Win.CynoLio
 				arr.Add(item);
 				this._AttachItem(item);
 			}
-			_owner.OnPropertyChanged(true);
+			_owner.Invalidate(true);
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace C1.Win.CynoLio
 				CynoLioClipping item = (CynoLioClipping)arr[fromIndex];
 				arr.RemoveAt(fromIndex);
 				arr.Insert(toIndex, item);
-				item._Invalidate();
+				item.NotifyPropertyChanged();
 			}
 		}
 
@@ -151,7 +151,7 @@ namespace C1.Win.CynoLio
 		protected override void OnInsertComplete(int index, Object value)
 		{
 			this._AttachItem(value);
-			_owner.OnPropertyChanged(true);
+			_owner.Invalidate(true);
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace C1.Win.CynoLio
 		protected override void OnRemoveComplete(int index, Object value)
 		{
 			this._DetachItem(value);
-			_owner.OnPropertyChanged(true);
+			_owner.Invalidate(true);
 		}
 
 		/// <summary>
@@ -177,7 +177,7 @@ namespace C1.Win.CynoLio
 			// the already-used error.
 			this._DetachItem(oldValue);
 			this._AttachItem(newValue);
-			_owner.OnPropertyChanged(true);
+			_owner.Invalidate(true);
 		}
 
 		/// <summary>
@@ -199,7 +199,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected override void OnClearComplete()
 		{
-			_owner.OnPropertyChanged(true);
+			_owner.Invalidate(true);
 		}
 
 		/// <summary>
@@ -209,7 +209,7 @@ namespace C1.Win.CynoLio
 		protected override void OnValidate(Object value)
 		{
 			if (!(value is CynoLioClipping))
-				ThrowHelper.ThrowItemMustDeriveFrom("CynoLioClipping");
+				ThrowHelper.ThrowInvalidItemType("CynoLioClipping");
 		}
 		
 		#endregion
@@ -218,7 +218,7 @@ namespace C1.Win.CynoLio
 
 		private void _DetachItem(Object item)
 		{
-			((CynoLioClipping)item).ElementOwner = null;
+			((CynoLioClipping)item).OwnerInternal = null;
 		}
 
 		/// <summary>
@@ -228,9 +228,9 @@ namespace C1.Win.CynoLio
 		private void _AttachItem(Object item)
 		{
 			CynoLioClipping o = (CynoLioClipping)item;
-			if (o.ElementOwner != null)
+			if (o.OwnerInternal != null)
 				ThrowHelper.ThrowItemIsAlreadyUsed("CynoLioClipping");
-			o.ElementOwner = _owner;
+			o.OwnerInternal = _owner;
 		}
 
 		#endregion

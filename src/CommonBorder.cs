@@ -40,7 +40,7 @@ namespace C1.Win.CynoLio
             string colorStr = C1.Framework.XmlUtil.Read(nodeBase, "color", string.Empty);
             if (colorStr.Length > 0)
             {
-                Color = GaugeHelper.ConvertToColor(colorStr);
+                Color = GaugeHelper.ParseColor(colorStr);
             }
             else
             {
@@ -61,12 +61,12 @@ namespace C1.Win.CynoLio
             C1.Framework.XmlUtil.Write(writer, "thickness", Thickness, 0.1);
             if (ShouldSerializeColor())
             {
-                writer.WriteAttributeString("color", GaugeHelper.ConvertToString(Color));
+                writer.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             writer.WriteEndElement();
         }
 
-        internal override CommonItem CreateClone()
+        internal override CommonItem CreateInstance()
         {
             return new CommonBorder();
         }
@@ -75,7 +75,7 @@ namespace C1.Win.CynoLio
         /// Copies into this instance from obj, not the other way round. Fields are set directly, so
         /// the owner is not invalidated.
         /// </summary>
-        internal override void CopyTo(CommonItem obj)
+        internal override void CopyFrom(CommonItem obj)
         {
             CommonBorder source = (CommonBorder)obj;
             _lineStyle = source._lineStyle;
@@ -100,7 +100,7 @@ namespace C1.Win.CynoLio
                 if (_lineStyle != value)
                 {
                     _lineStyle = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace C1.Win.CynoLio
                 if (_thickness != value && value != 0)
                 {
                     _thickness = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace C1.Win.CynoLio
                 if (_color != value)
                 {
                     _color = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }

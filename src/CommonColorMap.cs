@@ -25,7 +25,7 @@ namespace C1.Win.CynoLio
         public CommonColorMap()
         {
             // Each new map gets its own tag. Read overwrites it with the stored tag.
-            _viewTag = GaugeHelper.GetHashCode();
+            _viewTag = GaugeHelper.NewViewTag();
             // The map passes itself as owner, so edits to the value colors invalidate the map's
             // own owner.
             _valueColors = new ValueColorCollection(this);
@@ -33,12 +33,12 @@ namespace C1.Win.CynoLio
         #region IGaugeElementOwner
         CynoLioBase IGaugeElementOwner.Gauge
         {
-            get { return (Owner != null) ? Owner.Gauge : null; }
+            get { return (Owner2 != null) ? Owner2.Gauge : null; }
         }
 
         GaugeContainer IGaugeElementOwner.GaugeContainer
         {
-            get { return (Owner != null) ? Owner.GaugeContainer : null; }
+            get { return (Owner2 != null) ? Owner2.GaugeContainer : null; }
         }
 
         /// <summary>
@@ -46,14 +46,14 @@ namespace C1.Win.CynoLio
         /// </summary>
         void IGaugeElementOwner.Invalidate(bool layout)
         {
-            OnOwnerInvalidate();
+            OnChanged();
         }        
         #endregion
 
         internal override void Read(XmlNode nodeBase)
         {
             Name = C1.Framework.XmlUtil.Read(nodeBase, "name", string.Empty);
-            ViewTag = GaugeHelper.ReadTag(nodeBase);
+            ViewTag = GaugeHelper.ReadViewTag(nodeBase);
             string falloffStr = C1.Framework.XmlUtil.Read(nodeBase, "valueColorFalloff", string.Empty);
             if (falloffStr.Length > 0)
             {
@@ -80,7 +80,7 @@ namespace C1.Win.CynoLio
         {
             writer.WriteStartElement("colorMap");
             C1.Framework.XmlUtil.Write(writer, "name", Name, string.Empty);
-            GaugeHelper.WriteTag(writer, ViewTag);
+            GaugeHelper.WriteViewTag(writer, ViewTag);
             if (ValueColorFalloff != CynoLioValueColorFalloff.Linear)
             {
                 writer.WriteAttributeString("valueColorFalloff", ValueColorFalloff.ToString());
@@ -115,8 +115,8 @@ namespace C1.Win.CynoLio
 
             foreach (XmlNode valueColorViewNode in nodeBase.SelectNodes("valueColors/valueColorView"))
             {
-                long viewTag = GaugeHelper.ReadTag(valueColorViewNode);
-                CynoLioValueColor valueColor = ValueColors.GetByViewTag(viewTag);
+                long viewTag = GaugeHelper.ReadViewTag(valueColorViewNode);
+                CynoLioValueColor valueColor = ValueColors.FindByViewTag(viewTag);
                 if (valueColor != null)
                 {
                     valueColor.ReadView(valueColorViewNode);
@@ -127,7 +127,7 @@ namespace C1.Win.CynoLio
         internal void WriteView(XmlWriter writer)
         {
             writer.WriteStartElement("colorMapView");
-            GaugeHelper.WriteTag(writer, ViewTag);
+            GaugeHelper.WriteViewTag(writer, ViewTag);
             if (ValueColorFalloff != CynoLioValueColorFalloff.Linear)
             {
                 writer.WriteAttributeString("valueColorFalloff", ValueColorFalloff.ToString());
@@ -144,12 +144,12 @@ namespace C1.Win.CynoLio
             writer.WriteEndElement();
         }		
 
-		internal override CommonItem CreateClone()
+		internal override CommonItem CreateInstance()
 		{	
 			return new CommonColorMap();
 		}
 
-		internal override void CopyTo(CommonItem obj)
+		internal override void CopyFrom(CommonItem obj)
 		{
 			CommonColorMap source = (CommonColorMap)obj;
             _valueColorFalloff = source._valueColorFalloff;
@@ -186,7 +186,7 @@ namespace C1.Win.CynoLio
                 if (_valueColorFalloff != value)
                 {
                     _valueColorFalloff = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }

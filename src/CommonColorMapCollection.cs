@@ -99,7 +99,7 @@ namespace C1.Win.CynoLio
 			{
 				this.OnValidate(item);
 				list.Add(item);
-				this.SetOwner(item);
+				this._AttachItem(item);
 			}
 			Owner.Invalidate(true);
 		}
@@ -130,7 +130,7 @@ namespace C1.Win.CynoLio
 			// value fails the type test and is rejected.
 			if (!(value is CommonColorMap))
 			{
-				CynoLioHelper.RaiseCommonValidationException("CommonColorMap");
+				ThrowHelper.ThrowInvalidItemType("CommonColorMap");
 			}
 		}
 	}

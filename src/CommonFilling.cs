@@ -33,7 +33,7 @@ namespace C1.Win.CynoLio
             string colorStr = C1.Framework.XmlUtil.Read(nodeBase, "color", string.Empty);
             if (colorStr.Length > 0)
             {
-                Color = GaugeHelper.ConvertToColor(colorStr);
+                Color = GaugeHelper.ParseColor(colorStr);
             }
             else
             {
@@ -45,7 +45,7 @@ namespace C1.Win.CynoLio
             colorStr = C1.Framework.XmlUtil.Read(nodeBase, "color2", string.Empty);
             if (colorStr.Length > 0)
             {
-                Color2 = GaugeHelper.ConvertToColor(colorStr);
+                Color2 = GaugeHelper.ParseColor(colorStr);
             }
             else
             {
@@ -88,12 +88,12 @@ namespace C1.Win.CynoLio
             }
             if (ShouldSerializeColor())
             {
-                writer.WriteAttributeString("color", GaugeHelper.ConvertToString(Color));
+                writer.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             C1.Framework.XmlUtil.Write(writer, "opacity", Opacity, 1.0);
             if (ShouldSerializeColor2())
             {
-                writer.WriteAttributeString("color2", GaugeHelper.ConvertToString(Color2));
+                writer.WriteAttributeString("color2", GaugeHelper.ColorToString(Color2));
             }
             C1.Framework.XmlUtil.Write(writer, "opacity2", Opacity2, 1.0);
             C1.Framework.XmlUtil.Write(writer, "swapColors", SwapColors, false);
@@ -109,7 +109,7 @@ namespace C1.Win.CynoLio
             writer.WriteEndElement();
 		}
 
-		internal override CommonItem CreateClone()
+		internal override CommonItem CreateInstance()
 		{	
 			return new CommonFilling();
 		}
@@ -118,7 +118,7 @@ namespace C1.Win.CynoLio
 		/// Fields are assigned directly, so the owner is not invalidated. The texture Image
 		/// reference is shared with the source, not copied.
 		/// </summary>
-		internal override void CopyTo(CommonItem obj)
+		internal override void CopyFrom(CommonItem obj)
 		{
 			CommonFilling source = (CommonFilling)obj;
             _brushType = source._brushType;
@@ -149,7 +149,7 @@ namespace C1.Win.CynoLio
                 if (_brushType != value)
                 {
                     _brushType = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -170,7 +170,7 @@ namespace C1.Win.CynoLio
                 if (_color != value)
                 {
                     _color = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -210,7 +210,7 @@ namespace C1.Win.CynoLio
                 if (_opacity != value && value >= 0 && value <= 1)
                 {
                     _opacity = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace C1.Win.CynoLio
                 if (_color2 != value)
                 {
                     _color2 = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace C1.Win.CynoLio
                 if (_opacity2 != value && value >= 0 && value <= 1)
                 {
                     _opacity2 = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -293,7 +293,7 @@ namespace C1.Win.CynoLio
                 if (_swapColors != value)
                 {
                     _swapColors = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -316,7 +316,7 @@ namespace C1.Win.CynoLio
                 if (_hatchStyle != value)
                 {
                     _hatchStyle = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -338,7 +338,7 @@ namespace C1.Win.CynoLio
                 if (_textureImage != value)
                 {
                     _textureImage = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -360,7 +360,7 @@ namespace C1.Win.CynoLio
                 if (_wrapMode != value)
                 {
                     _wrapMode = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }

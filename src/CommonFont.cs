@@ -24,7 +24,7 @@ namespace C1.Win.CynoLio
             string colorStr = C1.Framework.XmlUtil.Read(nodeBase, "color", string.Empty);
             if (colorStr.Length > 0)
             {
-                Color = GaugeHelper.ConvertToColor(colorStr); 
+                Color = GaugeHelper.ParseColor(colorStr); 
             }
             else
             {
@@ -53,7 +53,7 @@ namespace C1.Win.CynoLio
             C1.Framework.XmlUtil.Write(writer, "name", Name, string.Empty);
             if (ShouldSerializeColor())
             {
-                writer.WriteAttributeString("color", GaugeHelper.ConvertToString(Color));
+                writer.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             if (Font != null)
             {
@@ -65,7 +65,7 @@ namespace C1.Win.CynoLio
             writer.WriteEndElement();
         }
 
-        internal override CommonItem CreateClone()
+        internal override CommonItem CreateInstance()
         {
             return new CommonFont();
         }
@@ -73,7 +73,7 @@ namespace C1.Win.CynoLio
         /// <summary>
         /// The Font reference is shared with the source, not copied.
         /// </summary>
-        internal override void CopyTo(CommonItem obj)
+        internal override void CopyFrom(CommonItem obj)
         {
             CommonFont source = (CommonFont)obj;
             _color = source._color;
@@ -97,7 +97,7 @@ namespace C1.Win.CynoLio
                 if (_color != value)
                 {
                     _color = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -136,7 +136,7 @@ namespace C1.Win.CynoLio
                 if (_font != value)
                 {
                     _font = value;
-                    OnOwnerInvalidate();
+                    OnChanged();
                 }
             }
         }
@@ -162,7 +162,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || value > 0)
                     {
                         _fontSize = value;
-                        OnOwnerInvalidate();
+                        OnChanged();
                     }
                 }
             }

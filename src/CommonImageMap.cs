@@ -20,7 +20,7 @@ namespace C1.Win.CynoLio
         {
 			// Each new map gets a tag from CynoLioUtil. ReadView uses the tags of the value images
 			// to match view data to items.
-			_viewTag = CynoLioUtil.GetViewTag();
+			_viewTag = GaugeHelper.NewViewTag();
             _valueImages = new ValueImageCollection(this);
         }
 
@@ -83,7 +83,7 @@ namespace C1.Win.CynoLio
             Name = XmlUtil.Read(node, "name", string.Empty);
 			// The tag is restored from the XML, so view data saved alongside it can find this map
 			// again.
-			ViewTag = CynoLioUtil.ReadViewTag(node);
+			ViewTag = GaugeHelper.ReadViewTag(node);
 
             ValueImages.ClearAndDispose();
             XmlNodeList nl = node.SelectNodes("valueImages/valueImage");
@@ -102,7 +102,7 @@ namespace C1.Win.CynoLio
             writer.WriteStartElement("imageMap");
 
             XmlUtil.Write(writer, "name", Name, string.Empty);
-			CynoLioUtil.WriteViewTag(writer, ViewTag);
+			GaugeHelper.WriteViewTag(writer, ViewTag);
             if (ShouldSerializeValueImages())
             {
                 writer.WriteStartElement("valueImages");
@@ -124,8 +124,8 @@ namespace C1.Win.CynoLio
             XmlNodeList nl = node.SelectNodes("valueImages/valueImageView");
             foreach (XmlNode n in nl)
             {
-				long iViewTag = CynoLioUtil.ReadViewTag(n);
-                var vi = ValueImages.GetValueImageByTag(iViewTag);
+				long iViewTag = GaugeHelper.ReadViewTag(n);
+                var vi = ValueImages.GetByViewTag(iViewTag);
                 if (vi != null)
                 {
                     vi.ReadView(n);
@@ -138,7 +138,7 @@ namespace C1.Win.CynoLio
         {
             writer.WriteStartElement("imageMapView");
 
-			CynoLioUtil.WriteViewTag(writer, ViewTag);
+			GaugeHelper.WriteViewTag(writer, ViewTag);
             if (ShouldSerializeValueImages())
             {
                 writer.WriteStartElement("valueImages");

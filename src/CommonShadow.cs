@@ -28,7 +28,7 @@ namespace C1.Win.CynoLio
             // there before the load.
             if (s.Length > 0)
             {
-                Color = CynoLioUtil.ParseColor(s);
+                Color = GaugeHelper.ParseColor(s);
             }
             else
             {
@@ -51,7 +51,7 @@ namespace C1.Win.CynoLio
             // ResetColor.
             if (ShouldSerializeColor())
             {
-                writer.WriteAttributeString("color", CynoLioUtil.ColorToString(Color));
+                writer.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
 
             XmlUtil.Write(writer, "offsetX", OffsetX, double.NaN);

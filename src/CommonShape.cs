@@ -27,16 +27,16 @@ namespace C1.Win.CynoLio
 		/// <summary>
 		/// Each value goes through its public setter, so a value in the XML that the setter rejects
 		/// is dropped and the current value stays. For example, startAngle="95" leaves StartAngle
-		/// unchanged. Each accepted change also raises OnItemChanged, so one load can raise it
+		/// unchanged. Each accepted change also raises OnChanged, so one load can raise it
 		/// several times.
 		/// </summary>
-		internal override void Deserialize(XmlNode node)
+		internal override void Read(XmlNode node)
 		{
 			Name = XmlUtil.Read(node, "name", String.Empty);
 			ScaleStartRadius = XmlUtil.Read(node, "scaleStartRadius", true);
 			ScaleEndRadius = XmlUtil.Read(node, "scaleEndRadius", true);
 			// The fallback values here must stay equal to the field initializers, the DefaultValue
-			// attributes and the defaults passed in Serialize. If one of them changes, all of them
+			// attributes and the defaults passed in Write. If one of them changes, all of them
 			// must change together.
 			StartAngle = XmlUtil.Read(node, "startAngle", 0d);
 			StartRadius = XmlUtil.Read(node, "startRadius", 0d);
@@ -53,11 +53,11 @@ namespace C1.Win.CynoLio
 		}
 
 		/// <summary>
-		/// Each attribute is written with the same default that Deserialize reads it back with.
+		/// Each attribute is written with the same default that Read reads it back with.
 		/// Keep the attribute names and defaults in step between the two methods so a saved shape
 		/// loads back with the same values.
 		/// </summary>
-		internal override void Serialize(XmlWriter writer)
+		internal override void Write(XmlWriter writer)
 		{
 			writer.WriteStartElement("commonShape");
 			XmlUtil.Write(writer, "name", Name, String.Empty);
@@ -82,17 +82,17 @@ namespace C1.Win.CynoLio
 		/// The new instance starts with the field initializer values, not with the values of this
 		/// instance.
 		/// </summary>
-		internal override CommonItem Clone()
+		internal override CommonItem CreateInstance()
 		{
 			return new CommonShape();
 		}
 
 		/// <summary>
 		/// This copies the fields directly and skips the property setters. Values are not
-		/// range-checked and OnItemChanged is not raised. The cast throws InvalidCastException if
+		/// range-checked and OnChanged is not raised. The cast throws InvalidCastException if
 		/// source is not a CommonShape. Name is not part of this copy.
 		/// </summary>
-		internal override void AssignCommonValues(CommonItem source)
+		internal override void CopyFrom(CommonItem source)
 		{
 			CommonShape shapeSource = (CommonShape) source;
 			_scaleStartRadius = shapeSource._scaleStartRadius;
@@ -160,7 +160,7 @@ namespace C1.Win.CynoLio
                 if (_startAngle != value && value > -90 && value < 90)
                 {
                     _startAngle = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -180,7 +180,7 @@ namespace C1.Win.CynoLio
                 if (_startRadius != value && !double.IsNaN(value))
                 {
                     _startRadius = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -201,7 +201,7 @@ namespace C1.Win.CynoLio
                 if (_startWidth != value && value >= 0)
                 {
                     _startWidth = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -222,7 +222,7 @@ namespace C1.Win.CynoLio
                 if (_endAngle != value && value > -90 && value < 90)
                 {
                     _endAngle = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace C1.Win.CynoLio
                 if (_endRadius != value && !double.IsNaN(value))
                 {
                     _endRadius = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -263,7 +263,7 @@ namespace C1.Win.CynoLio
                 if (_endWidth != value && value >= 0)
                 {
                     _endWidth = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -284,7 +284,7 @@ namespace C1.Win.CynoLio
                 if (_startSwellAngle != value && value > -90 && value < 90)
                 {
                     _startSwellAngle = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -304,7 +304,7 @@ namespace C1.Win.CynoLio
                 if (_endSwellAngle != value && value > -90 && value < 90)
                 {
                     _endSwellAngle = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -324,7 +324,7 @@ namespace C1.Win.CynoLio
                 if (_startSwellLength != value && value >= 0)
                 {
                     _startSwellLength = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -344,7 +344,7 @@ namespace C1.Win.CynoLio
                 if (_endSwellLength != value && value >= 0)
                 {
                     _endSwellLength = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -364,7 +364,7 @@ namespace C1.Win.CynoLio
                 if (_startSwellWidth != value && value >= 0)
                 {
                     _startSwellWidth = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }
@@ -384,7 +384,7 @@ namespace C1.Win.CynoLio
                 if (_endSwellWidth != value && value >= 0)
                 {
                     _endSwellWidth = value;
-                    OnItemChanged();
+                    OnChanged();
                 }
             }
         }

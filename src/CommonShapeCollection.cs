@@ -92,7 +92,7 @@ namespace C1.Win.CynoLio
 			{
 				this.OnValidate(item);
 				list.Add(item);
-				this.SetOwner(item);
+				this._AttachItem(item);
 			}
 			// A single redraw for the whole batch. An empty array still redraws.
 			Owner.Invalidate(true);
@@ -124,7 +124,7 @@ namespace C1.Win.CynoLio
 			// value fails the type test and is rejected as well.
 			if (!(value is CommonShape))
 			{
-				CynoLioHelper.RaiseCommonValidationException("CommonShape");
+				ThrowHelper.ThrowInvalidItemType("CommonShape");
 			}
 		}
 	}

@@ -194,11 +194,11 @@ namespace C1.Win.CynoLio
 			{
 				CynoLioBase gauge = _owner.Gauge;
 				if (gauge!=null)
-					Helper.GetShapeNames(list, gauge.FaceShapes, gauge.CoverShapes);
+					GaugeHelper.GetShapeNames(list, gauge.FaceShapes, gauge.CoverShapes);
 
 				GaugeContainer container = _owner.GaugeContainer;
 				if (container != null)
-					Helper.GetShapeNames(list, container.ContainerFaceShapes, container.ContainerCoverShapes);
+					GaugeHelper.GetShapeNames(list, container.FaceShapes, container.CoverShapes);
 			}
 		}
 
@@ -229,7 +229,7 @@ namespace C1.Win.CynoLio
 		{
 			// A clipping without an owner changes silently; nothing is repainted.
 			if (_owner != null)
-				_owner.InvalidateGauge(true);
+				_owner.Invalidate(true);
 		}
 	}
 }

@@ -407,7 +407,7 @@ namespace C1.Win.CynoLio
     {
       if (_owner != null)
       {
-        _owner.DoLayoutChanged(true);
+        _owner.Invalidate(true);
       }
     }
 
@@ -421,7 +421,7 @@ namespace C1.Win.CynoLio
         _sourceImage != null)
       {
         _dirty = true;
-        _owner.DoLayoutChanged(true);
+        _owner.Invalidate(true);
       }
     }
 

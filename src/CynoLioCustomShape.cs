@@ -223,7 +223,7 @@ namespace C1.Win.CynoLio
 		{
 			// Values are persisted only once the owner is locked. Before that, the shape is
 			// treated as defaults and nothing is written.
-			return _owner.Locked && ScaleStartRadius != true;
+			return _owner.IsCustomShape && ScaleStartRadius != true;
 		}
 
 		/// <summary>
@@ -265,7 +265,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="ScaleEndRadius"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeScaleEndRadius()
 		{
-			return _owner.Locked && ScaleEndRadius != true;
+			return _owner.IsCustomShape && ScaleEndRadius != true;
 		}
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="StartAngle"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeStartAngle()
 		{
-			return _owner.Locked && StartAngle != 0;
+			return _owner.IsCustomShape && StartAngle != 0;
 		}
 
 		/// <summary>
@@ -364,7 +364,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="StartRadius"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeStartRadius()
 		{
-			return _owner.Locked && StartRadius != 0;
+			return _owner.IsCustomShape && StartRadius != 0;
 		}
 
 		/// <summary>
@@ -412,7 +412,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="StartWidth"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeStartWidth()
 		{
-			return _owner.Locked && StartWidth != 5;
+			return _owner.IsCustomShape && StartWidth != 5;
 		}
 
 		/// <summary>
@@ -460,7 +460,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="EndAngle"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeEndAngle()
 		{
-			return _owner.Locked && EndAngle != 0;
+			return _owner.IsCustomShape && EndAngle != 0;
 		}
 
 		/// <summary>
@@ -508,7 +508,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="EndRadius"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeEndRadius()
 		{
-			return _owner.Locked && EndRadius != 0;
+			return _owner.IsCustomShape && EndRadius != 0;
 		}
 
 		/// <summary>
@@ -556,7 +556,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="EndWidth"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeEndWidth()
 		{
-			return _owner.Locked && EndWidth != 5;
+			return _owner.IsCustomShape && EndWidth != 5;
 		}
 
 		/// <summary>
@@ -604,7 +604,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="StartSwellAngle"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeStartSwellAngle()
 		{
-			return _owner.Locked && StartSwellAngle != 0;
+			return _owner.IsCustomShape && StartSwellAngle != 0;
 		}
 
 		/// <summary>
@@ -652,7 +652,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="EndSwellAngle"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeEndSwellAngle()
 		{
-			return _owner.Locked && EndSwellAngle != 0;
+			return _owner.IsCustomShape && EndSwellAngle != 0;
 		}
 
 		/// <summary>
@@ -700,7 +700,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="StartSwellLength"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeStartSwellLength()
 		{
-			return _owner.Locked && StartSwellLength != 0;
+			return _owner.IsCustomShape && StartSwellLength != 0;
 		}
 
 		/// <summary>
@@ -748,7 +748,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="EndSwellLength"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeEndSwellLength()
 		{
-			return _owner.Locked && EndSwellLength != 0;
+			return _owner.IsCustomShape && EndSwellLength != 0;
 		}
 
 		/// <summary>
@@ -796,7 +796,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="StartSwellWidth"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeStartSwellWidth()
 		{
-			return _owner.Locked && StartSwellWidth != 0;
+			return _owner.IsCustomShape && StartSwellWidth != 0;
 		}
 
 		/// <summary>
@@ -844,7 +844,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>True</b> if the value of the <see cref="EndSwellWidth"/> should be serialized, otherwise <b>false</b>.</returns>
 		protected bool ShouldSerializeEndSwellWidth()
 		{
-			return _owner.Locked && EndSwellWidth != 0;
+			return _owner.IsCustomShape && EndSwellWidth != 0;
 		}
 
 		/// <summary>
@@ -878,9 +878,9 @@ namespace C1.Win.CynoLio
 		{
 			// UnlockValues runs only on the unlocked-to-locked transition. Later edits keep
 			// whatever values are already set. Shapes built without an owner never lock or reset.
-			if (_owner != null && !_owner.Locked)
+			if (_owner != null && !_owner.IsCustomShape)
 			{
-				_owner.Locked = true;
+				_owner.IsCustomShape = true;
 				UnlockValues();
 			}
 		}
@@ -888,7 +888,7 @@ namespace C1.Win.CynoLio
 		private void OnChange()
 		{
 			if (_owner != null)
-				_owner.OnShapeChanged(true);
+				_owner.Invalidate(true);
 		}
 
 		/// <summary>
@@ -1076,7 +1076,7 @@ namespace C1.Win.CynoLio
 		/// right side, end cap, left side and start cap are added in that order by mirroring Ang.
 		/// The path is returned unclosed, and the caller owns and must dispose it.
 		/// </summary>
-		internal GraphicsPath CreatePath(ShapeInfo info, double position, double length, double scale)
+		internal GraphicsPath CreatePath(ElementBounds info, double position, double length, double scale)
 		{
 			CommonShape cs = null;
 			string commonShapeName = CommonShapeName;
@@ -1088,7 +1088,7 @@ namespace C1.Win.CynoLio
 				if (gauge != null)
 					cs = gauge.CommonShapes[commonShapeName];
 				if (cs == null)
-					cs = _owner.GaugeContainer.DefaultCommonShapes[commonShapeName];
+					cs = _owner.GaugeContainer.CommonShapes[commonShapeName];
 			}
 
 			SectorData s = new SectorData();
@@ -1148,7 +1148,7 @@ namespace C1.Win.CynoLio
 
 			// On circular gauges start and end are exchanged. halfStart/halfEnd are already
 			// swapped, so the later code works on the exchanged sides.
-			if (_owner.IsCircular)
+			if (_owner.FlipShape)
 			{
 				// swap start and end
 				CynoLioCustomShape.Swap(ref halfStartWidth, ref halfEndWidth);
@@ -1244,10 +1244,10 @@ namespace C1.Win.CynoLio
 				length += Math.Tan(startSwellAngle) * startSwellWidth;
 
 			// update shape's bounds
-			info.MinAngle = -xMax;
+			info.X = -xMax;
 			info.Height = xMax + xMax;
-			info.MinRadius = endPos;
-			info.Angle = startPos - endPos;
+			info.Y = endPos;
+			info.Width = startPos - endPos;
 
 			// update tips
 			if (endAngle > 0)

@@ -10,7 +10,7 @@ namespace C1.Win.CynoLio
 	/// <summary>
 	/// Base class for the elements that decorate the gauge.
 	/// </summary>
-	public abstract class CynoLioDecorator : ICloneable, IDisposable, ICustomTypeDescriptor, IGaugeElement, IGaugeElementOwner, IGaugeDrawable
+	public abstract class CynoLioDecorator : ICloneable, IDisposable, ICustomTypeDescriptor, IGaugeElement, IGaugeElementOwner, IPainter
 	{
 		CynoLioBase _owner;
 		long _viewTag;
@@ -33,7 +33,7 @@ namespace C1.Win.CynoLio
 		{
 			// A fresh view tag per instance keeps decorators apart in view XML; loading or setting
 			// ViewTag can later replace it.
-			_viewTag = Global.GetNewViewTag();
+			_viewTag = GaugeHelper.NewViewTag();
 			_location = DefaultLocation;
 			// The clippings, shadow and value colours are created once here and never replaced, so
 			// their getters never return null and later copies go into these objects.
@@ -100,7 +100,7 @@ namespace C1.Win.CynoLio
 			Name = C1.Framework.XmlUtil.Read(node, "name", string.Empty);
 			// ViewTag is read from the node, so a loaded decorator takes the saved identity in
 			// place of the one made by the constructor.
-			ViewTag = Global.GetViewTag(node);
+			ViewTag = GaugeHelper.ReadViewTag(node);
 			Visible = C1.Framework.XmlUtil.Read(node, "visible", true);
 			HitTestable = C1.Framework.XmlUtil.Read(node, "hitTestable", true);
 			Location = C1.Framework.XmlUtil.Read(node, "location", DefaultLocation);
@@ -129,7 +129,7 @@ namespace C1.Win.CynoLio
 		internal virtual void LoadDecoratorState(XmlNode node)
 		{
 			// load shadow
-			Shadow.Load(C1.Framework.XmlUtil.GetSubNode(node, "shadow"));
+			Shadow.Read(C1.Framework.XmlUtil.GetSubNode(node, "shadow"));
 			// load decorator's clippings
 			Clippings.Clear();
 			// Clippings was cleared just before, so loading replaces the collection instead of
@@ -148,7 +148,7 @@ namespace C1.Win.CynoLio
 			{
 				CynoLioValueColor valueColor = new CynoLioValueColor();
 				ValueColors.Add(valueColor);
-				valueColor.Load(node2);
+				valueColor.Read(node2);
 			}
 		}
 
@@ -174,7 +174,7 @@ namespace C1.Win.CynoLio
 		internal virtual void SaveDecoratorParams(XmlWriter writer)
 		{
 			C1.Framework.XmlUtil.Write(writer, "name", Name, string.Empty);
-			Global.SetViewTag(writer, ViewTag);
+			GaugeHelper.WriteViewTag(writer, ViewTag);
 			C1.Framework.XmlUtil.Write(writer, "visible", Visible, true);
 			C1.Framework.XmlUtil.Write(writer, "hitTestable", HitTestable, true);
 			C1.Framework.XmlUtil.Write(writer, "location", Location, DefaultLocation);
@@ -196,7 +196,7 @@ namespace C1.Win.CynoLio
 		{
 			// save shadow
 			if (ShouldSerializeShadow())
-				Shadow.Save(writer, "shadow");
+				Shadow.Write(writer, "shadow");
 			// save clippings
 			if (ShouldSerializeClippings())
 			{
@@ -212,7 +212,7 @@ namespace C1.Win.CynoLio
 			{
 				writer.WriteStartElement("valueColors");
 				foreach (CynoLioValueColor valueColor in ValueColors)
-					valueColor.Save(writer);
+					valueColor.Write(writer);
 				writer.WriteEndElement();
 			}
 		}
@@ -259,7 +259,7 @@ namespace C1.Win.CynoLio
 		internal virtual void LoadDecoratorViewState(XmlNode node)
 		{
 			// load shadow
-			Shadow.Load(C1.Framework.XmlUtil.GetSubNode(node, "shadow"));
+			Shadow.Read(C1.Framework.XmlUtil.GetSubNode(node, "shadow"));
 			// load decorator's clippings
 			Clippings.Clear();
 			// Clippings are rebuilt entirely from the view, unlike value colours, which are
@@ -275,10 +275,10 @@ namespace C1.Win.CynoLio
 			{
 				// Value colours are matched by view tag rather than by position, so existing items
 				// keep their identity; a tag with no matching item is skipped.
-				long tag = Global.GetViewTag(node2);
-				CynoLioValueColor valueColor = ValueColors.GetValueColorByViewTag(tag);
+				long tag = GaugeHelper.ReadViewTag(node2);
+				CynoLioValueColor valueColor = ValueColors.FindByViewTag(tag);
 				if (valueColor != null)
-					valueColor.LoadView(node2);
+					valueColor.ReadView(node2);
 			}
 		}
 
@@ -302,7 +302,7 @@ namespace C1.Win.CynoLio
 		/// <param name="writer"></param>
 		internal virtual void SaveDecoratorViewParams(XmlWriter writer)
 		{
-			Global.SetViewTag(writer, ViewTag);
+			GaugeHelper.WriteViewTag(writer, ViewTag);
 			C1.Framework.XmlUtil.Write(writer, "visible", Visible, true);
 			C1.Framework.XmlUtil.Write(writer, "location", Location, DefaultLocation);
 			if (Alignment != CynoLioAlignment.Center)
@@ -321,7 +321,7 @@ namespace C1.Win.CynoLio
 		{
 			// save shadow
 			if (ShouldSerializeShadow())
-				Shadow.Save(writer, "shadow");
+				Shadow.Write(writer, "shadow");
 			// save clippings
 			if (ShouldSerializeClippings())
 			{
@@ -337,7 +337,7 @@ namespace C1.Win.CynoLio
 				// Writes view records that LoadDecoratorViewState reads back under
 				// "valueColors/valueColorView" and matches by view tag.
 				foreach (CynoLioValueColor valueColor in ValueColors)
-					valueColor.SaveView(writer);
+					valueColor.WriteView(writer);
 				writer.WriteEndElement();
 			}
 		}
@@ -368,7 +368,7 @@ namespace C1.Win.CynoLio
 
 			// The shadow is copied into the clone's own instance, so the two decorators never
 			// share one shadow object.
-			_shadow.Assign(c._shadow);
+			_shadow.Clone(c._shadow);
 
 			// Items are cloned one by one so that edits to the clone leave the source collections
 			// untouched.
@@ -516,7 +516,7 @@ namespace C1.Win.CynoLio
 			return IsEnabled();
 		}
 
-		IGaugeElementParent IGaugeElement.GetOwner()
+		IGaugeHelper IGaugeElement.GetOwner()
 		{
 			return _owner;
 		}
@@ -540,28 +540,28 @@ namespace C1.Win.CynoLio
 			}
 		}
 
-		void IGaugeElementOwner.ElementChanged(bool flag)
+		void IGaugeElementOwner.Invalidate(bool flag)
 		{
 			OnPropertyChanged();
 		}
 
 		#endregion
 
-		#region ** IGaugeDrawable impl
+		#region ** IPainter impl
 
-		void IGaugeDrawable.Draw(Graphics g, bool doShadow)
+		void IPainter.Paint(Graphics g, bool doShadow)
 		{
 			// A shadow pass is drawn only when the shadow has depth; otherwise the shadow hook is
 			// called instead of drawing the element again.
-			if (!doShadow || _shadow.Depth > 0)
+			if (!doShadow || _shadow.OpacityInternal > 0)
 				Draw(g, doShadow);
 			else
 				DrawShadow();
 		}
 
-		bool IGaugeDrawable.DrawShadow()
+		bool IPainter.IsLoopingType()
 		{
-			return _shadow.IsEnabled();
+			return _shadow.UpdateValues();
 		}
 
 		#endregion
@@ -596,7 +596,7 @@ namespace C1.Win.CynoLio
 					// (see IsEnabled).
 					if (_owner != null && _owner.HasGaugeContainer)
 					{
-						var container = _owner.GaugeContainerOL;
+						var container = _owner.GaugeContainer;
 						if (container != null)
 							container.OnElementChanged(_owner, this, false);
 					}
@@ -751,7 +751,7 @@ namespace C1.Win.CynoLio
 				{
 					// The value is copied into the existing shadow, which is never replaced; a
 					// null value is ignored.
-					_shadow.Assign(value);
+					_shadow.Clone(value);
 					OnPropertyChanged();
 				}
 			}
@@ -763,7 +763,7 @@ namespace C1.Win.CynoLio
 		/// <returns><b>true</b> if the Shadow property should be persisted, <b>false</b> if it should not.</returns>
 		protected bool ShouldSerializeShadow()
 		{
-			return Global.ShouldSerializeShadow(_shadow);
+			return GaugeHelper.ShouldSerialize(_shadow);
 		}
 
 		/// <summary>
@@ -858,7 +858,7 @@ namespace C1.Win.CynoLio
 					{
 						if (_owner.HasGaugeContainer)
 						{
-							var container = _owner.GaugeContainerOL;
+							var container = _owner.GaugeContainer;
 							if (container != null)
 								container.OnElementChanged(_owner, this, false);
 						}
@@ -883,10 +883,10 @@ namespace C1.Win.CynoLio
 			list.Clear();
 			if (_owner != null)
 			{
-				_owner.CommonFonts.FillNames(list);
-				var container = _owner.GaugeContainerOL;
+				_owner.CommonFonts._GetNames(list);
+				var container = _owner.GaugeContainer;
 				if (container != null)
-					container.CommonFontsOL.FillNames(list);
+					container.CommonFonts._GetNames(list);
 			}
 		}
 
@@ -899,7 +899,7 @@ namespace C1.Win.CynoLio
 		{
 			list.Clear();
 			if (_owner != null)
-				_owner.ColorMaps.FillNames(list);
+				_owner.ColorMaps._GetNames(list);
 		}
 
 		/// <summary>
@@ -911,7 +911,7 @@ namespace C1.Win.CynoLio
 		{
 			list.Clear();
 			if (_owner != null)
-				_owner.ImageMaps.FillNames(list);
+				_owner.ImageMaps._GetNames(list);
 		}
 
 		/// <summary>
@@ -924,7 +924,7 @@ namespace C1.Win.CynoLio
 			// own value colours.
 			var colorMap = _owner.ColorMaps[_colorMapName];
 			var valueColors = colorMap != null ? colorMap.ValueColors : _valueColors ;
-			return valueColors.RequiresMainPointer();
+			return valueColors.IsPointerDirty();
 		}
 
 		/// <summary>

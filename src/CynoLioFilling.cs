@@ -84,7 +84,7 @@ namespace C1.Win.CynoLio
 			st = C1.Framework.XmlUtil.Read(node, "color", string.Empty);
 			if (st.Length > 0)
 			{
-				Color = ColorUtil.fromDesignTimeString(st);
+				Color = GaugeHelper.ParseColor(st);
 			}
 			else
 			{
@@ -98,7 +98,7 @@ namespace C1.Win.CynoLio
 			st = C1.Framework.XmlUtil.Read(node, "color2", string.Empty);
 			if (st.Length > 0)
 			{
-				Color2 = ColorUtil.fromDesignTimeString(st);
+				Color2 = GaugeHelper.ParseColor(st);
 			}
 			else
 			{
@@ -147,12 +147,12 @@ namespace C1.Win.CynoLio
 			}
 			if (ShouldSerializeColor())
 			{
-				writer.WriteAttributeString("color", ColorUtil.toDesignTimeString(Color));
+				writer.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
 			}
 			C1.Framework.XmlUtil.Write(writer, "opacity", Opacity, 1.0);
 			if (ShouldSerializeColor2())
 			{
-				writer.WriteAttributeString("color2", ColorUtil.toDesignTimeString(Color2));
+				writer.WriteAttributeString("color2", GaugeHelper.ColorToString(Color2));
 			}
 			C1.Framework.XmlUtil.Write(writer, "opacity2", Opacity2, 1.0);
 			C1.Framework.XmlUtil.Write(writer, "swapColors", SwapColors, false);
@@ -482,7 +482,7 @@ namespace C1.Win.CynoLio
 
         private void Changed()
         {
-            if (_owner != null) _owner.OnChanged(true);
+            if (_owner != null) _owner.Invalidate(true);
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace C1.Win.CynoLio
                         // solid brush of the first colour instead of a gradient.
                         if (r != null && r.Width > 1 && r.Height > 1)
                         {
-                            br = _owner.FillGradient.GetBrushFromGradient(r, GetColor(), GetColor2());
+                            br = _owner.Gradient.GetBrushFromGradient(r, GetColor(), GetColor2());
                         }
                         else
                         {
@@ -562,7 +562,7 @@ namespace C1.Win.CynoLio
                     case CynoLioBrushType.Gradient:
                         if (r != null && r.Width > 1 && r.Height > 1)
                         {
-                            br = _owner.FillGradient.GetBrushFromGradient(r, GetColor(baseColor), GetColor2(baseColor));
+                            br = _owner.Gradient.GetBrushFromGradient(r, GetColor(baseColor), GetColor2(baseColor));
                         }
                         else
                         {
@@ -618,7 +618,7 @@ namespace C1.Win.CynoLio
             {
                 // An empty colour falls back to the container's ambient back colour, which needs a
                 // non-null owner.
-                color = _owner.GaugeContainer.AmbientBackColor;
+                color = _owner.GaugeContainer.BackColor;
             }
             // Opacity replaces the colour's alpha rather than scaling it, rounded to the nearest
             // step. For example, 0.5 gives (int)(127.5 + 0.5) = 128 and 0.3 gives 77. At exactly
@@ -635,7 +635,7 @@ namespace C1.Win.CynoLio
             Color color2 = Color2;
             if (color2.IsEmpty)
             {
-                color2 = _owner.GaugeContainer.AmbientBackColor;
+                color2 = _owner.GaugeContainer.BackColor;
             }
             if (Opacity2 < 1.0)
             {
@@ -657,7 +657,7 @@ namespace C1.Win.CynoLio
                 // Gauge may be null, and then only the container's global presets are searched.
                 CynoLioBase gauge = _owner.Gauge;
                 if (gauge != null) cf = gauge.CommonFillings[name];
-                if (cf == null) cf = _owner.GaugeContainer.GlobalFillings[name];
+                if (cf == null) cf = _owner.GaugeContainer.CommonFillings[name];
             }
             return cf;
         }

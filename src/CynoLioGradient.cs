@@ -460,7 +460,7 @@ namespace C1.Win.CynoLio
 
         private void Changed()
         {
-            if (_owner != null) _owner.OnChanged(true);
+            if (_owner != null) _owner.Invalidate(true);
         }
 
         internal Brush GetBrushFromGradient(ElementBounds r, Color color1, Color color2)
@@ -603,7 +603,7 @@ namespace C1.Win.CynoLio
                 // global ones.
                 CynoLioBase gauge = _owner.Gauge;
                 if (gauge != null) cg = gauge.CommonGradients[name];
-                if (cg == null) cg = _owner.GaugeContainer.GlobalGradients[name];
+                if (cg == null) cg = _owner.GaugeContainer.CommonGradients[name];
             }
             return cg;
         }

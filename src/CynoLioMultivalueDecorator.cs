@@ -257,7 +257,7 @@ namespace C1.Win.CynoLio
 			// Minimum and maximum are ordered first, so the clamping below works even for a
 			// reversed gauge.
 			if (mingauge > maxgauge)
-				Global.Swap(ref mingauge, ref maxgauge);
+				GaugeHelper.Swap(ref mingauge, ref maxgauge);
 
 			a = From;
 			b = To;
@@ -291,7 +291,7 @@ namespace C1.Win.CynoLio
 			// Example: From 80 and To 20 on a 0..100 gauge become a 20, b 80; From -10 is clamped
 			// to 0.
 			if (a > b)
-				Global.Swap(ref a, ref b);
+				GaugeHelper.Swap(ref a, ref b);
 			if (a < mingauge)
 				a = mingauge;
 			if (b > maxgauge)
@@ -305,7 +305,7 @@ namespace C1.Win.CynoLio
 				d = b;
 
 			if (c > d)
-				Global.Swap(ref c, ref d);
+				GaugeHelper.Swap(ref c, ref d);
 
 			// Non-positive scale bounds have no logarithm and are moved to the gauge minimum.
 			if (Owner.IsLogarithmic)

@@ -14,7 +14,7 @@ namespace C1.Win.CynoLio
     {
         /// <summary>
         /// These initial values must match the DefaultValue attributes and the defaults passed to
-        /// XmlUtil in aa and ac.
+        /// XmlUtil in LoadDecoratorParams and SaveDecoratorParams.
         /// </summary>
         private double interval = double.NaN;
         private double intervalCoeff = 1d;
@@ -26,11 +26,11 @@ namespace C1.Win.CynoLio
 
         /// <summary>
         /// Values are assigned through the properties, so an out-of-range value in the XML, such as
-        /// an interval of 0, leaves the current value in place. Each accepted change calls i().
+        /// an interval of 0, leaves the current value in place. Each accepted change calls OnPropertyChanged().
         /// </summary>
-        internal override void aa(XmlNode node)
+        internal override void LoadDecoratorParams(XmlNode node)
         {
-            base.aa(node);
+            base.LoadDecoratorParams(node);
             Interval = C1.Framework.XmlUtil.Read(node, "interval", double.NaN);
             IntervalCoeff = C1.Framework.XmlUtil.Read(node, "intervalCoeff", 1d);
             IntervalWidth = C1.Framework.XmlUtil.Read(node, "intervalWidth", double.NaN);
@@ -40,9 +40,9 @@ namespace C1.Win.CynoLio
             SequenceNo = C1.Framework.XmlUtil.Read(node, "sequenceNo", 0);
         }
 
-        internal override void ac(XmlWriter writer)
+        internal override void SaveDecoratorParams(XmlWriter writer)
         {
-            base.ac(writer);
+            base.SaveDecoratorParams(writer);
             C1.Framework.XmlUtil.Write(writer, "interval", Interval, double.NaN);
             C1.Framework.XmlUtil.Write(writer, "intervalCoeff", IntervalCoeff, 1d);
             C1.Framework.XmlUtil.Write(writer, "intervalWidth", IntervalWidth, double.NaN);
@@ -53,12 +53,12 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Copies the fields directly, bypassing the property checks and the i() calls. decorator
+        /// Copies the fields directly, bypassing the property checks and the OnPropertyChanged() calls. decorator
         /// must be a CynoLioScaleDecorator, or the cast throws InvalidCastException.
         /// </summary>
-        internal override void aj(CynoLioDecorator decorator)
+        internal override void AssignNonUnique(CynoLioDecorator decorator)
         {
-            base.aj(decorator);
+            base.AssignNonUnique(decorator);
             var source = (CynoLioScaleDecorator)decorator;
             interval = source.interval;
             intervalCoeff = source.intervalCoeff;
@@ -81,12 +81,12 @@ namespace C1.Win.CynoLio
             set
             {
                 // Zero is ignored and the old value is kept. Negative values are accepted and make
-                // h count from the upper end. Equals is used so that assigning NaN to a NaN field
+                // AddWithInterval count from the upper end. Equals is used so that assigning NaN to a NaN field
                 // counts as no change, whereas != would always report a change.
                 if (!interval.Equals(value) && (value != 0))
                 {
                     interval = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace C1.Win.CynoLio
                 if ((intervalCoeff != value) && (value > 0))
                 {
                     intervalCoeff = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace C1.Win.CynoLio
                 if (!intervalWidth.Equals(value) && (value != 0))
                 {
                     intervalWidth = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -147,7 +147,7 @@ namespace C1.Win.CynoLio
                 if ((resolution != value) && (value >= 0))
                 {
                     resolution = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace C1.Win.CynoLio
                 if (showIrregularFrom != value)
                 {
                     showIrregularFrom = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -187,7 +187,7 @@ namespace C1.Win.CynoLio
                 if (showIrregularTo != value)
                 {
                     showIrregularTo = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -207,14 +207,14 @@ namespace C1.Win.CynoLio
                 if ((sequenceNo != value) && (value >= -1))
                 {
                     sequenceNo = value;                    
-                    i();
+                    OnPropertyChanged();
                 }
             }
         }
 
         /// <summary>
         /// Appends value to values. A null usedValues turns sharing off. Otherwise a value within
-        /// Owner.o_ of any entry already in usedValues is dropped, so callers passing the same list
+        /// Owner.ValueEpsilon of any entry already in usedValues is dropped, so callers passing the same list
         /// never get two values at one position. The scan is linear in the list size.
         /// </summary>
         private void AddValue(List<double> usedValues, List<double> values, double value)
@@ -224,7 +224,7 @@ namespace C1.Win.CynoLio
                 values.Add(value);
                 return;
             }
-            var tolerance = Owner.o_;
+            var tolerance = Owner.ValueEpsilon;
             for (var i = 0; i < usedValues.Count; i++)
             {
                 if (Math.Abs(usedValues[i] - value) <= tolerance)
@@ -239,7 +239,7 @@ namespace C1.Win.CynoLio
         /// <summary>
         /// Works like AddValue, but usedLogValues holds natural logs and the comparison is made on
         /// them. The threshold is therefore a ratio: a value is dropped when it lies within a
-        /// factor of e^Owner.o_ of one already used. value must be positive, because Math.Log gives
+        /// factor of e^Owner.ValueEpsilon of one already used. value must be positive, because Math.Log gives
         /// NaN for negatives, which matches nothing and is always added. A list filled here must
         /// not be mixed with AddValue, because the two hold different units.
         /// </summary>
@@ -250,7 +250,7 @@ namespace C1.Win.CynoLio
                 values.Add(value);
                 return;
             }
-            var tolerance = Owner.o_;
+            var tolerance = Owner.ValueEpsilon;
             var logValue = Math.Log(value);
             for (var i = 0; i < usedLogValues.Count; i++)
             {
@@ -274,11 +274,11 @@ namespace C1.Win.CynoLio
 
         /// <summary>
         /// Smallest gap kept between an irregular end value and the first regular value: the
-        /// largest of Resolution, Owner.o_ and epsilon.
+        /// largest of Resolution, Owner.ValueEpsilon and epsilon.
         /// </summary>
         private double GetMinStep(double epsilon)
         {
-            return Math.Max(Math.Max(Resolution, Owner.o_), epsilon);
+            return Math.Max(Math.Max(Resolution, Owner.ValueEpsilon), epsilon);
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         private double GetNextLogValue(double value, double lnBase)
         {
-            var step = Math.Max(Resolution * lnBase, Owner.o_);
+            var step = Math.Max(Resolution * lnBase, Owner.ValueEpsilon);
             return Math.Max(Math.Exp(Math.Log(value) + step), value * 1.00000000001);
         }
 
@@ -298,7 +298,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         private double GetPrevLogValue(double value, double lnBase)
         {
-            var step = Math.Max(Resolution * lnBase, Owner.o_);
+            var step = Math.Max(Resolution * lnBase, Owner.ValueEpsilon);
             return Math.Min(Math.Exp(Math.Log(value) - step), value * 0.99999999999);
         }
 
@@ -307,7 +307,7 @@ namespace C1.Win.CynoLio
         /// by the minimum gap, so a To closer than that to From is not added. On a logarithmic
         /// scale usedValues is treated as a list of natural logs.
         /// </summary>
-        internal void g(List<double> usedValues, List<double> values, double from, double to, double min, double max)
+        internal void AddAllExcept(List<double> usedValues, List<double> values, double from, double to, double min, double max)
         {
             if (ShowIrregularFrom && min <= from && from <= max)
             {
@@ -339,7 +339,7 @@ namespace C1.Win.CynoLio
         /// ranges do not overlap. A positive Interval counts from the lower end; any other value
         /// counts from the upper end.
         /// </summary>
-        internal void h(List<double> usedValues, List<double> values, double from, double to, double min, double max)
+        internal void AddWithInterval(List<double> usedValues, List<double> values, double from, double to, double min, double max)
         {
             if (to < min || from > max)
             {
@@ -702,7 +702,7 @@ namespace C1.Win.CynoLio
         /// bounds are converted to natural logs so the arc math runs in log units, and each value
         /// is turned back with Math.Exp. from, to, min and max must then be positive.
         /// </summary>
-        internal void m(List<double> values, double from, double to, double min, double max, double startRadius, double endRadius, double step, double sweepAngle)
+        internal void AddWithIntervalLength(List<double> values, double from, double to, double min, double max, double startRadius, double endRadius, double step, double sweepAngle)
         {
             if (to < min || (from > max))
             {
@@ -712,7 +712,7 @@ namespace C1.Win.CynoLio
             double scaleMax = Owner.Maximum;
             if (scaleMin > scaleMax)
             {
-                global::ah.a(ref scaleMin, ref scaleMax);
+                GaugeHelper.Swap(ref scaleMin, ref scaleMax);
             }
             // irregularFrom and irregularTo keep the original, untransformed values, so they are
             // added later without Math.Exp.
@@ -859,7 +859,7 @@ namespace C1.Win.CynoLio
             else
             {
                 sweepAngle = Math.Abs(sweepAngle);
-                sweepAngle *= (Owner.y(max, scaleMin, scaleMax) - Owner.y(min, scaleMin, scaleMax))/(max - min);
+                sweepAngle *= (Owner.GetRelativeValue(max, scaleMin, scaleMax) - Owner.GetRelativeValue(min, scaleMin, scaleMax))/(max - min);
                 radiusFactor = (endRadius - startRadius)/(max - min);
             }
             if (sweepAngle == 0.0)
@@ -1038,10 +1038,10 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Straight layout, like m, but position is linear along the line: once length becomes
+        /// Straight layout, like AddWithIntervalLength, but position is linear along the line: once length becomes
         /// units per value, one step equals step / length in value.
         /// </summary>
-        internal void p(List<double> values, double from, double to, double min, double max, double startOffset, double endOffset, double step, double length)
+        internal void AddWithLinearIntervalLength(List<double> values, double from, double to, double min, double max, double startOffset, double endOffset, double step, double length)
         {
             if (to < min || (from > max))
             {
@@ -1051,7 +1051,7 @@ namespace C1.Win.CynoLio
             double scaleMax = Owner.Maximum;
             if (scaleMin > scaleMax)
             {
-                global::ah.a(ref scaleMin, ref scaleMax);
+                GaugeHelper.Swap(ref scaleMin, ref scaleMax);
             }
             var irregularFrom = double.NaN;
             var irregularTo = double.NaN;
@@ -1182,7 +1182,7 @@ namespace C1.Win.CynoLio
             length = Math.Abs(length);
             if (startOffset != endOffset)
             {
-                double scaledLength = (Owner.y(max, scaleMin, scaleMax) - Owner.y(min, scaleMin, scaleMax))*length;
+                double scaledLength = (Owner.GetRelativeValue(max, scaleMin, scaleMax) - Owner.GetRelativeValue(min, scaleMin, scaleMax))*length;
                 // For a zero span the factor would be zero, and with a zero step the walks below
                 // could never advance.
                 if (scaledLength > 1e-11)

@@ -87,7 +87,7 @@ namespace C1.Win.CynoLio
             string sColor = XmlUtil.Read(xmlNode, "color", string.Empty);
             if (sColor.Length > 0)
             {
-                Color = GaugeUtil.GetColorFromXml(sColor);
+                Color = GaugeHelper.ParseColor(sColor);
             }
             else
             {
@@ -114,7 +114,7 @@ namespace C1.Win.CynoLio
             }
             if (ShouldSerializeColor())
             {
-                xmlWr.WriteAttributeString("color", GaugeUtil.GetXmlFromColor(Color));
+                xmlWr.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             if (ShouldSerializeOffsetX())
             {
@@ -483,7 +483,7 @@ namespace C1.Win.CynoLio
                 // try common shadows in owning container (if no other any)
                 if (css == null)
                 {
-                    css = _owner.GaugeContainer._CommonShadows[sName];
+                    css = _owner.GaugeContainer.CommonShadows[sName];
                 }
             }
 
@@ -516,23 +516,23 @@ namespace C1.Win.CynoLio
 
             if (double.IsNaN(_offsetXInt))
             {
-                _offsetXInt = gc._DefaultShadow.OffsetX;
+                _offsetXInt = gc.Shadow.OffsetX;
             }
             // The offset is scaled after the fallback so that defaulted offsets are converted from
             // logical units to pixels as well. For example, offset 1 with scale 2.5 gives 2.5.
-            _offsetXInt *= gc._ElementToPixelInfo.Scale;
+            _offsetXInt *= gc.CPI.Scale;
             if (double.IsNaN(_offsetYInt))
             {
-                _offsetYInt = gc._DefaultShadow.OffsetY;
+                _offsetYInt = gc.Shadow.OffsetY;
             }
-            _offsetYInt *= gc._ElementToPixelInfo.Scale;
+            _offsetYInt *= gc.CPI.Scale;
             if (_colorInt.IsEmpty)
             {
-                _colorInt = gc._DefaultShadow.Color;
+                _colorInt = gc.Shadow.Color;
             }
             if (double.IsNaN(_opacityInt))
             {
-                _opacityInt = gc._DefaultShadow.Opacity;
+                _opacityInt = gc.Shadow.Opacity;
             }
 
             // Opacity is folded into the color's alpha only after the NaN fallback. If this ran
@@ -603,7 +603,7 @@ namespace C1.Win.CynoLio
         {
             // Each new item gets a fresh view tag, which WriteView/ReadView use to pair view data
             // with this item.
-            _viewTag = GaugeUtil.NewViewTag_();
+            _viewTag = GaugeHelper.NewViewTag();
 
             _value = value;
             _pointerIndex = pointerIndex;
@@ -636,14 +636,14 @@ namespace C1.Win.CynoLio
         {
             // The view tag is read first, so the item keeps the identity that its separate view
             // node refers to.
-            this.ViewTag = GaugeUtil.GetViewTag_(xmlNode);
+            this.ViewTag = GaugeHelper.ReadViewTag(xmlNode);
 
             Value = XmlUtil.Read(xmlNode, "value", double.NaN);
             PointerIndex = XmlUtil.Read(xmlNode, "pointerIndex", -1);
             string sColor = XmlUtil.Read(xmlNode, "color", string.Empty);
             if (sColor.Length > 0)
             {
-                Color = GaugeUtil.GetColorFromXml(sColor);
+                Color = GaugeHelper.ParseColor(sColor);
             }
             else
             {
@@ -659,13 +659,13 @@ namespace C1.Win.CynoLio
         {
             xmlWr.WriteStartElement("valueColor");
 
-            GaugeUtil.WriteViewTag_(xmlWr, this.ViewTag);
+            GaugeHelper.WriteViewTag(xmlWr, this.ViewTag);
 
             XmlUtil.Write(xmlWr, "value", this.Value, double.NaN);
             XmlUtil.Write(xmlWr, "pointerIndex", this.PointerIndex, -1);
             if (ShouldSerializeColor())
             {
-                xmlWr.WriteAttributeString("color", GaugeUtil.GetXmlFromColor(Color));
+                xmlWr.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             XmlUtil.Write(xmlWr, "opacity", this.Opacity, 1.0);
 
@@ -678,7 +678,7 @@ namespace C1.Win.CynoLio
             string sColor = XmlUtil.Read(xmlNode, "color", string.Empty);
             if (sColor.Length > 0)
             {
-                Color = GaugeUtil.GetColorFromXml(sColor);
+                Color = GaugeHelper.ParseColor(sColor);
             }
             else
             {
@@ -692,11 +692,11 @@ namespace C1.Win.CynoLio
         {
             xmlWr.WriteStartElement("valueColorView");
 
-            GaugeUtil.WriteViewTag_(xmlWr, this.ViewTag);
+            GaugeHelper.WriteViewTag(xmlWr, this.ViewTag);
 
             if (ShouldSerializeColor())
             {
-                xmlWr.WriteAttributeString("color", GaugeUtil.GetXmlFromColor(Color));
+                xmlWr.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             XmlUtil.Write(xmlWr, "opacity", this.Opacity, 1.0);
 
@@ -870,7 +870,7 @@ namespace C1.Win.CynoLio
         /// <returns></returns> 
         public override string ToString()
         {
-            string s = GaugeUtil.GetXmlFromColor(_color);
+            string s = GaugeHelper.ColorToString(_color);
 
             // Label precedence: an explicit Value first, then a pointer binding shown as <index>,
             // and otherwise [NaN].
@@ -938,7 +938,7 @@ namespace C1.Win.CynoLio
 
                 if (color.IsEmpty)
                 {
-                    color = _owner.GaugeContainer._FillColor;
+                    color = _owner.GaugeContainer.ForeColor;
                 }
 
                 if (_opacity < 1)
@@ -958,7 +958,7 @@ namespace C1.Win.CynoLio
 
                 if (color.IsEmpty)
                 {
-                    color = _owner.GaugeContainer._TrackColor;
+                    color = _owner.GaugeContainer.BackColor;
                 }
 
                 if (_opacity < 1)
@@ -1018,7 +1018,7 @@ namespace C1.Win.CynoLio
         {
             // The custom image is created with this item as its owner, so its changes reach this
             // item's owner through IGaugeElementOwner.Invalidate.
-            _viewTag = GaugeUtil.NewViewTag_();
+            _viewTag = GaugeHelper.NewViewTag();
 
             _customImage = new CynoLioCustomImage(this);
         }
@@ -1038,11 +1038,11 @@ namespace C1.Win.CynoLio
         // get the basic (external) properties from XML node
         internal void Read(XmlNode xmlNode)
         {
-            this.ViewTag = GaugeUtil.GetViewTag_(xmlNode);
+            this.ViewTag = GaugeHelper.ReadViewTag(xmlNode);
 
             Value = XmlUtil.Read(xmlNode, "value", double.NaN);
             PointerIndex = XmlUtil.Read(xmlNode, "pointerIndex", -1);
-            CustomImage.Read(XmlUtil.GetSubNode(xmlNode, "customImage"));
+            CustomImage.ReadXml(XmlUtil.GetSubNode(xmlNode, "customImage"));
         }
 
         // put the basic (external) properties into XML node
@@ -1050,13 +1050,13 @@ namespace C1.Win.CynoLio
         {
             xmlWr.WriteStartElement("valueImage");
 
-            GaugeUtil.WriteViewTag_(xmlWr, this.ViewTag);
+            GaugeHelper.WriteViewTag(xmlWr, this.ViewTag);
 
             XmlUtil.Write(xmlWr, "value", this.Value, double.NaN);
             XmlUtil.Write(xmlWr, "pointerIndex", this.PointerIndex, -1);
             if (ShouldSerializeCustomImage())
             {
-                CustomImage.Write(xmlWr, "customImage");
+                CustomImage.WriteXml(xmlWr, "customImage");
             }
 
             xmlWr.WriteEndElement();
@@ -1065,7 +1065,7 @@ namespace C1.Win.CynoLio
         // get the visual properties from XML node
         internal void ReadView(XmlNode xmlNode)
         {
-            CustomImage.Read(XmlUtil.GetSubNode(xmlNode, "customImage"));
+            CustomImage.ReadXml(XmlUtil.GetSubNode(xmlNode, "customImage"));
         }
 
         // put the visual properties into XML node
@@ -1073,11 +1073,11 @@ namespace C1.Win.CynoLio
         {
             xmlWr.WriteStartElement("valueImageView");
 
-            GaugeUtil.WriteViewTag_(xmlWr, this.ViewTag);
+            GaugeHelper.WriteViewTag(xmlWr, this.ViewTag);
 
             if (ShouldSerializeCustomImage())
             {
-                CustomImage.Write(xmlWr, "customImage");
+                CustomImage.WriteXml(xmlWr, "customImage");
             }
 
             xmlWr.WriteEndElement();
@@ -1094,7 +1094,7 @@ namespace C1.Win.CynoLio
             clone._value = _value;
             clone._pointerIndex = _pointerIndex;
 
-            clone._customImage.Clone(this._customImage);
+            clone._customImage.CopyFrom(this._customImage);
 
             return clone;
         }
@@ -1243,7 +1243,7 @@ namespace C1.Win.CynoLio
                 // image keeps this item as its owner. A null assignment is ignored.
                 if (value != null)
                 {
-                    _customImage.Clone(value);
+                    _customImage.CopyFrom(value);
                     Invalidate_();
                 }
             }
@@ -1256,7 +1256,7 @@ namespace C1.Win.CynoLio
         {
             // The image is serialized only when a common image name is set, so an image without a
             // name is not written here.
-            return GaugeUtil.AnyNonemptyCommonImageName_(_customImage);
+            return GaugeHelper.ShouldSerialize(_customImage);
         }
 
         /// <summary>

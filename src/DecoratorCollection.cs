@@ -217,7 +217,7 @@ namespace C1.Win.CynoLio
 				list.Insert(toIndex, decorator);
 				// Called after the reorder, since the hooks that would normally react to the
 				// change are bypassed.
-				decorator.SetNotifyCallback();
+				decorator.OnPropertyChanged();
 			}
 		}
 
@@ -290,7 +290,7 @@ namespace C1.Win.CynoLio
 		{
 			if (!(value is CynoLioDecorator))
 			{
-				CynoLioHelper.RaiseValidationException("CynoLioDecorator");
+				ThrowHelper.ThrowInvalidItemType("CynoLioDecorator");
 			}
 		}
 
@@ -305,7 +305,7 @@ namespace C1.Win.CynoLio
 			// An item may belong to only one collection. An item still owned elsewhere is rejected
 			// here.
 			if (decorator.Owner != null)
-				CynoLioHelper.RaiseOwnerValidationException("CynoLioDecorator");
+				ThrowHelper.ThrowItemIsAlreadyUsed("CynoLioDecorator");
 			decorator.SetOwner(_owner);
 		}
 	}

@@ -133,7 +133,7 @@ namespace C1.Win.CynoLio
 				list.RemoveAt(fromIndex);
 				list.Insert(toIndex, valueColor);
 				// Raised after the move because no hook fires for a reorder.
-				valueColor.OnValueChanged();
+				valueColor.Invalidate_();
 			}
 		}
 
@@ -203,13 +203,13 @@ namespace C1.Win.CynoLio
 		{
 			if (!(value is CynoLioValueColor))
 			{
-				CynoLioHelper.RaiseValidationException("CynoLioValueColor");
+				ThrowHelper.ThrowInvalidItemType("CynoLioValueColor");
 			}
 		}
 
 		private void ResetOwner(object item)
 		{
-			((CynoLioValueColor)item).Owner = null;
+			((CynoLioValueColor)item).Owner_ = null;
 		}
 
 		private void SetOwner(object item)
@@ -217,8 +217,8 @@ namespace C1.Win.CynoLio
 			CynoLioValueColor pieItem = (CynoLioValueColor)item;
 			// An item may have only one owner; an item still owned elsewhere is rejected.
 			if (pieItem.Owner != null)
-				CynoLioHelper.RaiseOwnerValidationException("CynoLioValueColor");
-			pieItem.Owner = _owner;
+				ThrowHelper.ThrowItemIsAlreadyUsed("CynoLioValueColor");
+			pieItem.Owner_ = _owner;
 		}
 
 		/// <summary>
@@ -240,12 +240,12 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		int IComparer<CynoLioValueColor>.Compare(CynoLioValueColor x, CynoLioValueColor y)
 		{
-			if (x.LocalSortingValue < y.LocalSortingValue)
+			if (x.InnerValue < y.InnerValue)
 				return -1;
-			else if (x.LocalSortingValue > y.LocalSortingValue)
+			else if (x.InnerValue > y.InnerValue)
 				return 1;
 			else
-				return x.LocalSortingPointerIndex - y.LocalSortingPointerIndex;
+				return x.InnerPointerIndex - y.InnerPointerIndex;
 		}
 		#endregion
 
@@ -261,18 +261,18 @@ namespace C1.Win.CynoLio
 				CynoLioValueColor item = (CynoLioValueColor)list[i];
 				// The position is recorded for every item, including skipped ones, so tie-breaks
 				// follow the list order.
-				item.LocalSortingPointerIndex = i;
+				item.InnerPointerIndex = i;
 				if (!double.IsNaN(item.Value))	// valid value
 				{
-					item.LocalSortingValue = item.Value;
+					item.InnerValue = item.Value;
 					_itemList.Add(item);
 				}
 				else if (item.PointerIndex >= 0) // pointer bound
 				{
 					// The value is taken from the bound pointer, clipped against the decorator's
 					// range. If that result is NaN, the item is left out.
-					item.LocalSortingValue = gauge.ClippedValue(item.PointerIndex, decorator.GetRangeIndex());
-					if (!Double.IsNaN(item.LocalSortingValue))
+					item.InnerValue = gauge.GetPointerValue(item.PointerIndex, decorator.RequiresPointers());
+					if (!Double.IsNaN(item.InnerValue))
 						_itemList.Add(item);
 				}
 			}

@@ -151,7 +151,7 @@ namespace C1.Win.CynoLio
                 Clear();
                 for (int i = 0; i < array.Count; i++)
                 {
-                    ((CynoLioValueImage)array[i]).Dispose();
+                    ((CynoLioValueImage)array[i]).Dispose_();
                 }
             }
         }
@@ -180,7 +180,7 @@ namespace C1.Win.CynoLio
                 innerList.Insert(toIndex, (object)gaugeValueImage);                
                 // The reorder bypasses the base class hooks, so this call is the only change
                 // notification a move produces.
-                gaugeValueImage.OnValueChanged();
+                gaugeValueImage.Invalidate_();
             }
         }
 
@@ -239,12 +239,12 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected override void OnValidate(object value)
         {
-            if (!(value is CynoLioValueImage)) GaugeHelper.ThrowValueMustBe(typeof(CynoLioValueImage).Name);
+            if (!(value is CynoLioValueImage)) ThrowHelper.ThrowInvalidItemType(typeof(CynoLioValueImage).Name);
         }
 
         private void DetachItem(object value)
         {
-            ((CynoLioValueImage)value)._owner = null;
+            ((CynoLioValueImage)value).Owner_ = null;
         }
 
         private void AttachItem(object value)
@@ -252,9 +252,9 @@ namespace C1.Win.CynoLio
             CynoLioValueImage gaugeValueImage = (CynoLioValueImage)value;
             // An item may belong to only one collection at a time. It has to be removed, which
             // clears _owner, before it can be added elsewhere.
-            if (gaugeValueImage._owner != null)
-                GaugeHelper.ThrowItemAlreadyBelongsToAnotherCollection(typeof(CynoLioValueImage).Name);
-            gaugeValueImage._owner = (IGaugeElementOwner)_owner;
+            if (gaugeValueImage.Owner_ != null)
+                ThrowHelper.ThrowItemIsAlreadyUsed(typeof(CynoLioValueImage).Name);
+            gaugeValueImage.Owner_ = (IGaugeElementOwner)_owner;
         }
 
         /// <summary>
@@ -274,14 +274,14 @@ namespace C1.Win.CynoLio
         }
                
         /// <summary>
-        /// Orders items by SortedValue and breaks ties by collection position, so equal values keep
+        /// Orders items by InnerValue and breaks ties by collection position, so equal values keep
         /// their list order. Images at 5 with indexes 2 and 0 sort as index 0 first.
         /// </summary>
         int IComparer<CynoLioValueImage>.Compare(CynoLioValueImage x, CynoLioValueImage y)
         {
-            if (x.SortedValue < y.SortedValue) return -1;
-            if (x.SortedValue > y.SortedValue) return 1;
-            return x.Index - y.Index;
+            if (x.InnerValue < y.InnerValue) return -1;
+            if (x.InnerValue > y.InnerValue) return 1;
+            return x.InnerPointerIndex - y.InnerPointerIndex;
         }
 
         /// <summary>
@@ -301,25 +301,25 @@ namespace C1.Win.CynoLio
 
                 // A shared image with the matching name takes precedence; otherwise the item's own
                 // CustomImage is used.
-                CommonImage commonImage = gauge.GetCommonImageByName(valueImage.CustomImage.CommonImageName);
-                valueImage._img = commonImage != null ? commonImage._img : valueImage.CustomImage;
+                CommonImage commonImage = gauge.GetCommonImage(valueImage.CustomImage.CommonImageName);
+                valueImage.InnerCustomImage = commonImage != null ? commonImage.CynoLioCustomImage : valueImage.CustomImage;
                 
                 // Index has to be set before sorting because the comparer uses it to break ties.
-                valueImage.Index = i;
+                valueImage.InnerPointerIndex = i;
                 // A fixed Value wins over PointerIndex. Items with neither are left out.
                 if (!double.IsNaN(valueImage.Value)) 
                 {
                     //show image at static value
-                    valueImage.SortedValue = valueImage.Value;
+                    valueImage.InnerValue = valueImage.Value;
                     _itemList.Add(valueImage);
                 } 
                 else if (valueImage.PointerIndex >= 0) 
                 {
                     //show image at value of pointer
-                    valueImage.SortedValue = gauge.GetPointerValue(valueImage.PointerIndex, owner.GetReadingStage());
+                    valueImage.InnerValue = gauge.GetPointerValue(valueImage.PointerIndex, owner.RequiresPointers());
                     // Pointer readings that come back as NaN are skipped, so those images are not
                     // shown.
-                    if (!double.IsNaN(valueImage.SortedValue)) _itemList.Add(valueImage);
+                    if (!double.IsNaN(valueImage.InnerValue)) _itemList.Add(valueImage);
                 }
             }            
             _itemList.Sort(this);

@@ -110,7 +110,7 @@ namespace C1.Win.CynoLio
                 CommonItem element = (CommonItem)arr[fromIndex];
                 arr.RemoveAt(fromIndex);
                 arr.Insert(toIndex, element);
-                element._InvalidateCache();
+                element.OnChanged();
             }
         }
         #endregion
@@ -127,7 +127,7 @@ namespace C1.Win.CynoLio
             // Throws if the item already has an owner. List has already inserted the item at this
             // point.
             this._AttachItem(value);
-            _owner.OnPropertyChanged(true);
+            _owner.Invalidate(true);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace C1.Win.CynoLio
         protected override void OnRemoveComplete(int index, Object value)
         {
             this._DetachItem(value);
-            _owner.OnPropertyChanged(true);
+            _owner.Invalidate(true);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace C1.Win.CynoLio
             // Detach runs before attach, so re-setting the same item at its own index is allowed.
             this._DetachItem(oldValue);
             this._AttachItem(newValue);
-            _owner.OnPropertyChanged(true);
+            _owner.Invalidate(true);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected override void OnClearComplete()
         {
-            _owner.OnPropertyChanged(true);
+            _owner.Invalidate(true);
         }
         #endregion
 
@@ -187,7 +187,7 @@ namespace C1.Win.CynoLio
 
         internal void _DetachItem(Object item)
         {
-            ((CommonItem)item).ElementOwner = null;
+            ((CommonItem)item).Owner2 = null;
         }
 
         /// <summary>
@@ -197,9 +197,9 @@ namespace C1.Win.CynoLio
         internal void _AttachItem(Object item)
         {
             CommonItem o = (CommonItem)item;
-            if (o.ElementOwner != null)
+            if (o.Owner2 != null)
                 ThrowHelper.ThrowItemIsAlreadyUsed("CommonItem");
-            o.ElementOwner = this._owner;
+            o.Owner2 = this._owner;
         }
 
         /// <summary>
@@ -319,7 +319,7 @@ namespace C1.Win.CynoLio
                 arr.Add(item);
                 this._AttachItem(item);
             }
-            Owner.OnPropertyChanged(true);
+            Owner.Invalidate(true);
         }
 
         /// <summary>
@@ -445,7 +445,7 @@ namespace C1.Win.CynoLio
                 arr.Add(item);
                 this._AttachItem(item);
             }
-            Owner.OnPropertyChanged(true);
+            Owner.Invalidate(true);
         }
 
         /// <summary>
@@ -569,7 +569,7 @@ namespace C1.Win.CynoLio
                 arr.Add(item);
                 this._AttachItem(item);
             }
-            Owner.OnPropertyChanged(true);
+            Owner.Invalidate(true);
         }
 
         /// <summary>
@@ -693,7 +693,7 @@ namespace C1.Win.CynoLio
                 arr.Add(item);
                 this._AttachItem(item);
             }
-            Owner.OnPropertyChanged(true);
+            Owner.Invalidate(true);
         }
 
         /// <summary>
@@ -817,7 +817,7 @@ namespace C1.Win.CynoLio
                 arr.Add(item);
                 this._AttachItem(item);
             }
-            Owner.OnPropertyChanged(true);
+            Owner.Invalidate(true);
         }
 
         /// <summary>
@@ -941,7 +941,7 @@ namespace C1.Win.CynoLio
                 arr.Add(item);
                 this._AttachItem(item);
             }
-            Owner.OnPropertyChanged(true);
+            Owner.Invalidate(true);
         }
 
         /// <summary>

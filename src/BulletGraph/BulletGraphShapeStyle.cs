@@ -49,7 +49,7 @@ namespace C1.Win.CynoLio.BulletGraph
         /// The theme overrides only values the user has left equal to the default style. A setting
         /// the user changed by hand is kept when a theme is loaded.
         /// </summary>
-        internal override void LoadFromThemeInternal(ThemeApplier theme)
+        internal override void ApplyThemeValues(ThemeApplier theme)
         {
             if (theme != null)
             {

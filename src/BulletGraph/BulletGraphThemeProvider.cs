@@ -15,7 +15,7 @@ namespace C1.Win.CynoLio.BulletGraph
 
         /// <summary>
         /// Builds the built-in theme that is used when no theme is loaded. These values become the
-        /// defaults that LoadFromThemeInternal compares against.
+        /// defaults that ApplyThemeValues compares against.
         /// </summary>
         protected override void CreateEmptyTheme()
 		{

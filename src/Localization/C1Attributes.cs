@@ -10,6 +10,10 @@ namespace C1.Win.CynoLio.Localization
     [AttributeUsage(AttributeTargets.All)]
     internal class C1DescriptionAttribute : C1.Win.Localization.C1DescriptionAttribute
     {
+        public C1DescriptionAttribute(string key)
+            : base(typeof(DesignStrings), key, string.Empty)
+        {
+        }
         public C1DescriptionAttribute(string key, string description)
             : base(typeof(DesignStrings), key, description)
         {
