@@ -631,7 +631,7 @@ namespace C1.Win.CynoLio
 			GaugeContainer container = _container;
 			// Changes are collected before painting, so the render below sees the current state
 			// even when it is skipped for a designer selection.
-			container.CheckForChanges();
+			container.TryInvalidate();
 			// While the designer has the control selected, the gauge is not drawn and base.OnPaint
 			// is not called, but the animation timer and change flags are still updated below.
 			if (!container.UpdateSuspended)
@@ -643,10 +643,10 @@ namespace C1.Win.CynoLio
 			// touching the container's timer and change state.
 			if (!IsDisposed)
 			{
-				container.UpdateAnimationTimer();
+				container.OnInnerEnabledChanged();
 				// This clears the pending-change state only after this paint has used it. If it
-				// ran before CheckForChanges, the next paint would miss the changes.
-				container.SetGaugesChangesInvalid();
+				// ran before TryInvalidate, the next paint would miss the changes.
+				container.SendWaitingState();
 			}
 		}
 
@@ -660,7 +660,7 @@ namespace C1.Win.CynoLio
 			// Both the cached dynamic image and the size cache depend on the client size, so both
 			// are refreshed on every resize.
 			_mediator.UpdateCaption();
-			_container.UpdateSizeCache();
+			_container.Invalidate(true);
 		}
 
 		/// <summary>
@@ -734,7 +734,7 @@ namespace C1.Win.CynoLio
 				{
 					// Setting this flag makes mouse tracking resume once the control is enabled
 					// again.
-					container._mouseMove = true;
+					container.ControlEnabled = true;
 				}
 				else
 				{
@@ -744,8 +744,8 @@ namespace C1.Win.CynoLio
 					container.LeftButtonPressed = false;
 					container.CheckDragging = false;
 					container.DraggingMode = false;
-					container._mouseMove = false;
-					container.StopAnimationTimer();
+					container.ControlEnabled = false;
+					container.ClearEnabledGauge();
 					container.HotSpotList.Clear();
 				}
 				container.Invalidate(true);
@@ -763,7 +763,7 @@ namespace C1.Win.CynoLio
 			// disabled one keeps mouse tracking off.
 			if (!IsDisposed && Enabled)
 			{
-				_container._mouseMove = true;
+				_container.ControlEnabled = true;
 			}
 		}
 
@@ -787,7 +787,7 @@ namespace C1.Win.CynoLio
 			// The size cache is rebuilt after initialization ends, because resizes made during
 			// designer initialization may have happened while the cache was out of date.
 			_container.IsInitializing = false;
-			_container.UpdateSizeCache();
+			_container.Invalidate(true);
 		}
 		#endregion ISupportInitialize Members
 		

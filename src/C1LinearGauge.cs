@@ -138,12 +138,12 @@ namespace C1.Win.CynoLio
 			base.CopyCommonPropertiesTo(gauge);
 
 			C1LinearGauge linear = (C1LinearGauge)gauge;
-			this._orientation = linear._orientation;
-			this._axisStart = linear._axisStart;
-			this._length = linear._length;
-			this._offPosition = linear._offPosition;
-			this._baseOrigin = linear._baseOrigin;
-			this._baseLength = linear._baseLength;
+			linear._orientation = this._orientation;
+			linear._axisStart = this._axisStart;
+			linear._length = this._length;
+			linear._offPosition = this._offPosition;
+			linear._baseOrigin = this._baseOrigin;
+			linear._baseLength = this._baseLength;
 		}
 
 		#endregion serialization
@@ -163,7 +163,7 @@ namespace C1.Win.CynoLio
                 // InternalState is expected to come from CreateGeometry, which always yields a
                 // linear geometry for this class.
                 CynoLioGeometryLinear geom = (CynoLioGeometryLinear)InternalState;
-				return (int)Math.Round(geom.dist);
+				return (int)Math.Round(geom.AxisStart);
 			}
 		}
 
@@ -179,7 +179,7 @@ namespace C1.Win.CynoLio
 			get
 			{
                 CynoLioGeometryLinear geom = (CynoLioGeometryLinear)InternalState;
-				return (int)Math.Round(geom.edge);
+				return (int)Math.Round(geom.AxisLength);
 			}
 		}
 
@@ -194,7 +194,7 @@ namespace C1.Win.CynoLio
 			get
 			{
                 CynoLioGeometryLinear geom = (CynoLioGeometryLinear)InternalState;
-				return (int)Math.Round(geom.origin);
+				return (int)Math.Round(geom.CrossOrigin);
 			}
 		}
 
@@ -210,9 +210,9 @@ namespace C1.Win.CynoLio
 			get
 			{
                 CynoLioGeometryLinear geom = (CynoLioGeometryLinear)InternalState;
-				// factor is per single unit of the transversal scale, so 100 units give the full
+				// ScaleFactor is per single unit of the transversal scale, so 100 units give the full
 				// base length.
-				return (int)Math.Round(geom.factor * 100);
+				return (int)Math.Round(geom.ScaleFactor * 100);
 			}
 		}
 
@@ -398,16 +398,16 @@ namespace C1.Win.CynoLio
 
             double value = 0d;
 
-            double val = geom.vertical ? y : x;
+            double val = geom.Vertical ? y : x;
             bool outside = false;
 
-            if (geom.edge == 0d)
+            if (geom.AxisLength == 0d)
             {
                 outside = true;
             }
             else
             {
-                value = (val - geom.dist) / geom.edge;
+                value = (val - geom.AxisStart) / geom.AxisLength;
                 if (value < 0d)
                 {
                     outside = true;
@@ -424,10 +424,10 @@ namespace C1.Win.CynoLio
             // side. It then returns NaN when the point is closer to offPosition than to the axis
             // end. For example, with maxSrc 220, offPosition 240 and val 235, 15 > 5 gives NaN.
             // Otherwise the clamped value stands.
-            if (outside && !double.IsNaN(geom.offPosition))
+            if (outside && !double.IsNaN(geom.OffPosition))
             {
-                double minSrc = geom.dist;
-                double maxSrc = minSrc + geom.edge;
+                double minSrc = geom.AxisStart;
+                double maxSrc = minSrc + geom.AxisLength;
                 // A negative edge (inverted axis) puts dist at the larger end, so the bounds are
                 // ordered before the side tests.
                 if (minSrc > maxSrc)
@@ -437,14 +437,14 @@ namespace C1.Win.CynoLio
                     maxSrc = swap;
                 }
 
-                if (val < minSrc && geom.offPosition < minSrc)
+                if (val < minSrc && geom.OffPosition < minSrc)
                 {
-                    if (Math.Abs(minSrc - val) > Math.Abs(val - geom.offPosition))
+                    if (Math.Abs(minSrc - val) > Math.Abs(val - geom.OffPosition))
                     {
                         value = double.NaN;
                     }
                 }
-                else if (val > maxSrc && geom.offPosition > maxSrc && Math.Abs(val - maxSrc) > Math.Abs(geom.offPosition - val))
+                else if (val > maxSrc && geom.OffPosition > maxSrc && Math.Abs(val - maxSrc) > Math.Abs(geom.OffPosition - val))
                 {
                     value = double.NaN;
                 }
@@ -476,11 +476,11 @@ namespace C1.Win.CynoLio
             // Length and offset are interpolated linearly between the first and second settings by
             // the value fraction. For example, Length 10, Length2 20 and fraction 0.25 give 12.5.
             // A NaN Length2 or Offset2 makes the size constant.
-            if (!double.IsNaN(pointer.value))
+            if (!double.IsNaN(pointer.SweepTickValue))
             {
-                double value = CalcFactor(pointer.value);
+                double value = GetRelativeValue(pointer.SweepTickValue);
 
-                position = geom.edge * value + geom.dist;
+                position = geom.AxisLength * value + geom.AxisStart;
                 pointerLength = (pointer2 - pointerLength) * value + pointerLength;
                 inOffset = (outOffset - inOffset) * value + inOffset;
             }
@@ -489,7 +489,7 @@ namespace C1.Win.CynoLio
                 // A NaN value draws the pointer at the pixel offPosition. If none is set, nothing
                 // is drawn. When the off position is beyond the axis end, the end-of-axis length
                 // and offset are used.
-                position = geom.offPosition;
+                position = geom.OffPosition;
 
                 if (double.IsNaN(position))
                 {
@@ -508,13 +508,13 @@ namespace C1.Win.CynoLio
             CommonImage privateImage = GetCommonImage(customImage.CommonImageName);
             if (privateImage != null)
             {
-                customImage = privateImage.Source;
+                customImage = privateImage.CynoLioCustomImage;
             }
-            bool hasImage = customImage.GetImageDimensions(
-                geom.scaleTotal, out double imageW, out double imageH);
+            bool hasImage = customImage.GetImageSize(
+                geom.PixelFactor, out double imageW, out double imageH);
             if (hasImage)
             {
-                // The return comes before ApplyTransform, so no transform needs undoing when a
+                // The return comes before ApplyClipOperations, so no transform needs undoing when a
                 // zero-sized image is skipped.
                 if (imageW == 0 || imageH == 0)
                 {
@@ -522,14 +522,14 @@ namespace C1.Win.CynoLio
                 }
             }
 
-            Owner.ApplyTransform(gr, this, null, pointer.Clippings);
+            GaugeContainer.ApplyClipOperations(gr, this, null, pointer.Clippings);
 
             // ShapeAngle is turned by orientation and axis sign so shapes are drawn across the
             // axis. The result is normalized before use in RotateTransform.
             double angle = pointer.ShapeAngle;
-            if (geom.vertical)
+            if (geom.Vertical)
             {
-                if (geom.negAxis)
+                if (geom.Mirrored)
                 {
                     angle += 270;
                 }
@@ -540,7 +540,7 @@ namespace C1.Win.CynoLio
             }
             else
             {
-                if (geom.negAxis)
+                if (geom.Mirrored)
                 {
                     angle += 0;
                 }
@@ -550,12 +550,12 @@ namespace C1.Win.CynoLio
                 }
             }
 
-            angle = GaugeUtil.Normalize(angle);
+            angle = GaugeHelper.NormalizeAngle(angle);
 
             // The orthogonal offset moves the pointer along the longitudinal coordinate. Its sign
             // follows the inverted flag.
-            double crossPos = pointer.OrthogonalOffset * geom.scaleTotal;
-            if (geom.inverted)
+            double crossPos = pointer.OrthogonalOffset * geom.PixelFactor;
+            if (geom.Reversed)
             {
                 crossPos = -crossPos;
             }
@@ -563,8 +563,8 @@ namespace C1.Win.CynoLio
             position += crossPos;
             // The offset maps onto the transversal axis in pixels: origin plus offset times
             // factor.
-            inOffset = inOffset * geom.factor + geom.origin;
-            pointerLength = pointerLength * geom.scaleTotal;
+            inOffset = inOffset * geom.ScaleFactor + geom.CrossOrigin;
+            pointerLength = pointerLength * geom.PixelFactor;
 
             double x = 0;
             double y = 0;
@@ -573,11 +573,11 @@ namespace C1.Win.CynoLio
             // base position is added.
             if (shadow)
             {
-                x = pointer.Shadow.ActualOffsetX;
-                y = pointer.Shadow.ActualOffsetY;
+                x = pointer.Shadow.OffsetXInternal;
+                y = pointer.Shadow.OffsetYInternal;
             }
 
-            if (geom.vertical)
+            if (geom.Vertical)
             {
                 y += position;
                 x += inOffset;
@@ -588,8 +588,8 @@ namespace C1.Win.CynoLio
                 y += inOffset;
             }
 
-            CynoLioClipper clipper = null;
-            var overlayParam = new CynoLioImageParameters();
+            CynoLioHitRegion clipper = null;
+            var overlayParam = new ElementBounds();
 
             // Translate is applied before rotate, so the pointer is drawn in local coordinates.
             // The origin is at its base and the y axis runs along its length.
@@ -615,7 +615,7 @@ namespace C1.Win.CynoLio
                     }
                     else
                     {
-                        overlayParam.Height = pointer.Width * geom.scaleTotal;
+                        overlayParam.Height = pointer.Width * geom.PixelFactor;
                     }
                 }
                 overlayParam.Width = pointerLength; 
@@ -640,22 +640,22 @@ namespace C1.Win.CynoLio
 
                     if (shadow)
                     {
-                        GaugeUtil.DrawImageShadow(gr, customImage, overlayParam, pointer.Shadow.ImageColor);
+                        GaugeHelper.DrawImageShadow(gr, customImage, overlayParam, pointer.Shadow.OpacityInternal);
                     }
                     else
                     {
-                        gr.DrawImage(customImage.CachedImage, overlayParam.GetRectangle());
-                        if (pointer.HasHotArea())
+                        gr.DrawImage(customImage.RenderedImage_, overlayParam.GetRect());
+                        if (pointer.GetHitTestable())
                         {
                             // The hot-area region repeats the same translate and rotate, so it
                             // matches where the pointer was painted within the gauge.
                             Matrix transform = new Matrix();
                             transform.Translate((float)x, (float)y);
                             transform.Rotate((float)angle);
-                            Region reg = new Region(overlayParam.GetRectangle());
+                            Region reg = new Region(overlayParam.GetRect());
                             reg.Transform(transform);
                             transform.Dispose();
-                            clipper = new CynoLioClipper(pointer);
+                            clipper = new CynoLioHitRegion(pointer);
                             clipper.Add(reg);
                             reg.Dispose();
                         }
@@ -679,10 +679,10 @@ namespace C1.Win.CynoLio
                         break;
                 }
 
-                GraphicsPath path = pointer.CustomShape.GetPath(overlayParam, inOffset, pointerLength, geom.scaleTotal);
+                GraphicsPath path = pointer.CustomShape.CreatePath(overlayParam, inOffset, pointerLength, geom.PixelFactor);
                 if (shadow)
                 {
-                    using (var brush = new SolidBrush(pointer.Shadow.ActualColor))
+                    using (var brush = new SolidBrush(pointer.Shadow.ColorInternal))
                     {
                         gr.FillPath(brush, path);
                     }
@@ -691,21 +691,21 @@ namespace C1.Win.CynoLio
                 {
                     Brush brush;
 
-                    brush = pointer.Filling.CreateBrush(overlayParam);
+                    brush = pointer.Filling.GetBrush(overlayParam);
                     if (brush != null)
                     {
                         gr.FillPath(brush, path);
                         brush.Dispose();
                     }
 
-                    Pen pen = pointer.Border.CreatePen(geom.scaleTotal);
+                    Pen pen = pointer.Border.GetPen(geom.PixelFactor);
                     if (pen != null)
                     {
                         gr.DrawPath(pen, path);
                         pen.Dispose();
                     }
 
-                    if (pointer.HasHotArea())
+                    if (pointer.GetHitTestable())
                     {
                         Matrix transform = new Matrix();
                         transform.Translate((float)x, (float)y);
@@ -713,7 +713,7 @@ namespace C1.Win.CynoLio
                         Region reg = new Region(path);
                         reg.Transform(transform);
                         transform.Dispose();
-                        clipper = new CynoLioClipper(pointer);
+                        clipper = new CynoLioHitRegion(pointer);
                         clipper.Add(reg);
                         reg.Dispose();
                     }
@@ -727,12 +727,12 @@ namespace C1.Win.CynoLio
 
             if (clipper != null)
             {
-                clipper.UnionClip(gr.Clip);
-                Owner.InternalClippers.Add(clipper);
+                clipper.IntersectMask(gr.Clip);
+                GaugeContainer.HotSpotList.Add(clipper);
             }
 
             // The owner's transform is always reset here, matching the ApplyTransform call above.
-            Owner.ResetTransform(gr);
+            GaugeContainer.CompleteClipping(gr);
         }
 
         #endregion implementation

@@ -108,7 +108,7 @@ namespace C1.Win.CynoLio
                 this._AttachItem(item);
             }
 
-            _owner._InvalidateRendering();
+            _owner.InvalidateSelf();
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace C1.Win.CynoLio
                 CynoLioCapCircle item = (CynoLioCapCircle)arr[fromIndex];
                 arr.RemoveAt(fromIndex);
                 arr.Insert(toIndex, item);
-                item._Invalidate();
+                item.InvalidateSelf();
             }
         }
 
@@ -166,7 +166,7 @@ namespace C1.Win.CynoLio
             // Throws if the circle already has an owner, so a circle can belong to only one cap at
             // a time.
             this._AttachItem(value);
-            _owner._InvalidateRendering();
+            _owner.InvalidateSelf();
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace C1.Win.CynoLio
         protected override void OnRemoveComplete(int index, Object value)
         {
             this._DetachItem(value);
-            _owner._InvalidateRendering();
+            _owner.InvalidateSelf();
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace C1.Win.CynoLio
             // already-used error.
             this._DetachItem(oldValue);
             this._AttachItem(newValue);
-            _owner._InvalidateRendering();
+            _owner.InvalidateSelf();
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected override void OnClearComplete()
         {
-            _owner._InvalidateRendering();
+            _owner.InvalidateSelf();
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace C1.Win.CynoLio
         {
             // Runs before every change made through List, and is called explicitly from AddRange.
             if (!(value is CynoLioCapCircle))
-                ThrowHelper.ThrowItemMustDeriveFrom("CynoLioCapCircle");
+                ThrowHelper.ThrowInvalidItemType("CynoLioCapCircle");
         }
 
         #endregion
@@ -235,7 +235,7 @@ namespace C1.Win.CynoLio
 
         private void _DetachItem(Object item)
         {
-            ((CynoLioCapCircle)item)._SetOwner(null);
+            ((CynoLioCapCircle)item).SetOwner(null);
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace C1.Win.CynoLio
             CynoLioCapCircle c = (CynoLioCapCircle)item;
             if (c.Owner != null)
                 ThrowHelper.ThrowItemIsAlreadyUsed("CynoLioCapCircle");
-            c._SetOwner(_owner);
+            c.SetOwner(_owner);
         }
 
         #endregion

@@ -338,7 +338,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		internal override void Dispose()
 		{
-            _ci.Dispose();
+            _ci.Dispose_();
 		}
     }
 }

@@ -90,12 +90,12 @@ namespace C1.Win.CynoLio
 					CynoLioBase gauge = owner.Gauge;
 					if (gauge != null)
 					{
-						GetGaugeItems(gauge).GetNames(list);
+						GetGaugeItems(gauge)._GetNames(list);
 					}
 					GaugeContainer container = owner.GaugeContainer;
 					if (container != null)
 					{
-						GetContainerItems(container).GetNames(list);
+						GetContainerItems(container)._GetNames(list);
 					}
 				}
 				ArrayList newList = new ArrayList();
@@ -274,7 +274,7 @@ namespace C1.Win.CynoLio
 	{
 		internal override IGaugeElementOwner GetElementOwner(Object obj)
 		{
-			return ((CynoLioCustomImage)obj).Owner;
+			return ((CynoLioCustomImage)obj).Owner_;
 		}
 		internal override string GetCommonItemName(Object obj)
 		{
@@ -282,10 +282,10 @@ namespace C1.Win.CynoLio
 		}
 		internal override Object CreateInstance(Object obj, string commonItemName)
 		{
-			// Images are copied with AssignImage rather than Assign, unlike the other element
+			// Images are copied with CopyFrom rather than Assign, unlike the other element
 			// kinds.
 			CynoLioCustomImage image = new CynoLioCustomImage();
-			image.AssignImage((CynoLioCustomImage)obj);
+			image.CopyFrom((CynoLioCustomImage)obj);
 			image.CommonImageName = commonItemName;
 			return image;
 		}
@@ -318,7 +318,7 @@ namespace C1.Win.CynoLio
 		internal override Object CreateInstance(Object obj, string commonItemName)
 		{
 			CynoLioShadow shadow = new CynoLioShadow();
-			shadow.Assign((CynoLioShadow)obj);
+			shadow.Clone((CynoLioShadow)obj);
 			shadow.CommonShadowName = commonItemName;
 			return shadow;
 		}
@@ -342,7 +342,7 @@ namespace C1.Win.CynoLio
 	{
 		internal override IGaugeElementOwner GetElementOwner(Object obj)
 		{
-			return ((CynoLioCustomShape)obj).Owner;
+			return ((CynoLioCustomShape)obj).GaugeElementOwner;
 		}
 		internal override string GetCommonItemName(Object obj)
 		{

@@ -43,7 +43,7 @@ namespace C1.Win.CynoLio
   [DefaultProperty( "Gauges" )]
   [System.Runtime.InteropServices.ClassInterface( System.Runtime.InteropServices.ClassInterfaceType.AutoDispatch )]
   [System.Runtime.InteropServices.ComVisible( true )]
-  public class CynoLio : Control, IGaugeInternal, System.ComponentModel.ISupportInitialize
+  public class CynoLio : Control, GaugeHost, System.ComponentModel.ISupportInitialize
   {
     //-------------------------------------------------------------------------------
     // fields
@@ -77,7 +77,7 @@ namespace C1.Win.CynoLio
       _container = new GaugeContainer( this );
       // The container starts out not initializing. A designer-generated BeginInit/EndInit pair
       // switches it on and off, and EndInit rebuilds the cache once all properties are set.
-      _container.isInitializing = false;
+      _container.IsInitializing = false;
     }
 
     //-------------------------------------------------------------------------------
@@ -177,7 +177,7 @@ namespace C1.Win.CynoLio
     /// <param name="writer"></param>
     public void Save( System.Xml.XmlWriter writer )
     {
-      container.Save( writer );
+      container.SaveGaugeContainerDefinition( writer );
     }
 
     //-----------------------------------------------------------------------------------
@@ -258,7 +258,7 @@ namespace C1.Win.CynoLio
     /// <param name="writer"></param>
     public void SaveView( System.Xml.XmlWriter writer )
     {
-      container.SaveView( writer );
+      container.SaveGaugeContainerView( writer );
     }
 
     //-------------------------------------------------------------------------------
@@ -266,34 +266,34 @@ namespace C1.Win.CynoLio
 
     void System.ComponentModel.ISupportInitialize.BeginInit()
     {
-      container.isInitializing = true;
+      container.IsInitializing = true;
     }
 
     void System.ComponentModel.ISupportInitialize.EndInit()
     {
-      container.isInitializing = false;
-      container.InvalidateCache();
+      container.IsInitializing = false;
+      container.Invalidate( true );
     }
 
     //-------------------------------------------------------------------------------
-    // IGaugeInternal
+    // GaugeHost
 
-    Font IGaugeInternal.Font
+    Font GaugeHost.Font
     {
       get { return Font; }
     }
 
-    Color IGaugeInternal.ForeColor
+    Color GaugeHost.ForeColor
     {
       get { return ForeColor; }
     }
 
-    Color IGaugeInternal.BackColor
+    Color GaugeHost.BackColor
     {
       get { return BackColor; }
     }
 
-    void IGaugeInternal.RequestRedraw()
+    void GaugeHost.RequestRedraw()
     {
       Invalidate();
     }
@@ -310,7 +310,7 @@ namespace C1.Win.CynoLio
     [TypeConverter( typeof( GenericExpandableConverter ) )]
     public CynoLioHotBrush HotBrush
     {
-      get { return container.hotBrush; }
+      get { return container.HotBrush; }
     }
 
     /// <summary>
@@ -319,7 +319,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeHotBrush()
     {
-      return container.HasStyles;
+      return container.HasHotBrush();
     }
 
     //-------------------------------------------------------------------------------
@@ -431,7 +431,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public GaugeCollection Gauges
     {
-      get { return container.CoreGauges; }
+      get { return container.Gauges; }
     }
 
     /// <summary>
@@ -440,7 +440,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeGauges()
     {
-      return container.HasGauges;
+      return container.HasGauges();
     }
 
     /// <summary>
@@ -451,7 +451,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public ShapeCollection FaceShapes
     {
-      get { return container.faceShapes; }
+      get { return container.FaceShapes; }
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeFaceShapes()
     {
-      return container.HasFaceShapes;
+      return container.HasFaceShapes();
     }
 
     /// <summary>
@@ -471,7 +471,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public ShapeCollection CoverShapes
     {
-      get { return container.coverShapes; }
+      get { return container.CoverShapes; }
     }
 
     /// <summary>
@@ -480,7 +480,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCoverShapes()
     {
-      return container.HasCoverShapes;
+      return container.HasCoverShapes();
     }
 
     /// <summary>
@@ -589,7 +589,7 @@ namespace C1.Win.CynoLio
     [TypeConverter( typeof( GenericExpandableConverter ) )]
     public CynoLioViewport Viewport
     {
-      get { return container.viewport; }
+      get { return container.Viewport; }
     }
 
     /// <summary>
@@ -598,7 +598,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeViewport()
     {
-      return container.HasViewport;
+      return container.HasViewport();
     }
 
     /// <summary>
@@ -610,7 +610,7 @@ namespace C1.Win.CynoLio
     [TypeConverter( typeof( GenericExpandableConverter ) )]
     public CynoLioShadow Shadow
     {
-      get { return container.shadow; }
+      get { return container.Shadow; }
     }
 
     /// <summary>
@@ -619,7 +619,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeShadow()
     {
-      return container.HasShadow;
+      return container.HasShadow();
     }
 
     //-------------------------------------------------------------------------------
@@ -633,7 +633,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonBorderCollection CommonBorders
     {
-      get { return container.CoreCommonBorders; }
+      get { return container.CommonBorders; }
     }
 
     /// <summary>
@@ -642,7 +642,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonBorders()
     {
-      return container.HasCommonBorders;
+      return container.HasCommonBorders();
     }
 
     /// <summary>
@@ -653,7 +653,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonFillingCollection CommonFillings
     {
-      get { return container.CoreCommonFillings; }
+      get { return container.CommonFillings; }
     }
 
     /// <summary>
@@ -662,7 +662,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonFillings()
     {
-      return container.HasCommonFillings;
+      return container.HasCommonFillings();
     }
 
     /// <summary>
@@ -673,7 +673,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonFontCollection CommonFonts
     {
-      get { return container.CoreCommonFonts; }
+      get { return container.CommonFonts; }
     }
 
     /// <summary>
@@ -682,7 +682,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonFonts()
     {
-      return container.HasCommonFonts;
+      return container.HasCommonFonts();
     }
 
     /// <summary>
@@ -693,7 +693,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonGradientCollection CommonGradients
     {
-      get { return container.CoreCommonGradients; }
+      get { return container.CommonGradients; }
     }
 
     /// <summary>
@@ -702,7 +702,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonGradients()
     {
-      return container.HasCommonGradients;
+      return container.HasCommonGradients();
     }
 
     /// <summary>
@@ -713,7 +713,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonImageCollection CommonImages
     {
-      get { return container.CoreCommonImages; }
+      get { return container.CommonImages; }
     }
 
     /// <summary>
@@ -722,7 +722,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonImages()
     {
-      return container.HasCommonImages;
+      return container.HasCommonImages();
     }
 
     /// <summary>
@@ -733,7 +733,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonShadowCollection CommonShadows
     {
-      get { return container.CoreCommonShadows; }
+      get { return container.CommonShadows; }
     }
 
     /// <summary>
@@ -742,7 +742,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonShadows()
     {
-      return container.HasCommonShadows;
+      return container.HasCommonShadows();
     }
 
     /// <summary>
@@ -753,7 +753,7 @@ namespace C1.Win.CynoLio
     [DesignerSerializationVisibility( DesignerSerializationVisibility.Content )]
     public CommonShapeCollection CommonShapes
     {
-      get { return container.CoreCommonShapes; }
+      get { return container.CommonShapes; }
     }
 
     /// <summary>
@@ -762,7 +762,7 @@ namespace C1.Win.CynoLio
     /// <returns></returns>
     protected bool ShouldSerializeCommonShapes()
     {
-      return container.HasCommonShapes;
+      return container.HasCommonShapes();
     }
 
     //-------------------------------------------------------------------------------
@@ -1085,7 +1085,7 @@ namespace C1.Win.CynoLio
     /// <param name="duration">duration in seconds</param>
     public void EndUpdate( double duration )
     {
-      container.EndUpdate( duration );
+      container.EndUpdateDuration( duration );
     }
 
     /// <summary>
@@ -1093,7 +1093,7 @@ namespace C1.Win.CynoLio
     /// </summary>
     public void InvalidateCache()
     {
-      container.InvalidateCache();
+      container.Invalidate( true );
     }
 
     /// <summary>
@@ -1122,7 +1122,7 @@ namespace C1.Win.CynoLio
       // height must be positive, or the Bitmap constructor throws.
       Bitmap bmp = new Bitmap( width, height, format );
       Graphics g = Graphics.FromImage( bmp );
-      container.PaintBackground( g, width, height, true, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
+      container.Paint( g, width, height, true, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
       g.Dispose();
       return bmp;
     }
@@ -1132,7 +1132,7 @@ namespace C1.Win.CynoLio
     /// </summary>
     public void Reset()
     {
-      container.ResetAll();
+      container.ReleaseCaches();
     }
 
     /// <summary>
@@ -1142,11 +1142,11 @@ namespace C1.Win.CynoLio
     /// <param name="y"></param>
     public object GetItemAt( int x, int y )
     {
-      IHotItem hit = null;
+      IGaugeElement hit = null;
       // Hit testing needs a Graphics, probably for text measurement, so one is created from the
       // control handle for each call. Because MouseMove calls this, each mouse move creates a
       // Graphics.
-      using ( Graphics g = this.CreateGraphics() ) { hit = container.locator.GetItemAt( x, y, g ); }
+      using ( Graphics g = this.CreateGraphics() ) { hit = container.HotSpotList.GetItemAt( x, y, g ); }
       return hit;
     }
 
@@ -1157,7 +1157,7 @@ namespace C1.Win.CynoLio
     [EditorBrowsable( EditorBrowsableState.Never )]
     public void SetHotItem( object gaugeItem )
     {
-      container.highlightItem = gaugeItem as IHotItem;
+      container.HotItem = gaugeItem as IGaugeElement;
     }
 
     //-------------------------------------------------------------------------------
@@ -1182,11 +1182,11 @@ namespace C1.Win.CynoLio
       base.OnBindingContextChanged( e );
       // The binding context is not passed on during initialization. A null context never
       // overwrites the container's current one.
-      if ( !container.isInitializing && !IsDisposed )
+      if ( !container.IsInitializing && !IsDisposed )
       {
         BindingContext ctx = BindingContext;
         if ( ctx != null )
-          container.bindingContext = ctx;
+          container.BindingContext = ctx;
       }
     }
 
@@ -1200,8 +1200,8 @@ namespace C1.Win.CynoLio
       // the hot-item highlight, and finally the design-mode dashed border or the focus rectangle
       // on top. Nothing is painted while an update is pending.
       var c = container;
-      c._CheckSelection();
-      if ( !c.isUpdating )
+      c.TryInvalidate();
+      if ( !c.UpdateSuspended )
       {
         Graphics g = pe.Graphics;
         Region clip = g.Clip;
@@ -1225,7 +1225,7 @@ namespace C1.Win.CynoLio
           {
             this._DrawWithoutCache( g );
           }
-          else if ( !c.presentSequence )
+          else if ( !c.TransitionInProgress )
           {
             this._DrawWithCache( g, false );
           }
@@ -1236,9 +1236,9 @@ namespace C1.Win.CynoLio
 
           base.OnPaint( pe );
 
-          if ( c.highlightItem != null )
+          if ( c.HotItem != null )
           {
-            c._DrawHotItem( g );
+            c.PaintPushButtonHotSpots( g );
           }
 
           if ( useInvert )
@@ -1263,8 +1263,8 @@ namespace C1.Win.CynoLio
       if ( !this.IsDisposed )
       {
         this._UpdateHotItem();
-        c.UnlockSequenceIfExists();
-        c.RunSequenceIfExists();
+        c.OnInnerEnabledChanged();
+        c.SendWaitingState();
       }
     }
 
@@ -1277,7 +1277,7 @@ namespace C1.Win.CynoLio
       // Base background painting is needed only when BackColor is partly transparent, so the
       // parent shows through. An opaque BackColor is fully covered by the gauge paint, and
       // skipping the base paint avoids flicker.
-      if ( !container.isUpdating && this._UseTransparentBackground )
+      if ( !container.UpdateSuspended && this._UseTransparentBackground )
       {
         base.OnPaintBackground( pevent );
       }
@@ -1292,7 +1292,7 @@ namespace C1.Win.CynoLio
       base.OnBackgroundImageChanged( e );
       // When the background is transparent, the BackgroundImage is not part of the gauge drawing,
       // so the cache does not need to be rebuilt.
-      if ( !this._UseTransparentBackground ) container.InvalidateCache( true );
+      if ( !this._UseTransparentBackground ) container.Invalidate( true );
     }
 
     /// <summary>
@@ -1302,7 +1302,7 @@ namespace C1.Win.CynoLio
     protected override void OnBackgroundImageLayoutChanged( System.EventArgs e )
     {
       base.OnBackgroundImageLayoutChanged( e );
-      if ( !this._UseTransparentBackground && this.BackgroundImage != null ) container.InvalidateCache( true );
+      if ( !this._UseTransparentBackground && this.BackgroundImage != null ) container.Invalidate( true );
     }
 
     /// <summary>
@@ -1324,7 +1324,7 @@ namespace C1.Win.CynoLio
       base.OnResize( e );
       // The cached status text describes position and size, so moving or resizing invalidates it.
       this.CachedStatusText = string.Empty;
-      container.InvalidateCache();
+      container.Invalidate( true );
     }
 
     /// <summary>
@@ -1334,7 +1334,7 @@ namespace C1.Win.CynoLio
     protected override void OnFontChanged( System.EventArgs e )
     {
       base.OnFontChanged( e );
-      container.InvalidateCache( true );
+      container.Invalidate( true );
     }
 
     /// <summary>
@@ -1344,7 +1344,7 @@ namespace C1.Win.CynoLio
     protected override void OnForeColorChanged( System.EventArgs e )
     {
       base.OnForeColorChanged( e );
-      container.InvalidateCache( true );
+      container.Invalidate( true );
     }
 
     /// <summary>
@@ -1354,7 +1354,7 @@ namespace C1.Win.CynoLio
     protected override void OnBackColorChanged( System.EventArgs e )
     {
       base.OnBackColorChanged( e );
-      container.InvalidateCache( true );
+      container.Invalidate( true );
     }
 
     /// <summary>
@@ -1369,22 +1369,22 @@ namespace C1.Win.CynoLio
         var c = container;
         if ( this.Enabled )
         {
-          c.stateChanged = true;
+          c.ControlEnabled = true;
         }
         else
         {
           // Disabling drops all mouse, capture and drag state, so that no half-finished drag or
           // highlight survives. Re-enabling only marks the state as changed.
-          c.hotItem = null;
-          c.capturedItem = null;
-          c.isMouseDown = false;
-          c.isPointerMouseDown = false;
-          c.isPointerMouseMoving = false;
-          c.stateChanged = false;
-          c._ResetMouseState();
-          c.locator.Reset();
+          c.HoveredItem = null;
+          c.PressedItem = null;
+          c.LeftButtonPressed = false;
+          c.CheckDragging = false;
+          c.DraggingMode = false;
+          c.ControlEnabled = false;
+          c.ClearEnabledGauge();
+          c.HotSpotList.Clear();
         }
-        c.InvalidateCache( true );
+        c.Invalidate( true );
       }
     }
 
@@ -1395,7 +1395,7 @@ namespace C1.Win.CynoLio
     protected override void OnVisibleChanged( System.EventArgs e )
     {
       base.OnVisibleChanged( e );
-      if ( !this.IsDisposed && this.Enabled ) container.stateChanged = true;
+      if ( !this.IsDisposed && this.Enabled ) container.ControlEnabled = true;
     }
 
     /// <summary>
@@ -1408,15 +1408,15 @@ namespace C1.Win.CynoLio
       {
         var c = container;
 
-        IHotItem hitItem = c.hotItem;
+        IGaugeElement hitItem = c.HoveredItem;
         if ( hitItem != null )
         {
           // Item events go through the item's owner. An item without an owner gets no event.
-          IHotItemOwner proxy2 = hitItem.GetOwner();
-          if ( proxy2 != null ) proxy2.OnItemClick( hitItem );
+          IGaugeHelper proxy2 = hitItem.GetOwner();
+          if ( proxy2 != null ) proxy2.OnClick( hitItem );
         }
 
-        GaugeCollection gauges = c.CoreGauges;
+        GaugeCollection gauges = c.Gauges;
         // Gauges are tested from last to first so that the topmost one, drawn last, gets the
         // click. Only the first gauge that contains the point receives it.
         for ( int i = gauges.Count - 1; i >= 0; i-- )
@@ -1445,14 +1445,14 @@ namespace C1.Win.CynoLio
       {
         var c = container;
 
-        IHotItem hitItem = c.hotItem;
+        IGaugeElement hitItem = c.HoveredItem;
         if ( hitItem != null )
         {
-          IHotItemOwner proxy2 = hitItem.GetOwner();
-          if ( proxy2 != null ) proxy2.OnItemDoubleClick( hitItem );
+          IGaugeHelper proxy2 = hitItem.GetOwner();
+          if ( proxy2 != null ) proxy2.OnMouseHover( hitItem );
         }
 
-        GaugeCollection gauges = c.CoreGauges;
+        GaugeCollection gauges = c.Gauges;
         for ( int i = gauges.Count - 1; i >= 0; i-- )
         {
           CynoLioBase gauge = gauges[i];
@@ -1479,16 +1479,16 @@ namespace C1.Win.CynoLio
       if ( !this.IsDisposed )
       {
         var c = container;
-        IHotItem hitItem = c.hotItem;
+        IGaugeElement hitItem = c.HoveredItem;
         if ( hitItem != null )
         {
-          c.hotItem = null;
+          c.HoveredItem = null;
 
-          IHotItemOwner proxy = hitItem.GetOwner();
+          IGaugeHelper proxy = hitItem.GetOwner();
           if ( proxy != null )
           {
-            proxy.OnItemMouseLeave( hitItem );
-            c._UpdateHotCache( proxy, hitItem, false );
+            proxy.OnMouseLeave( hitItem );
+            c.AddWaitingState( proxy, hitItem, false );
           }
         }
       }
@@ -1509,24 +1509,24 @@ namespace C1.Win.CynoLio
         // value.
         if ( ( e.Button & MouseButtons.Left ) == MouseButtons.Left )
         {
-          CynoLioPointer pointer = c.capturedItem as CynoLioPointer;
+          CynoLioPointer pointer = c.PressedItem as CynoLioPointer;
           CynoLioBase gauge = ( pointer != null ) ? pointer.Owner : null;
-          if ( c.isPointerMouseDown )
+          if ( c.CheckDragging )
           {
             Size tol = SystemInformation.DragSize;
-            if ( Math.Abs( c.isPointerMouseDownX - e.X ) >= tol.Width || Math.Abs( c.isPointerMouseDownY - e.Y ) >= tol.Height )
+            if ( Math.Abs( c.DragPosX - e.X ) >= tol.Width || Math.Abs( c.DragPosY - e.Y ) >= tol.Height )
             {
-              c.isPointerMouseDown = false;
+              c.CheckDragging = false;
               if ( gauge != null )
               {
-                c.isPointerMouseMoving = true;
+                c.DraggingMode = true;
                 // The start event receives the value from before the drag, and later moves receive
                 // the value under the cursor.
                 gauge.OnPointerStartValueUpdate( pointer, e, pointer.Value );
               }
             }
           }
-          if ( c.isPointerMouseMoving && gauge != null )
+          if ( c.DraggingMode && gauge != null )
           {
             gauge.OnPointerValueUpdate( pointer, e, pointer.GetValueAt( e.X, e.Y, true ) );
           }
@@ -1534,47 +1534,47 @@ namespace C1.Win.CynoLio
 
         // A move with no buttons pressed means the release happened outside the control, so the
         // stale capture is cleared here.
-        if ( e.Button == MouseButtons.None && c.capturedItem != null )
+        if ( e.Button == MouseButtons.None && c.PressedItem != null )
         {
-          c.capturedItem = null;
+          c.PressedItem = null;
         }
 
-        IHotItem hitItem = this.GetItemAt( e.X, e.Y ) as IHotItem;
-        IHotItem capItem = c.capturedItem;
+        IGaugeElement hitItem = this.GetItemAt( e.X, e.Y ) as IGaugeElement;
+        IGaugeElement capItem = c.PressedItem;
         // While an item is captured, only that item can become hot. Hovering another item counts
         // as no item.
         if ( hitItem != null && capItem != null && hitItem != capItem ) hitItem = null;
 
         // Hot-item change protocol: clear or replace the hot item first, then send leave to the
         // old item before enter to the new one. The order must stay the same in _UpdateHotItem.
-        IHotItem prevItem = c.hotItem;
+        IGaugeElement prevItem = c.HoveredItem;
         if ( hitItem == prevItem )
         {
           if ( hitItem != null )
           {
-            IHotItemOwner proxy = hitItem.GetOwner();
-            if ( proxy != null ) proxy.OnItemMouseMove( hitItem, e );
+            IGaugeHelper proxy = hitItem.GetOwner();
+            if ( proxy != null ) proxy.OnMouseMove( hitItem, e );
           }
         }
         else
         {
-          c.hotItem = hitItem;
+          c.HoveredItem = hitItem;
           if ( prevItem != null )
           {
-            IHotItemOwner proxy = prevItem.GetOwner();
+            IGaugeHelper proxy = prevItem.GetOwner();
             if ( proxy != null )
             {
-              proxy.OnItemMouseLeave( prevItem );
-              c._UpdateHotCache( proxy, prevItem, false );
+              proxy.OnMouseLeave( prevItem );
+              c.AddWaitingState( proxy, prevItem, false );
             }
           }
           if ( hitItem != null )
           {
-            IHotItemOwner proxy = hitItem.GetOwner();
+            IGaugeHelper proxy = hitItem.GetOwner();
             if ( proxy != null )
             {
-              proxy.OnItemMouseEnter( hitItem );
-              c._UpdateHotCache( proxy, hitItem, false );
+              proxy.OnMouseEnter( hitItem );
+              c.AddWaitingState( proxy, hitItem, false );
             }
           }
         }
@@ -1594,13 +1594,13 @@ namespace C1.Win.CynoLio
         bool isNewCapture = false;
         bool isLeft = ( e.Button == MouseButtons.Left );
         var c = container;
-        IHotItem capturedItem = c.capturedItem;
+        IGaugeElement capturedItem = c.PressedItem;
         if ( capturedItem == null )
         {
-          IHotItem hotItem = c.hotItem;
+          IGaugeElement hotItem = c.HoveredItem;
           if ( hotItem != null )
           {
-            c.capturedItem = capturedItem = hotItem;
+            c.PressedItem = capturedItem = hotItem;
             isNewCapture = true;
           }
         }
@@ -1610,34 +1610,34 @@ namespace C1.Win.CynoLio
         if ( isLeft && this.Selectable && !this.Focused && !Focus() & isNewCapture )
         {
           // reset capturedItem since control is not focused.
-          c.capturedItem = null;
+          c.PressedItem = null;
           base.OnMouseDown( e );
           return;
         }
 
         if ( capturedItem != null )
         {
-          IHotItemOwner proxy = capturedItem.GetOwner();
+          IGaugeHelper proxy = capturedItem.GetOwner();
           if ( proxy != null )
           {
             if ( isLeft ) 
             { 
               // for restore if escape key is pressed.
-              c.isMouseDown = true;
+              c.LeftButtonPressed = true;
               // Records the pointer value and position at the press. The position gives the drag
               // threshold, and the value is what Escape restores.
               if (isNewCapture && capturedItem is CynoLioPointer)
               {
-                c.isPointerMouseDown = true;
-                c.isPointerMouseDownValue = ((CynoLioPointer)capturedItem).Value;
-                c.isPointerMouseDownX = e.X;
-                c.isPointerMouseDownY = e.Y;
+                c.CheckDragging = true;
+                c.ValueBeforeDragging = ((CynoLioPointer)capturedItem).Value;
+                c.DragPosX = e.X;
+                c.DragPosY = e.Y;
               }
             }
 
             // send event
-            proxy.OnItemMouseDown( capturedItem, e );
-            if ( isLeft ) c._UpdateHotCache( proxy, capturedItem, false );
+            proxy.OnMouseDown( capturedItem, e );
+            if ( isLeft ) c.AddWaitingState( proxy, capturedItem, false );
           }
         }
       }
@@ -1654,31 +1654,31 @@ namespace C1.Win.CynoLio
       var c = container;
       if ( !this.IsDisposed )
       {
-        IHotItem capturedItem = c.capturedItem;
+        IGaugeElement capturedItem = c.PressedItem;
         if ( capturedItem != null )
         {
           // Control.MouseButtons reflects the live button state, so the capture survives the
           // release of one button while another is still held.
           if ( Control.MouseButtons == MouseButtons.None )
           {
-            c.capturedItem = null;
+            c.PressedItem = null;
           }
 
-          IHotItemOwner proxy = capturedItem.GetOwner();
+          IGaugeHelper proxy = capturedItem.GetOwner();
           if ( e.Button == MouseButtons.Left )
           {
             // for to sync mouse state for both captured item and current item 
             // even if mouse buttons are released not inside this CynoLio.
-            c.isMouseDown = false;
+            c.LeftButtonPressed = false;
             // A press that never passed the drag threshold just ends. Only a real drag gets
             // OnPointerEndValueUpdate.
-            if ( c.isPointerMouseDown )
+            if ( c.CheckDragging )
             {
-              c.isPointerMouseDown = false;
+              c.CheckDragging = false;
             }
-            else if ( c.isPointerMouseMoving )
+            else if ( c.DraggingMode )
             {
-              c.isPointerMouseMoving = false;
+              c.DraggingMode = false;
               CynoLioPointer pointer = capturedItem as CynoLioPointer;
               CynoLioBase gauge = proxy as CynoLioBase;
               if ( pointer != null && gauge != null ) gauge.OnPointerEndValueUpdate( pointer, e, pointer.Value);
@@ -1688,8 +1688,8 @@ namespace C1.Win.CynoLio
           if ( proxy != null )
           {
             // send event
-            proxy.OnItemMouseUp( capturedItem, e );
-            if ( e.Button == MouseButtons.Left ) c._UpdateHotCache( proxy, capturedItem, false );
+            proxy.OnMouseUp( capturedItem, e );
+            if ( e.Button == MouseButtons.Left ) c.AddWaitingState( proxy, capturedItem, false );
           }
         }
       }
@@ -1707,7 +1707,7 @@ namespace C1.Win.CynoLio
       var c = this.container;
       // Escape is claimed as an input key only during a pointer drag, so at other times it still
       // reaches the form, for example a Cancel button.
-      if ( !this.IsDisposed && c.isPointerMouseMoving && keyData == Keys.Escape ) return true;
+      if ( !this.IsDisposed && c.DraggingMode && keyData == Keys.Escape ) return true;
       return base.IsInputKey( keyData );
     }
 
@@ -1718,10 +1718,10 @@ namespace C1.Win.CynoLio
     protected override void OnKeyDown( KeyEventArgs e )
     {
       var c = this.container;
-      if ( !this.IsDisposed && c.isPointerMouseMoving && e.KeyData == Keys.Escape )
+      if ( !this.IsDisposed && c.DraggingMode && e.KeyData == Keys.Escape )
       {
-        c.isPointerMouseMoving = false;
-        CynoLioPointer pointer = c.capturedItem as CynoLioPointer;
+        c.DraggingMode = false;
+        CynoLioPointer pointer = c.PressedItem as CynoLioPointer;
         CynoLioBase gauge = ( pointer != null ) ? pointer.Owner : null;
         if ( gauge != null )
         {
@@ -1730,7 +1730,7 @@ namespace C1.Win.CynoLio
           // restored value.
           Point pt = this.PointToClient( Cursor.Position );
           MouseEventArgs me = new MouseEventArgs( Control.MouseButtons, 1, pt.X, pt.Y, 0 );
-          gauge.OnPointerRestoreValue( pointer, me, c.isPointerMouseDownValue );
+          gauge.OnPointerRestoreValue( pointer, me, c.ValueBeforeDragging );
           gauge.OnPointerEndValueUpdate( pointer, me, pointer.Value );
         }
         e.Handled = true;
@@ -1778,11 +1778,11 @@ namespace C1.Win.CynoLio
     {
       if ( !this._UseTransparentBackground )
       {
-        container.PaintBackground( g, this.Width, this.Height, false, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
+        container.Paint( g, this.Width, this.Height, false, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
       }
       else
       {
-        container.PaintBackground( g, this.Width, this.Height, false );
+        container.Paint( g, this.Width, this.Height, false );
       }
     }
 
@@ -1794,8 +1794,8 @@ namespace C1.Win.CynoLio
     private void _DrawWithCache( Graphics g, bool hot_cached )
     {
       var c = container;
-      var srcImage = c.presentCache;
-      if ( !c.presentCacheValid )
+      var srcImage = c.LastImage;
+      if ( !c.CacheIsValid )
       {
         int width = this.Width;
         int height = this.Height;
@@ -1814,25 +1814,25 @@ namespace C1.Win.CynoLio
           // Format32bppPArgb matches the premultiplied math in the transition helpers and blits
           // faster. A brand-new bitmap starts transparent, so it needs no Clear.
           srcImage = new Bitmap( width, height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb );
-          c.presentCache = srcImage;
+          c.LastImage = srcImage;
           clearLayer = false;
         }
         // The flag is set before painting, so an exception thrown by PaintBackground still leaves
         // the cache marked valid.
-        c.presentCacheValid = true;
+        c.CacheIsValid = true;
         Graphics gdBg = Graphics.FromImage( srcImage );
         if ( !this._UseTransparentBackground )
         {
-          c.PaintBackground( gdBg, width, height, hot_cached, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
+          c.Paint( gdBg, width, height, hot_cached, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
           // presentHasNoAlpha records whether the cached pixels are fully opaque. The transition
           // code uses it to pick the opaque blend and to skip un-premultiplying.
-          c.presentHasNoAlpha = true;
+          c.LastImageOpaque = true;
         }
         else
         {
           if ( clearLayer ) gdBg.Clear( System.Drawing.Color.Transparent );
-          c.PaintBackground( gdBg, width, height, hot_cached );
-          c.presentHasNoAlpha = false;
+          c.Paint( gdBg, width, height, hot_cached );
+          c.LastImageOpaque = false;
         }
         gdBg.Dispose();
       }
@@ -1853,17 +1853,17 @@ namespace C1.Win.CynoLio
       var height = this.Height;
 
       // get current step bitmap
-      var cache_data = c.presentCache;
-      var transp_data = c.presentSequenceHasNoAlpha;
+      var cache_data = c.LastImage;
+      var transp_data = c.NextImageOpaque;
 
       // get ready to sequence data to source cache
-      var srcSequenceData = c.presentSequenceData;
-      var srcSequenceFrame = c.presentSequenceFrame;
+      var srcSequenceData = c.PixelsFrom;
+      var srcSequenceFrame = c.PixelsTo;
 
       // inc is the fraction of the duration that has elapsed, measured in DateTime ticks of 100
       // ns. A duration of 0.5 s corresponds to presentSequenceDurationTick 5,000,000, so 2,500,000
       // elapsed ticks give inc = 0.5. inc is not clamped; values of 1 or more are handled below.
-      double inc = ( Convert.ToDouble( DateTime.UtcNow.Ticks ) - c.presentSequenceStart ) / c.presentSequenceDurationTick;
+      double inc = ( Convert.ToDouble( DateTime.UtcNow.Ticks ) - c.StartTick ) / c.Duration;
 
       // check to invalidate
       if ( cache_data == null || cache_data.Width != width || cache_data.Height != height || ( inc >= 1 && srcSequenceFrame == null ) )
@@ -1871,7 +1871,7 @@ namespace C1.Win.CynoLio
         // With no cache, a size change, or a sequence that finished before any end frame was
         // captured, there is nothing valid to blend. The sequence is dropped and the current state
         // is drawn normally.
-        c.StopPresentSequence();
+        c.CancelTransition();
         this._DrawWithCache( g, false );
         return;
       }
@@ -1882,11 +1882,11 @@ namespace C1.Win.CynoLio
         CombineToBitmap( srcSequenceFrame, cache_data, width, height, transp_data );
         // The end frame becomes the steady cache image, so its alpha flag now describes
         // presentCache.
-        c.presentHasNoAlpha = transp_data;
-        c.StopPresentSequence();
+        c.LastImageOpaque = transp_data;
+        c.CancelTransition();
 
         // update state of uses as frozen
-        c.presentCacheValid = true;
+        c.CacheIsValid = true;
         // Marking the cache valid stops _DrawWithCache from repainting it on the next paint. The
         // blended end frame is exactly the new state.
         g.DrawImage( cache_data, 0, 0 );
@@ -1898,33 +1898,33 @@ namespace C1.Win.CynoLio
       {
         // The start frame must be read before cache_data is overwritten with the new state,
         // because the cache bitmap serves as the drawing surface for both.
-        srcSequenceData = GetPixels( cache_data, width, height, c.presentHasNoAlpha );
-        c.presentSequenceData = srcSequenceData;
+        srcSequenceData = GetPixels( cache_data, width, height, c.LastImageOpaque );
+        c.PixelsFrom = srcSequenceData;
 
         Graphics gdBg = Graphics.FromImage( cache_data );
         if ( !this._UseTransparentBackground )
         {
           // opaque
-          c.PaintBackground( gdBg, width, height, false, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
+          c.Paint( gdBg, width, height, false, this.BackgroundImage, (CynoLioImageLayout)this.BackgroundImageLayout );
           transp_data = true;
         }
         else
         {
           // transparent ok
           gdBg.Clear( System.Drawing.Color.Transparent );
-          c.PaintBackground( gdBg, width, height, false );
+          c.Paint( gdBg, width, height, false );
           transp_data = false;
         }
         gdBg.Dispose();
-        c.presentSequenceHasNoAlpha = transp_data;
+        c.NextImageOpaque = transp_data;
 
         // cache new sequence frame
         srcSequenceFrame = GetPixels( cache_data, width, height, transp_data );
-        c.presentSequenceFrame = srcSequenceFrame;
+        c.PixelsTo = srcSequenceFrame;
       }
 
       // combine each pixels
-      CombineToPixels( srcSequenceData, srcSequenceFrame, cache_data, inc, width, height, c.presentHasNoAlpha & transp_data );
+      CombineToPixels( srcSequenceData, srcSequenceFrame, cache_data, inc, width, height, c.LastImageOpaque & transp_data );
 
       // update and relase
       g.DrawImage( cache_data, 0, 0 );
@@ -2116,32 +2116,32 @@ namespace C1.Win.CynoLio
       var c = container;
 
       // find hot item
-      IHotItem hitItem = this.GetItemAt( pt.X, pt.Y ) as IHotItem;
-      IHotItem capItem = c.capturedItem;
+      IGaugeElement hitItem = this.GetItemAt( pt.X, pt.Y ) as IGaugeElement;
+      IGaugeElement capItem = c.PressedItem;
       if( hitItem != null && capItem != null && hitItem != capItem ) hitItem = null;
 
       // send hot event
-      IHotItem prevItem = c.hotItem;
+      IGaugeElement prevItem = c.HoveredItem;
       if ( hitItem != prevItem )
       {
-        c.hotItem = hitItem;
+        c.HoveredItem = hitItem;
 
         if ( prevItem != null )
         {
-          IHotItemOwner proxy = prevItem.GetOwner();
+          IGaugeHelper proxy = prevItem.GetOwner();
           if ( proxy != null ) 
           {
-            proxy.OnItemMouseLeave( prevItem ); 
-            c._UpdateHotCache( proxy, prevItem, true ); 
+            proxy.OnMouseLeave( prevItem ); 
+            c.AddWaitingState( proxy, prevItem, true ); 
           }
         }
         if ( hitItem != null )
         {
-          IHotItemOwner proxy = hitItem.GetOwner();
+          IGaugeHelper proxy = hitItem.GetOwner();
           if ( proxy != null ) 
           { 
-            proxy.OnItemMouseEnter( hitItem ); 
-            c._UpdateHotCache( proxy, hitItem, true ); 
+            proxy.OnMouseEnter( hitItem ); 
+            c.AddWaitingState( proxy, hitItem, true ); 
           }
         }
       }

@@ -11,7 +11,7 @@ namespace C1.Win.CynoLio
     /// Represents the pointer cap positioned in the center of the circular scale.
     /// </summary>
     /// <seealso cref="C1RadialGauge.Cap"/>
-    public class CynoLioCap : IGaugeElement, IGaugeFillingOwner, IGaugeElementOwner, IGaugeShadowedElement
+    public class CynoLioCap : IGaugeElement, GaugeElementOwner, IGaugeElementOwner, IPainter
     {
         /// <summary>
         /// The owning gauge is fixed at construction and never null afterwards; every property
@@ -54,7 +54,7 @@ namespace C1.Win.CynoLio
 
         internal void ReleaseCommonImages()
         {
-            _customImage.ReleaseCommonImages();
+            _customImage.Dispose_();
         }
 
         /// <summary>
@@ -93,11 +93,11 @@ namespace C1.Win.CynoLio
 
         internal void LoadSubProperties(XmlNode node)
         {
-            this.Border.Load(XmlUtil.GetSubNode(node, "border"));
-            this.Filling.Load(XmlUtil.GetSubNode(node, "filling"));
-            this.Gradient.Load(XmlUtil.GetSubNode(node, "gradient"));
-            this.CustomImage.Load(XmlUtil.GetSubNode(node, "customImage"));
-            this.Shadow.Load(XmlUtil.GetSubNode(node, "shadow"));
+            this.Border.Read(XmlUtil.GetSubNode(node, "border"));
+            this.Filling.Read(XmlUtil.GetSubNode(node, "filling"));
+            this.Gradient.Read(XmlUtil.GetSubNode(node, "gradient"));
+            this.CustomImage.ReadXml(XmlUtil.GetSubNode(node, "customImage"));
+            this.Shadow.Read(XmlUtil.GetSubNode(node, "shadow"));
 
             // The collection is cleared first so a load replaces the circles rather than appending
             // to them.
@@ -153,15 +153,15 @@ namespace C1.Win.CynoLio
         internal void SaveSubProperties(XmlWriter writer)
         {
             if (this.ShouldSerializeBorder())
-                this.Border.Save(writer, "border");
+                this.Border.Write(writer, "border");
             if (this.ShouldSerializeFilling())
-                this.Filling.Save(writer, "filling");
+                this.Filling.Write(writer, "filling");
             if (this.ShouldSerializeGradient())
-                this.Gradient.Save(writer, "gradient");
+                this.Gradient.Write(writer, "gradient");
             if (this.ShouldSerializeCustomImage())
-                this.CustomImage.Save(writer, "customImage");
+                this.CustomImage.WriteXml(writer, "customImage");
             if (this.ShouldSerializeShadow())
-                this.Shadow.Save(writer, "shadow");
+                this.Shadow.Write(writer, "shadow");
 
             // An empty collection writes no element at all; Load then finds no nodes and clears
             // the collection, giving the same result.
@@ -199,11 +199,11 @@ namespace C1.Win.CynoLio
             _radius = source._radius;
 
             // elements
-            _border.AssignProperties(source._border);
-            _filling.AssignProperties(source._filling);
-            _gradient.AssignProperties(source._gradient);
-            _customImage.AssignProperties(source._customImage);
-            _shadow.AssignProperties(source._shadow);
+            _border.Assign(source._border);
+            _filling.Assign(source._filling);
+            _gradient.Assign(source._gradient);
+            _customImage.CopyFrom(source._customImage);
+            _shadow.Clone(source._shadow);
 
             // Circles and clippings are appended to the existing collections, not replacing them;
             // a target that already has items ends up with both sets.
@@ -220,22 +220,22 @@ namespace C1.Win.CynoLio
 
         }
 
-        bool IGaugeElement.IsHitTestable()
+        bool IGaugeElement.IsEnabled()
         {
             return IsHitTestable();
         }
 
-        IGaugeCommonOwner IGaugeElement.GetPropertyCommonOwner()
+        IGaugeHelper IGaugeElement.GetOwner()
         {
             return _gauge;
         }
 
-        CynoLioFilling IGaugeFillingOwner.Filling
+        CynoLioFilling GaugeElementOwner.Filling
         {
             get { return Filling; }
         }
 
-        CynoLioGradient IGaugeFillingOwner.Gradient
+        CynoLioGradient GaugeElementOwner.Gradient
         {
             get { return Gradient; }
         }
@@ -254,22 +254,22 @@ namespace C1.Win.CynoLio
         /// The flag is ignored; every change from a child causes a full invalidate, but only while
         /// the cap is visible.
         /// </summary>
-        void IGaugeElementOwner.InvalidateGauge(bool flag)
+        void IGaugeElementOwner.Invalidate(bool flag)
         {
             InvalidateSelf();
         }
 
-        void IGaugeShadowedElement.DrawElement(Graphics graphics, bool shadow)
+        void IPainter.Paint(Graphics graphics, bool shadow)
         {
             // The shadow pass is skipped when the shadow is fully transparent; the normal pass
             // always draws.
-            if (!shadow || _shadow.ActualOpacity > 0.0)
+            if (!shadow || _shadow.OpacityInternal > 0.0)
                 _gauge.DrawCap(graphics, shadow);
         }
 
-        bool IGaugeShadowedElement.HasShadow()
+        bool IPainter.IsLoopingType()
         {
-            return _shadow.IsVisible();
+            return _shadow.UpdateValues();
         }
 
         #region Public Properties
@@ -309,11 +309,11 @@ namespace C1.Win.CynoLio
                     {
                         GaugeContainer c = _gauge.GaugeContainer;
                         if (c != null)
-                            c.NotifyElementAddedOrRemoved(_gauge, this, false);
+                            c.OnElementChanged(_gauge, this, false);
                     }
                     // This calls the gauge directly instead of InvalidateSelf, which would skip
                     // the repaint when the cap has just been hidden.
-                    _gauge.InvalidateAll(false);
+                    _gauge.Invalidate(false);
                 }
             }
         }
@@ -339,7 +339,7 @@ namespace C1.Win.CynoLio
                     {
                         GaugeContainer c = _gauge.GaugeContainer;
                         if (c != null)
-                            c.NotifyElementAddedOrRemoved(_gauge, this, false);
+                            c.OnElementChanged(_gauge, this, false);
                     }
                     // Hit-test state only matters to the container; the repaint is skipped when
                     // the cap is hidden.
@@ -386,7 +386,7 @@ namespace C1.Win.CynoLio
                 // held instance never changes.
                 if (value != null)
                 {
-                    _border.AssignProperties(value);
+                    _border.Assign(value);
                     InvalidateSelf();
                 }
             }
@@ -397,7 +397,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeBorder()
         {
-            return Helper.IsInitializedProperty(_border);
+            return GaugeHelper.ShouldSerialize(_border);
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    _filling.AssignProperties(value);
+                    _filling.Assign(value);
                     InvalidateSelf();
                 }
             }
@@ -460,7 +460,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeFilling()
         {
-            return Helper.IsInitializedProperty(_filling);
+            return GaugeHelper.ShouldSerialize(_filling);
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    _gradient.AssignProperties(value);
+                    _gradient.Assign(value);
                     InvalidateSelf();
                 }
             }
@@ -498,7 +498,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeGradient()
         {
-            return Helper.IsInitializedProperty(_gradient);
+            return GaugeHelper.ShouldSerialize(_gradient);
         }
 
         /// <summary>
@@ -546,7 +546,7 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    _customImage.AssignProperties(value);
+                    _customImage.CopyFrom(value);
                     InvalidateSelf();
                 }
             }
@@ -557,7 +557,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeCustomImage()
         {
-            return Helper.IsInitializedProperty(_customImage);
+            return GaugeHelper.ShouldSerialize(_customImage);
         }
 
         /// <summary>
@@ -584,7 +584,7 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    _shadow.AssignProperties(value);
+                    _shadow.Clone(value);
                     InvalidateSelf();
                 }
             }
@@ -595,7 +595,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeShadow()
         {
-            return Helper.IsInitializedProperty(_shadow);
+            return GaugeHelper.ShouldSerialize(_shadow);
         }
 
         /// <summary>
@@ -671,7 +671,7 @@ namespace C1.Win.CynoLio
         {
             // A hidden cap does not trigger a repaint for its own property changes.
             if (this.Visible)
-                _gauge.InvalidateAll(false);
+                _gauge.Invalidate(false);
         }
 
         #endregion

@@ -10,7 +10,7 @@ namespace C1.Win.CynoLio
     /// <summary>
     /// Represents an additional circle of the pointer cap.
     /// </summary>
-    public class CynoLioCapCircle : System.ICloneable, IGaugeFillingOwner, IGaugeElementOwner
+    public class CynoLioCapCircle : System.ICloneable, GaugeElementOwner, IGaugeElementOwner
     {
         /// <summary>
         /// This is null until SetOwner is called, so every use of it must check for null.
@@ -39,8 +39,8 @@ namespace C1.Win.CynoLio
             // value and, with no owner, no repaint happens.
             Radius = C1.Framework.XmlUtil.Read(node, "radius", 10.0);
 
-            this.Filling.Load(C1.Framework.XmlUtil.GetSubNode(node, "filling"));
-            this.Gradient.Load(C1.Framework.XmlUtil.GetSubNode(node, "gradient"));
+            this.Filling.Read(C1.Framework.XmlUtil.GetSubNode(node, "filling"));
+            this.Gradient.Read(C1.Framework.XmlUtil.GetSubNode(node, "gradient"));
         }
 
         internal virtual void SaveProperties(XmlWriter writer)
@@ -48,9 +48,9 @@ namespace C1.Win.CynoLio
             writer.WriteStartElement("capCircle");
             C1.Framework.XmlUtil.Write(writer, "radius", Radius, 10.0);
             if (this.ShouldSerializeFilling())
-                Filling.Save(writer, "filling");
+                Filling.Write(writer, "filling");
             if (this.ShouldSerializeGradient())
-                Gradient.Save(writer, "gradient");
+                Gradient.Write(writer, "gradient");
             writer.WriteEndElement();
         }
 
@@ -61,8 +61,8 @@ namespace C1.Win.CynoLio
         {
             CynoLioCapCircle source = new CynoLioCapCircle();
             source._radius = _radius;
-            source._filling.AssignProperties(_filling);
-            source._gradient.AssignProperties(_gradient);
+            source._filling.Assign(_filling);
+            source._gradient.Assign(_gradient);
             return source;
         }
 
@@ -79,17 +79,17 @@ namespace C1.Win.CynoLio
             get { return (_cap == null) ? null : ((IGaugeElementOwner)_cap).GaugeContainer; }
         }
 
-        void IGaugeElementOwner.InvalidateGauge(bool flag)
+        void IGaugeElementOwner.Invalidate(bool flag)
         {
             InvalidateSelf();
         }
 
-        CynoLioFilling IGaugeFillingOwner.Filling
+        CynoLioFilling GaugeElementOwner.Filling
         {
             get { return Filling; }
         }
 
-        CynoLioGradient IGaugeFillingOwner.Gradient
+        CynoLioGradient GaugeElementOwner.Gradient
         {
             get { return Gradient; }
         }
@@ -146,7 +146,7 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    _filling.AssignProperties(value);
+                    _filling.Assign(value);
                     InvalidateSelf();
                 }
             }
@@ -157,7 +157,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeFilling()
         {
-            return Helper.IsInitializedProperty(_filling);
+            return GaugeHelper.ShouldSerialize(_filling);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    _gradient.AssignProperties(value);
+                    _gradient.Assign(value);
                     InvalidateSelf();
                 }
             }
@@ -195,7 +195,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeGradient()
         {
-            return Helper.IsInitializedProperty(_gradient);
+            return GaugeHelper.ShouldSerialize(_gradient);
         }
 
         /// <summary>
@@ -214,19 +214,19 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// The circle is centred on the transform centre and scaled by kx only; for example Radius
-        /// 10 with kx 2 and centre (100,100) gives bounds (80,80,40,40).
+        /// The circle is centred on the dial centre and scaled by ScaleFactor only; for example Radius
+        /// 10 with ScaleFactor 2 and centre (100,100) gives bounds (80,80,40,40).
         /// </summary>
-        internal void FillCap(Graphics graphics, GaugeTransform transform)
+        internal void FillCap(Graphics graphics, CynoLioGeometryRadial transform)
         {
-            double radius = this.Radius * transform.kx;
-            DoubleRect bounds = new DoubleRect(transform.Cx - radius, transform.Cy - radius, radius + radius, radius + radius);
-            Brush brush = Filling.CreateBrush(bounds);
+            double radius = this.Radius * transform.ScaleFactor;
+            ElementBounds bounds = new ElementBounds(transform.CenterX - radius, transform.CenterY - radius, radius + radius, radius + radius);
+            Brush brush = Filling.GetBrush(bounds);
             // The filling may produce no brush, in which case nothing is drawn. The brush is
             // disposed here because this method created it.
             if (brush != null)
             {
-                graphics.FillEllipse(brush, bounds.ToRectangle());
+                graphics.FillEllipse(brush, bounds.GetRect());
                 brush.Dispose();
             }
         }

@@ -403,6 +403,26 @@ namespace C1.Win.CynoLio
 
     internal IGaugeElementOwner Owner_ { get { return _owner; } }
 
+    /// <summary>
+    /// Fills the list with the names of the common images available to this image: those of its
+    /// gauge, then those of the control. The list is cleared first; with no owner it stays empty.
+    /// </summary>
+    /// <param name="list">The list to fill.</param>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public void FillCommonImageNames(System.Collections.IList list)
+    {
+      list.Clear();
+      if (_owner != null)
+      {
+        CynoLioBase gauge = _owner.Gauge;
+        if (gauge != null)
+          gauge.CommonImages._GetNames(list);
+        GaugeContainer container = _owner.GaugeContainer;
+        if (container != null)
+          container.CommonImages._GetNames(list);
+      }
+    }
+
     void DoChanged()
     {
       if (_owner != null)

@@ -12,7 +12,10 @@ using C1.Win.CynoLio.Design;
 namespace C1.Win.CynoLio
 {
 
-    partial class CynoLioLabels
+    /// <summary>
+    /// Represents a set of numeric labels drawn along the scale of a gauge at a given interval.
+    /// </summary>
+    public partial class CynoLioLabels : CynoLioScaleDecorator
     {
         #region fields
 
@@ -32,14 +35,14 @@ namespace C1.Win.CynoLio
 
         #endregion
 
-        internal override string SerializationClassID()
+        internal override string GetSchemaPath()
         {
             return "labels";
         }
 
-        internal override void OnSerializeNonCollectionsXml(System.Xml.XmlNode node)
+        internal override void LoadDecoratorParams(System.Xml.XmlNode node)
         {
-            base.OnSerializeNonCollectionsXml(node);
+            base.LoadDecoratorParams(node);
             // Each default passed to Read matches the default the writer omits. An attribute left
             // out on save therefore loads back as the same value.
             ValueFactor = XmlUtil.Read(node, "valueFactor", 1d);
@@ -50,7 +53,7 @@ namespace C1.Win.CynoLio
             str = XmlUtil.Read(node, "color", string.Empty);
             if (str.Length > 0)
             {
-                Color = ColorExtensions.FromName(str);
+                Color = GaugeHelper.ParseColor(str);
             }
             else
             {
@@ -99,9 +102,9 @@ namespace C1.Win.CynoLio
             AllowFlip = XmlUtil.Read(node, "allowFlip", false);
         }
 
-        internal override void OnSerializeNonCollectionsXml(System.Xml.XmlWriter wr)
+        internal override void SaveDecoratorParams(System.Xml.XmlWriter wr)
         {
-            base.OnSerializeNonCollectionsXml(wr);
+            base.SaveDecoratorParams(wr);
             XmlUtil.Write(wr, "valueFactor", ValueFactor, 1d);
             XmlUtil.Write(wr, "valueOffset", ValueOffset, 0d);
             XmlUtil.Write(wr, "commonFontName", CommonFontName, string.Empty);
@@ -110,7 +113,7 @@ namespace C1.Win.CynoLio
             // attribute is absent.
             if (ShouldSerializeColor())
             {
-                wr.WriteAttributeString("color", Color.ToName());
+                wr.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             if (Font != null)
             {
@@ -145,9 +148,9 @@ namespace C1.Win.CynoLio
             }
         }
 
-        internal override void OnSerializeCollectionsXml(System.Xml.XmlNode node)
+        internal override void LoadDecoratorViewParams(System.Xml.XmlNode node)
         {
-            base.OnSerializeCollectionsXml(node);
+            base.LoadDecoratorViewParams(node);
             // This reads the same appearance attributes as the non-collection reader, but not
             // valueFactor or valueOffset.
             CommonFontName = XmlUtil.Read(node, "commonFontName", string.Empty);
@@ -156,7 +159,7 @@ namespace C1.Win.CynoLio
             str = XmlUtil.Read(node, "color", string.Empty);
             if (str.Length > 0)
             {
-                Color = ColorExtensions.FromName(str);
+                Color = GaugeHelper.ParseColor(str);
             }
             else
             {
@@ -194,16 +197,16 @@ namespace C1.Win.CynoLio
             AllowFlip = XmlUtil.Read(node, "allowFlip", false);
         }
 
-        internal override void OnSerializeCollectionsXml(System.Xml.XmlWriter wr)
+        internal override void SaveDecoratorViewParams(System.Xml.XmlWriter wr)
         {
-            base.OnSerializeCollectionsXml(wr);
+            base.SaveDecoratorViewParams(wr);
             // This writes the same attributes as the non-collection writer, apart from valueFactor
             // and valueOffset.
             XmlUtil.Write(wr, "commonFontName", CommonFontName, string.Empty);
 
             if (ShouldSerializeColor())
             {
-                wr.WriteAttributeString("color", Color.ToName());
+                wr.WriteAttributeString("color", GaugeHelper.ColorToString(Color));
             }
             if (Font != null)
             {
@@ -235,14 +238,14 @@ namespace C1.Win.CynoLio
             }
         }
 
-        internal override CynoLioDecorator CreateNewObject()
+        internal override CynoLioDecorator CtorCreateDecorator()
         {
             return new CynoLioLabels();
         }
 
-        internal override void CopyFrom(CynoLioDecorator item)
+        internal override void AssignNonUnique(CynoLioDecorator item)
         {
-            base.CopyFrom(item);
+            base.AssignNonUnique(item);
             CynoLioLabels src = (CynoLioLabels)item;
             // Fields are copied directly, so no change event fires and the setters' NaN and range
             // checks are bypassed. The Font reference is shared with the source, not duplicated.
@@ -264,7 +267,7 @@ namespace C1.Win.CynoLio
         /// 
         /// this method allows to provide specific user interface in the property grid
         /// 
-        internal override bool PropertyShouldHide(string propertyName)
+        internal override bool IsPropertyBrowsable(string propertyName)
         {
             // With a common font name set, Color, Font and FontSize return false here, whatever
             // the base class would say.
@@ -286,7 +289,7 @@ namespace C1.Win.CynoLio
                 }
             }
 
-            return base.PropertyShouldHide(propertyName);
+            return base.IsPropertyBrowsable(propertyName);
         }
 
         #region public properties
@@ -310,7 +313,7 @@ namespace C1.Win.CynoLio
                 if (_valueFactor != value && !double.IsNaN(value))
                 {
                     _valueFactor = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -334,7 +337,7 @@ namespace C1.Win.CynoLio
                 if (_valueOffset != value && !double.IsNaN(value))
                 {
                     _valueOffset = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -364,7 +367,7 @@ namespace C1.Win.CynoLio
                 if (_commonFontName != value)
                 {
                     _commonFontName = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -387,7 +390,7 @@ namespace C1.Win.CynoLio
                 if (_color != value)
                 {
                     _color = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -430,7 +433,7 @@ namespace C1.Win.CynoLio
                 if (_font != value)
                 {
                     _font = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -455,7 +458,7 @@ namespace C1.Win.CynoLio
                     {
                         _fontSize = value;
 
-                        OnGaugeChange();
+                        OnPropertyChanged();
                     }
                 }
             }
@@ -481,7 +484,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || value > 0d)
                     {
                         _fontSize2 = value;
-                        OnGaugeChange();
+                        OnPropertyChanged();
                     }
                 }
             }
@@ -516,7 +519,7 @@ namespace C1.Win.CynoLio
                 if (_format != value)
                 {
                     _format = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -540,7 +543,7 @@ namespace C1.Win.CynoLio
                 if (_textAngle != value && !double.IsNaN(value))
                 {
                     _textAngle = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -563,7 +566,7 @@ namespace C1.Win.CynoLio
                 if (_orthogonalAlignment != value)
                 {
                     _orthogonalAlignment = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -588,7 +591,7 @@ namespace C1.Win.CynoLio
                 if (_orthogonalOffset != value && !double.IsNaN(value))
                 {
                     _orthogonalOffset = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -610,7 +613,7 @@ namespace C1.Win.CynoLio
                 if (_isRotated != value)
                 {
                     _isRotated = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -652,7 +655,7 @@ namespace C1.Win.CynoLio
                 if (_allowFlip != value)
                 {
                     _allowFlip = value;
-                    OnGaugeChange();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -680,7 +683,7 @@ namespace C1.Win.CynoLio
 
         #region overrides
 
-        internal override double zOrder
+        internal override double DefaultLocation
         {
             get
             {
@@ -688,31 +691,31 @@ namespace C1.Win.CynoLio
             }
         }
 
-        internal override void OnRedrawScaleDecorator(Graphics g, bool drawAsShadow)
+        internal override void Draw(Graphics g, bool drawAsShadow)
         {
-            GaugeContainer graph = Owner.Graph;
-            graph.SaveState(g, Owner, null, Clippings);
+            GaugeContainer graph = Owner.GaugeContainer;
+            graph.ApplyClipOperations(g, Owner, null, Clippings);
 
-            DecoratorsCollector clickableDecorators = null;
+            CynoLioHitRegion clickableDecorators = null;
             // Owners that are neither radial nor linear draw nothing and add no clickable regions.
             if (Owner is C1RadialGauge)
             {
-                DoRadialGaugeDraw(g, (RadialScale)Owner.Scale, drawAsShadow, ref clickableDecorators);
+                DoRadialGaugeDraw(g, (CynoLioGeometryRadial)Owner.InternalState, drawAsShadow, ref clickableDecorators);
             }
             else if (Owner is C1LinearGauge)
             {
-                DoLinearGaugeDraw(g, (LinearScale)Owner.Scale, drawAsShadow, ref clickableDecorators);
+                DoLinearGaugeDraw(g, (CynoLioGeometryLinear)Owner.InternalState, drawAsShadow, ref clickableDecorators);
             }
 
             if (clickableDecorators != null)
             {
                 // This runs before RestoreState, so g.Clip is still the clip that was in effect
                 // while the labels were drawn.
-                clickableDecorators.MakeVisible(g.Clip);
-                graph.Collector.AppendDecorators(clickableDecorators);
+                clickableDecorators.IntersectMask(g.Clip);
+                graph.HotSpotList.Add(clickableDecorators);
             }
 
-            graph.RestoreState(g);
+            graph.CompleteClipping(g);
         }
 
 
@@ -724,7 +727,7 @@ namespace C1.Win.CynoLio
         /// 
         /// Indicates whether irregular ticks' values have to be calculated.
         /// 
-        internal override bool HasIrregularTicks()
+        internal override bool RequiresRange()
         {
             // && binds tighter than ||. So this is true when Interval is set, or when irregular
             // end labels are requested and IntervalWidth is NaN. In both cases SequenceNo must be
@@ -735,9 +738,9 @@ namespace C1.Win.CynoLio
         /// 
         /// This method calculates irregular ticks' values.
         /// 
-        internal override void CalcIrregularTicks()
+        internal override void DrawShadow()
         {
-            // This uses the same condition as HasIrregularTicks. The label list is built with the
+            // This uses the same condition as RequiresRange. The label list is built with the
             // same add routines the radial and linear draw paths use.
             if (SequenceNo >= 0)
             {
@@ -746,9 +749,9 @@ namespace C1.Win.CynoLio
                 if (hasInterval || (ShowIrregularFrom || ShowIrregularTo) && double.IsNaN(IntervalWidth))
                 {
                     double valueFrom, valueTo, angleFrom, angleTo;
-                    if (this.GetValuesAngles(out valueFrom, out valueTo, out angleFrom, out angleTo))
+                    if (this.HandleMultivalueBinding(out valueFrom, out valueTo, out angleFrom, out angleTo))
                     {
-                        var allSequence = Owner.Scale.GetSequenceValues(SequenceNo);// one series only
+                        var allSequence = Owner.InternalState.GetSequenceValues(SequenceNo);// one series only
                         var outerValues = new List<double>();// out of scope
 
                         if (hasInterval)
@@ -764,11 +767,11 @@ namespace C1.Win.CynoLio
             }
         }
 
-        private void DoRadialGaugeDraw(Graphics g, RadialScale scale, bool drawAsShadow, ref DecoratorsCollector clickableDecorators)
+        private void DoRadialGaugeDraw(Graphics g, CynoLioGeometryRadial scale, bool drawAsShadow, ref CynoLioHitRegion clickableDecorators)
         {
             // get valueFrom, valueTo, angleFrom, angleTo
             double valueFrom, valueTo, angleFrom, angleTo;
-            if (!GetValuesAngles(out valueFrom, out valueTo, out angleFrom, out angleTo))
+            if (!HandleMultivalueBinding(out valueFrom, out valueTo, out angleFrom, out angleTo))
             {
                 // skip decorator if valueFrom, valueTo, angleFrom, angleTo fail to read
                 return;
@@ -780,7 +783,7 @@ namespace C1.Win.CynoLio
 
             // calculate label rect
             double orthogonalStart, orthogonalFinish;
-            CalcMeasures(out orthogonalStart, out orthogonalFinish, scale.ScaleFactor);
+            GetLocation(out orthogonalStart, out orthogonalFinish, scale.ScaleFactor);
             // AlignmentOffset moves both edges of the label band by the same amount.
             orthogonalStart += AlignmentOffset;
             orthogonalFinish += AlignmentOffset;
@@ -831,7 +834,7 @@ namespace C1.Win.CynoLio
 
             if (ft == null)
             {
-                ft = Owner.Graph.DefaultFont;
+                ft = Owner.GaugeContainer.Font;
             }
 
             Font ft1 = null;
@@ -860,11 +863,11 @@ namespace C1.Win.CynoLio
             int firstMapping = 0;
             CynoLioValueColor firstMap = null;
             CynoLioValueColor secondMap = null;
-            ColorInterpolationElement firstConv = null;
-            ColorInterpolationElement secondConv = null;
+            ColorStop firstConv = null;
+            ColorStop secondConv = null;
             double gmltf = 0;
             ValueColorCollection vcc;
-            CynoLioValueColorFalloff spositions = this.ResolveValueColorsProperty(out vcc);
+            CynoLioValueColorFalloff spositions = this.GetValueColors(out vcc);
             List<CynoLioValueColor> mappings = null;
             SolidBrush brush = null;
             // Shadows use Shadow.Color for every label. mappings stays null and firstMap stays
@@ -876,12 +879,12 @@ namespace C1.Win.CynoLio
             }
             else
             {
-                mappings = vcc.GetValueColorList(this);
+                mappings = vcc.GetSortedList(this);
                 if (mappings.Count > 0)
                 {
                     firstMap = mappings[0];
                     secondMap = firstMap;
-                    firstConv = new ColorInterpolationElement(firstMap.ColorForColor, 0f);
+                    firstConv = new ColorStop(firstMap.InnerColorDefaulted, 0f);
                     secondConv = firstConv;
                 }
                 else
@@ -891,7 +894,7 @@ namespace C1.Win.CynoLio
                     // mappings.
                     if (col.IsEmpty)
                     {
-                        col = Owner.Graph.DefaultForeColor;
+                        col = Owner.GaugeContainer.ForeColor;
                     }
                     brush = new SolidBrush(col);
                 }
@@ -904,7 +907,7 @@ namespace C1.Win.CynoLio
             string fmtPre = Format;
             if (fmtPre.Length == 0)
             {
-                fmtPre = CynoLioLabels.FormatDefaultValue;
+                fmtPre = GaugeConstants.defaultFormatString;
             }
 
             // centre handling
@@ -920,13 +923,13 @@ namespace C1.Win.CynoLio
                 negativeOrth = true;
             }
             // label orientation handling
-            double renderingAngle = Helper.CorrectAngleFull(TextAngle);
+            double renderingAngle = GaugeHelper.NormalizeAngle(TextAngle);
             double cx, cy;
             float shadowX = 0; float shadowY = 0;
             if (drawAsShadow)
             {
-                shadowX = Shadow.OffsetX;
-                shadowY = Shadow.OffsetY;
+                shadowX = (float)Shadow.OffsetXInternal;
+                shadowY = (float)Shadow.OffsetYInternal;
             }
             // Shadow offsets move the centre itself, so every position derived from it, including
             // the rotation pivot, shifts by the same amount.
@@ -950,13 +953,13 @@ namespace C1.Win.CynoLio
                 if (text.Length != 0)
                 {
                     // calculate angle and distance
-                    double cp = Owner.GetValueCos(normal);
+                    double cp = Owner.GetRelativeValue(normal);
                     // In spite of its name, angleRadians holds degrees until it is converted
                     // further down. With StartAngle 135, SweepAngle 270 and cp 0.5 it is 270
                     // degrees.
                     double angleRadians = sweepAngle * cp + startAngle;
 
-                    double sp = Owner.GetValueSin(normal, angleFrom, angleTo);
+                    double sp = Owner.GetRelativeValue(normal, angleFrom, angleTo);
                     // The radial distance is interpolated between the inner and outer edges of the
                     // label band by sp.
                     double distFromCentre = (orthogonalFinish - orthogonalStart) * sp + orthogonalStart;
@@ -990,7 +993,7 @@ namespace C1.Win.CynoLio
                             // come in ascending order and the mappings are sorted by ValueFrom.
                             // Values below the first mapping's ValueFrom fail this test and keep
                             // the solid color of mappings[0].
-                            if (firstMapping < mappings.Count && normal >= secondMap.ValueFrom)
+                            if (firstMapping < mappings.Count && normal >= secondMap.InnerValue)
                             {
                                 do
                                 {
@@ -1002,15 +1005,15 @@ namespace C1.Win.CynoLio
                                         break;
                                     }
                                     secondMap = mappings[firstMapping];
-                                    secondConv = new ColorInterpolationElement(secondMap.ColorForColor, 0f);
-                                } while (normal >= secondMap.ValueFrom);
+                                    secondConv = new ColorStop(secondMap.InnerColorDefaulted, 0f);
+                                } while (normal >= secondMap.InnerValue);
                                 // gmltf is the reciprocal of the current band's width, so the
                                 // fraction below runs from 0 to 1 across the band. For bands
                                 // starting at 0 and 50 it is 0.02, and a value of 20 gives 0.4. It
                                 // stays 0 when two mappings share a ValueFrom. It is also 0 when
                                 // the walk ran past the last mapping, because firstMap and
                                 // secondMap are then the same object.
-                                gmltf = secondMap.ValueFrom - firstMap.ValueFrom;
+                                gmltf = secondMap.InnerValue - firstMap.InnerValue;
                                 if (gmltf != 0)
                                 {
                                     gmltf = 1 / gmltf;
@@ -1021,11 +1024,11 @@ namespace C1.Win.CynoLio
                             // color of the band it is in and no interpolation is done.
                             if ((spositions == CynoLioValueColorFalloff.None) || (gmltf == 0))
                             {
-                                firstArgb = firstMap.ColorForColor.ToArgb();
+                                firstArgb = firstMap.InnerColorDefaulted.ToArgb();
                             }
                             else
                             {
-                                firstArgb = firstConv.Interpolate((float)(((normal - firstMap.ValueFrom) * gmltf)), secondConv, spositions);
+                                firstArgb = firstConv.Blend((float)(((normal - firstMap.InnerValue) * gmltf)), secondConv, spositions);
                             }
                             // The brush is rebuilt only when the ARGB value changes, so
                             // neighbouring labels of the same color share one brush. clrIdx starts
@@ -1103,7 +1106,7 @@ namespace C1.Win.CynoLio
                             }
 
                             // register ClickableDecorator
-                            if (!drawAsShadow && HasClickableDecorators())
+                            if (!drawAsShadow && IsEnabled())
                             {
                                 // The hit region is built from the same rectangle and the same
                                 // translate-then-rotate order as the drawing. Matrix operations
@@ -1117,7 +1120,7 @@ namespace C1.Win.CynoLio
                                 rotMx.Dispose();
                                 if (clickableDecorators == null)
                                 {
-                                    clickableDecorators = new DecoratorsCollector(this);
+                                    clickableDecorators = new CynoLioHitRegion(this);
                                 }
                                 clickableDecorators.Add(rgn);
                                 rgn.Dispose();
@@ -1132,7 +1135,7 @@ namespace C1.Win.CynoLio
                             {
                                 cx = orthShift1;
                                 // must resolve +-90
-                                angleRadians = Helper.CorrectAngleFull(angleRadians + 90);
+                                angleRadians = GaugeHelper.NormalizeAngle(angleRadians + 90);
 
                                 // With TextAngle 0, the frame is turned a further 180 degrees only
                                 // when AllowFlip is set and the label would read upside down, that
@@ -1146,7 +1149,7 @@ namespace C1.Win.CynoLio
                                     !(AllowFlip &&
                                     angleRadians > 90 && angleRadians < 270)))
                                 {
-                                    angleRadians = Helper.CorrectAngleFull(angleRadians - 180);
+                                    angleRadians = GaugeHelper.NormalizeAngle(angleRadians - 180);
                                     if (alignment == CynoLioAlignment.Out)
                                     {
                                         // After the extra 180 degree turn, outward is positive y.
@@ -1214,7 +1217,7 @@ namespace C1.Win.CynoLio
                                 g.ResetTransform();
 
                                 // register ClickableDecorator
-                                if (!drawAsShadow && HasClickableDecorators())
+                                if (!drawAsShadow && IsEnabled())
                                 {
                                     Matrix rotMx = new Matrix();
                                     rotMx.Translate((float)shiftCenterX, (float)shiftCenterY);
@@ -1224,7 +1227,7 @@ namespace C1.Win.CynoLio
                                     rotMx.Dispose();
                                     if (clickableDecorators == null)
                                     {
-                                        clickableDecorators = new DecoratorsCollector(this);
+                                        clickableDecorators = new CynoLioHitRegion(this);
                                     }
                                     clickableDecorators.Add(rgn);
                                     rgn.Dispose();
@@ -1234,7 +1237,7 @@ namespace C1.Win.CynoLio
                             {
                                 cy = orthShift2;
                                 // must resolve +-90
-                                angleRadians = Helper.CorrectAngleFull(angleRadians + 180);
+                                angleRadians = GaugeHelper.NormalizeAngle(angleRadians + 180);
                                 // With TextAngle 90, the extra turn happens only when AllowFlip is
                                 // set and the angle is strictly between 90 and 270. With TextAngle
                                 // 270 it happens unless AllowFlip is set and the angle lies
@@ -1246,7 +1249,7 @@ namespace C1.Win.CynoLio
                                     (!AllowFlip ||
                                     angleRadians >= 90 && angleRadians <= 270)))
                                 {
-                                    angleRadians = Helper.CorrectAngleFull(angleRadians - 180);
+                                    angleRadians = GaugeHelper.NormalizeAngle(angleRadians - 180);
                                     if (alignment == CynoLioAlignment.Out)
                                     {
                                         cx = distFromCentre;
@@ -1302,7 +1305,7 @@ namespace C1.Win.CynoLio
                                 g.ResetTransform();
 
                                 // register ClickableDecorator
-                                if (!drawAsShadow && HasClickableDecorators())
+                                if (!drawAsShadow && IsEnabled())
                                 {
                                     Matrix rotMx = new Matrix();
                                     rotMx.Translate((float)shiftCenterX, (float)shiftCenterY);
@@ -1312,7 +1315,7 @@ namespace C1.Win.CynoLio
                                     rotMx.Dispose();
                                     if (clickableDecorators == null)
                                     {
-                                        clickableDecorators = new DecoratorsCollector(this);
+                                        clickableDecorators = new CynoLioHitRegion(this);
                                     }
                                     clickableDecorators.Add(rgn);
                                     rgn.Dispose();
@@ -1321,7 +1324,7 @@ namespace C1.Win.CynoLio
                             else
                             {
                                 // rotate label directly
-                                double angle = Helper.CorrectAngleFull(angleRadians + renderingAngle + 90);
+                                double angle = GaugeHelper.NormalizeAngle(angleRadians + renderingAngle + 90);
                                 // The Allow flip property swaps Inner and Outer alignments rather than rotate
                                 // (rotations are currently driven by Value alignment here)
                                 if (AllowFlip)
@@ -1338,7 +1341,7 @@ namespace C1.Win.CynoLio
                                     // anchor.
                                     if (angle > 90 && angle < 270)
                                     {
-                                        angle = Helper.CorrectAngleFull(angle + 180);
+                                        angle = GaugeHelper.NormalizeAngle(angle + 180);
                                         if (alignment == CynoLioAlignment.Out)
                                         {
                                             alignment = CynoLioAlignment.In;
@@ -1395,7 +1398,7 @@ namespace C1.Win.CynoLio
                                 g.ResetTransform();
 
                                 // register ClickableDecorator
-                                if (!drawAsShadow && HasClickableDecorators())
+                                if (!drawAsShadow && IsEnabled())
                                 {
                                     Matrix rotMx = new Matrix();
                                     rotMx.Translate((float)cx, (float)cy);
@@ -1405,7 +1408,7 @@ namespace C1.Win.CynoLio
                                     rotMx.Dispose();
                                     if (clickableDecorators == null)
                                     {
-                                        clickableDecorators = new DecoratorsCollector(this);
+                                        clickableDecorators = new CynoLioHitRegion(this);
                                     }
                                     clickableDecorators.Add(rgn);
                                     rgn.Dispose();
@@ -1428,11 +1431,11 @@ namespace C1.Win.CynoLio
             }
         }
 
-        private void DoLinearGaugeDraw(Graphics g, LinearScale scale, bool drawAsShadow, ref DecoratorsCollector clickableDecorators)
+        private void DoLinearGaugeDraw(Graphics g, CynoLioGeometryLinear scale, bool drawAsShadow, ref CynoLioHitRegion clickableDecorators)
         {
             double valueFrom, valueTo, angleFrom, angleTo;
             // get valueFrom, valueTo, angleFrom, angleTo
-            if (!GetValuesAngles(out valueFrom, out valueTo, out angleFrom, out angleTo))
+            if (!HandleMultivalueBinding(out valueFrom, out valueTo, out angleFrom, out angleTo))
             {
                 // skip decorator if valueFrom, valueTo, angleFrom, angleTo fail to read
                 return;
@@ -1458,13 +1461,13 @@ namespace C1.Win.CynoLio
 
             // calculate label rect
             double orthogonalStart, orthogonalFinish;
-            CalcMeasures(out orthogonalStart, out orthogonalFinish, scale.ScaleFactor);
+            GetLocation(out orthogonalStart, out orthogonalFinish, scale.ScaleFactor);
 
             bool labelsInverted = false;
             double lablesOffset = AlignmentOffset;
             // Inverted labels sit on the other side of the axis. The alignment offset is negated,
             // and labelsInverted swaps In and Out across the axis.
-            if (scale.LabelsInverted)
+            if (scale.Mirrored)
             {
                 lablesOffset = -lablesOffset;
                 labelsInverted = true;
@@ -1515,7 +1518,7 @@ namespace C1.Win.CynoLio
             }
             if (ft == null)
             {
-                ft = Owner.Graph.DefaultFont;
+                ft = Owner.GaugeContainer.Font;
             }
 
             Font ft1 = null;
@@ -1529,7 +1532,7 @@ namespace C1.Win.CynoLio
             }
             else if ((double.IsNaN(FontSize2)) || (fontSize == FontSize2))
             {
-                // Linear labels size their font with PixelFactor. CalcMeasures above still
+                // Linear labels size their font with PixelFactor. GetLocation above still
                 // receives ScaleFactor.
                 ft1 = new Font(ft.FontFamily, (float)(fontSize * scale.PixelFactor), ft.Style, GraphicsUnit.Pixel, ft.GdiCharSet, ft.GdiVerticalFont);
                 ft2Mode = true;
@@ -1543,11 +1546,11 @@ namespace C1.Win.CynoLio
             int firstMapping = 0;
             CynoLioValueColor firstMap = null;
             CynoLioValueColor secondMap = null;
-            ColorInterpolationElement firstConv = null;
-            ColorInterpolationElement secondConv = null;
+            ColorStop firstConv = null;
+            ColorStop secondConv = null;
             double gmltf = 0;
             ValueColorCollection vcc;
-            CynoLioValueColorFalloff spositions = this.ResolveValueColorsProperty(out vcc);
+            CynoLioValueColorFalloff spositions = this.GetValueColors(out vcc);
             List<CynoLioValueColor> mappings = null;
             SolidBrush brush = null;
             if (drawAsShadow)
@@ -1557,19 +1560,19 @@ namespace C1.Win.CynoLio
             }
             else
             {
-                mappings = vcc.GetValueColorList(this);
+                mappings = vcc.GetSortedList(this);
                 if (mappings.Count > 0)
                 {
                     firstMap = mappings[0];
                     secondMap = firstMap;
-                    firstConv = new ColorInterpolationElement(firstMap.ColorForColor, 0f);
+                    firstConv = new ColorStop(firstMap.InnerColorDefaulted, 0f);
                     secondConv = firstConv;
                 }
                 else
                 {
                     if (col.IsEmpty)
                     {
-                        col = Owner.Graph.DefaultForeColor;
+                        col = Owner.GaugeContainer.ForeColor;
                     }
                     brush = new SolidBrush(col);
                 }
@@ -1581,19 +1584,19 @@ namespace C1.Win.CynoLio
             string fmtPre = Format;
             if (fmtPre.Length == 0)
             {
-                fmtPre = CynoLioLabels.FormatDefaultValue;
+                fmtPre = GaugeConstants.defaultFormatString;
             }
 
             // centre handling
             CynoLioAlignment alignment = Alignment;
             CynoLioAlignment orthogonalAlignment = OrthogonalAlignment;
-            double renderingAngle = Helper.CorrectAngleFull(TextAngle);
+            double renderingAngle = GaugeHelper.NormalizeAngle(TextAngle);
             float shift1 = 0;
             float shift2 = 0;
             if (drawAsShadow)
             {
-                shift1 = Shadow.OffsetX;
-                shift2 = Shadow.OffsetY;
+                shift1 = (float)Shadow.OffsetXInternal;
+                shift2 = (float)Shadow.OffsetYInternal;
             }
             for (int j = 0; j < n; j++)
             {
@@ -1608,10 +1611,10 @@ namespace C1.Win.CynoLio
                 if (text.Length != 0)
                 {
                     // calculate position along the scale and across it
-                    double cp = Owner.GetValueCos(normal);
+                    double cp = Owner.GetRelativeValue(normal);
                     double distance1 = length * cp + orthogonalOffset1;
 
-                    double sp = Owner.GetValueSin(normal, angleFrom, angleTo);
+                    double sp = Owner.GetRelativeValue(normal, angleFrom, angleTo);
                     double distance2 = (orthogonalFinish - orthogonalStart) * sp + orthogonalStart;
 
                     // calculate (actual) font size
@@ -1646,7 +1649,7 @@ namespace C1.Win.CynoLio
                         // adjust color
                         if (firstMap != null)
                         {
-                            if (firstMapping < mappings.Count && normal >= secondMap.ValueFrom)
+                            if (firstMapping < mappings.Count && normal >= secondMap.InnerValue)
                             {
                                 do
                                 {
@@ -1658,9 +1661,9 @@ namespace C1.Win.CynoLio
                                         break;
                                     }
                                     secondMap = mappings[firstMapping];
-                                    secondConv = new ColorInterpolationElement(secondMap.ColorForColor, 0f);
-                                } while (normal >= secondMap.ValueFrom);
-                                gmltf = secondMap.ValueFrom - firstMap.ValueFrom;
+                                    secondConv = new ColorStop(secondMap.InnerColorDefaulted, 0f);
+                                } while (normal >= secondMap.InnerValue);
+                                gmltf = secondMap.InnerValue - firstMap.InnerValue;
                                 if (gmltf != 0)
                                 {
                                     gmltf = 1 / gmltf;
@@ -1669,11 +1672,11 @@ namespace C1.Win.CynoLio
                             int firstArgb;
                             if ((spositions == CynoLioValueColorFalloff.None) || (gmltf == 0))
                             {
-                                firstArgb = firstMap.ColorForColor.ToArgb();
+                                firstArgb = firstMap.InnerColorDefaulted.ToArgb();
                             }
                             else
                             {
-                                firstArgb = firstConv.Interpolate((float)(((normal - firstMap.ValueFrom) * gmltf)), secondConv, spositions);
+                                firstArgb = firstConv.Blend((float)(((normal - firstMap.InnerValue) * gmltf)), secondConv, spositions);
                             }
                             if (firstArgb != clrIdx || brush == null)
                             {
@@ -1750,7 +1753,7 @@ namespace C1.Win.CynoLio
                             }
 
                             // register ClickableDecorator
-                            if (!drawAsShadow && HasClickableDecorators())
+                            if (!drawAsShadow && IsEnabled())
                             {
                                 Matrix rotMx = new Matrix();
                                 rotMx.Translate(newx, newy);
@@ -1762,7 +1765,7 @@ namespace C1.Win.CynoLio
                                 rotMx.Dispose();
                                 if (clickableDecorators == null)
                                 {
-                                    clickableDecorators = new DecoratorsCollector(this);
+                                    clickableDecorators = new CynoLioHitRegion(this);
                                 }
                                 clickableDecorators.Add(rgn);
                                 rgn.Dispose();
@@ -1819,7 +1822,7 @@ namespace C1.Win.CynoLio
                             g.ResetTransform();
 
                             // register ClickableDecorator
-                            if (!drawAsShadow && HasClickableDecorators())
+                            if (!drawAsShadow && IsEnabled())
                             {
                                 Matrix rotMx = new Matrix();
                                 rotMx.Translate(newx, newy);
@@ -1829,7 +1832,7 @@ namespace C1.Win.CynoLio
                                 rotMx.Dispose();
                                 if (clickableDecorators == null)
                                 {
-                                    clickableDecorators = new DecoratorsCollector(this);
+                                    clickableDecorators = new CynoLioHitRegion(this);
                                 }
                                 clickableDecorators.Add(rgn);
                                 rgn.Dispose();
@@ -1888,7 +1891,7 @@ namespace C1.Win.CynoLio
                             g.ResetTransform();
 
                             // register ClickableDecorator
-                            if (!drawAsShadow && HasClickableDecorators())
+                            if (!drawAsShadow && IsEnabled())
                             {
                                 Matrix rotMx = new Matrix();
                                 rotMx.Translate(newx, newy);
@@ -1898,7 +1901,7 @@ namespace C1.Win.CynoLio
                                 rotMx.Dispose();
                                 if (clickableDecorators == null)
                                 {
-                                    clickableDecorators = new DecoratorsCollector(this);
+                                    clickableDecorators = new CynoLioHitRegion(this);
                                 }
                                 clickableDecorators.Add(rgn);
                                 rgn.Dispose();
@@ -1930,7 +1933,7 @@ namespace C1.Win.CynoLio
                 commonFont = Owner.CommonFonts[cfName];
                 if (commonFont == null)
                 {
-                    commonFont = Owner.Graph.CommonFonts[cfName];
+                    commonFont = Owner.GaugeContainer.CommonFonts[cfName];
                 }
             }
             return commonFont;

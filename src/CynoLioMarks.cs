@@ -19,7 +19,7 @@ namespace C1.Win.CynoLio
 	/// <summary>
 	/// The <see cref="CynoLioMarks"/> represents a set of identical ticks which are applied to the Gauge recursively within given series from the given one with specified interval.
 	/// </summary>
-	public class CynoLioMarks : CynoLioScaleDecorator, IGaugeMarksOptions, IGaugeElementOwner, IHasCommonElement
+	public class CynoLioMarks : CynoLioScaleDecorator, ShapeOwner, IGaugeElementOwner, GaugeElementOwner
 	{
 		#region fields
 		private double _length = 14.0;
@@ -45,22 +45,22 @@ namespace C1.Win.CynoLio
 		public CynoLioMarks() : base()
 		{
 			this._border = new CynoLioBorder((IGaugeElementOwner)this);
-			this._filling = new CynoLioFilling((IHasCommonElement)this);
-			this._gradient = new CynoLioGradient((IHasCommonElement)this);
+			this._filling = new CynoLioFilling((GaugeElementOwner)this);
+			this._gradient = new CynoLioGradient((GaugeElementOwner)this);
 			this._customImage = new CynoLioCustomImage((IGaugeElementOwner)this);
 			this._valueImages = new ValueImageCollection(this);
-			this._customShape = new CynoLioCustomShape((IGaugeMarksOptions)this);
-			this._customShape.SetCommonShape(this._shape);
+			this._customShape = new CynoLioCustomShape((ShapeOwner)this);
+			this._customShape.InitFromMarkShape(this._shape);
 		}
 		internal override void Dispose()
 		{
-			this._customImage.Clear();
+			this._customImage.Dispose_();
 			this._valueImages.ClearAndDispose();
 			base.Dispose();
 		}
 
 		#region ** Serialization
-		internal override string GetTagName()
+		internal override string GetSchemaPath()
 		{
 			return "marks";
 		}
@@ -69,9 +69,9 @@ namespace C1.Win.CynoLio
 		/// CustomShape and setting Shape resets that shape. Width is read only for predefined
 		/// shapes; a custom shape carries its own width.
 		/// </summary>
-		internal override void Read(XmlNode node)
+		internal override void LoadDecoratorParams(XmlNode node)
 		{
-			base.Read(node);
+			base.LoadDecoratorParams(node);
 
 			this.Length = XmlUtil.Read(node, "length", 14.0d);
 			this.Length2 = XmlUtil.Read(node, "length2", Double.NaN);
@@ -102,17 +102,17 @@ namespace C1.Win.CynoLio
 		/// Runs after Read, so Shape is already known and decides whether the custom shape node is
 		/// read.
 		/// </summary>
-		internal override void ReadCommons(XmlNode node)
+		internal override void LoadDecoratorState(XmlNode node)
 		{
-			base.ReadCommons(node);
+			base.LoadDecoratorState(node);
 			if (this.Shape == CynoLioMarkShape.Custom)
 			{
-				this.CustomShape.ReadCommon(XmlUtil.GetSubNode(node, "customShape"));
+				this.CustomShape.ReadXml(XmlUtil.GetSubNode(node, "customShape"));
 			}
-			this.Border.ReadCommon(XmlUtil.GetSubNode(node, "border"));
-			this.Filling.ReadCommon(XmlUtil.GetSubNode(node, "filling"));
-			this.Gradient.ReadCommon(XmlUtil.GetSubNode(node, "gradient"));
-			this.CustomImage.ReadCommon(XmlUtil.GetSubNode(node, "customImage"));
+			this.Border.Read(XmlUtil.GetSubNode(node, "border"));
+			this.Filling.Read(XmlUtil.GetSubNode(node, "filling"));
+			this.Gradient.Read(XmlUtil.GetSubNode(node, "gradient"));
+			this.CustomImage.ReadXml(XmlUtil.GetSubNode(node, "customImage"));
 
 			// Existing value images are disposed and replaced by the ones in the file, so loading
 			// never appends.
@@ -121,12 +121,12 @@ namespace C1.Win.CynoLio
 			{
 				var img= new CynoLioValueImage();
 				ValueImages.Add(img);
-				img.ReadCommon(n);
+				img.Read(n);
 			}
 		}
-		internal override void Write(XmlWriter writer)
+		internal override void SaveDecoratorParams(XmlWriter writer)
 		{
-			base.Write(writer);
+			base.SaveDecoratorParams(writer);
 
 			XmlUtil.Write(writer, "length", this.Length, 14.0d);
 			XmlUtil.Write(writer, "length2", this.Length2, Double.NaN);
@@ -149,37 +149,37 @@ namespace C1.Win.CynoLio
 				writer.WriteAttributeString("width", this.Width.ToString(CultureInfo.InvariantCulture));
 			}
 		}
-		internal override void WriteCommons(XmlWriter writer)
+		internal override void SaveDecoratorState(XmlWriter writer)
 		{
-			base.WriteCommons(writer);
+			base.SaveDecoratorState(writer);
 
 			if (ShouldSerializeCustomShape())
 			{
-				CustomShape.WriteCommon(writer, "customShape");
+				CustomShape.WriteXml(writer, "customShape");
 			}
 
 			if (ShouldSerializeBorder())
 			{
-				Border.WriteCommon(writer, "border");
+				Border.Write(writer, "border");
 			}
 			if (ShouldSerializeFilling())
 			{
-				Filling.WriteCommon(writer, "filling");
+				Filling.Write(writer, "filling");
 			}
 			if (ShouldSerializeGradient())
 			{
-				Gradient.WriteCommon(writer, "gradient");
+				Gradient.Write(writer, "gradient");
 			}
 			if (ShouldSerializeCustomImage())
 			{
-				CustomImage.WriteCommon(writer, "customImage");
+				CustomImage.WriteXml(writer, "customImage");
 			}
 			if (ShouldSerializeValueImages())
 			{
 				writer.WriteStartElement("valueImages");
 				foreach (object img in ValueImages)
 				{
-					((CynoLioValueImage)img).WriteCommon(writer);
+					((CynoLioValueImage)img).Write(writer);
 				}
 				writer.WriteEndElement();
 			}
@@ -190,9 +190,9 @@ namespace C1.Win.CynoLio
 		/// Deserializes decorator object from the supplied XmlNode.
 		/// </summary>
 		/// <param name="node">Node, which represents specific Decorator (a.k.a. TagName, DecoratorType).</param>
-		internal override void CodeRead(System.Xml.XmlNode node)
+		internal override void LoadDecoratorViewParams(System.Xml.XmlNode node)
 		{
-			base.CodeRead(node);
+			base.LoadDecoratorViewParams(node);
 
 			this.Length = XmlUtil.Read(node, "length", 14.0d);
 			this.Length2 = XmlUtil.Read(node, "length2", Double.NaN);
@@ -221,36 +221,36 @@ namespace C1.Win.CynoLio
 		/// Deserializes reused elements into parent collection from the supplied XmlNode.
 		/// </summary>
 		/// <param name="node">Node, which represents specific Decorator (a.k.a. TagName, DecoratorType).</param>
-		internal override void CodeReadCommons(XmlNode node)
+		internal override void LoadDecoratorViewState(XmlNode node)
 		{
-			base.CodeReadCommons(node);
+			base.LoadDecoratorViewState(node);
 			if (this.Shape == CynoLioMarkShape.Custom)
 			{
-				this.CustomShape.ReadCommon(XmlUtil.GetSubNode(node, "customShape"));
+				this.CustomShape.ReadXml(XmlUtil.GetSubNode(node, "customShape"));
 			}
-			this.Border.ReadCommon(XmlUtil.GetSubNode(node, "border"));
-			this.Filling.ReadCommon(XmlUtil.GetSubNode(node, "filling"));
-			this.Gradient.ReadCommon(XmlUtil.GetSubNode(node, "gradient"));
-			this.CustomImage.ReadCommon(XmlUtil.GetSubNode(node, "customImage"));
+			this.Border.Read(XmlUtil.GetSubNode(node, "border"));
+			this.Filling.Read(XmlUtil.GetSubNode(node, "filling"));
+			this.Gradient.Read(XmlUtil.GetSubNode(node, "gradient"));
+			this.CustomImage.ReadXml(XmlUtil.GetSubNode(node, "customImage"));
 
 			// Design-time reading only updates value images that already exist with a matching id;
 			// unknown ids are ignored and none are created.
 			foreach (XmlNode n in node.SelectNodes("valueImages/valueImageView"))
 			{
-				long id = GaugeHelper.GetId(n);
+				long id = GaugeHelper.ReadViewTag(n);
 				
-				CynoLioValueImage img = ValueImages.GetById(id);
+				CynoLioValueImage img = ValueImages.GetByViewTag(id);
 				if (img != null)
-					img.CodeReadCommon(n);
+					img.ReadView(n);
 			}
 		}
 		/// <summary>
 		/// Serializes decorator object into the supplied XmlWriter.
 		/// </summary>
 		/// <param name="writer">Xml writer object.</param>
-		internal override void CodeWrite(XmlWriter writer)
+		internal override void SaveDecoratorViewParams(XmlWriter writer)
 		{
-			base.CodeWrite(writer);
+			base.SaveDecoratorViewParams(writer);
 
 			XmlUtil.Write(writer, "length", this.Length, 14.0d);
 			XmlUtil.Write(writer, "length2", this.Length2, Double.NaN);
@@ -273,37 +273,37 @@ namespace C1.Win.CynoLio
 		/// Serializes reused elements into the supplied XmlWriter.
 		/// </summary>
 		/// <param name="writer">Xml writer object.</param>
-		internal override void CodeWriteCommons(XmlWriter writer)
+		internal override void SaveDecoratorViewState(XmlWriter writer)
 		{
-			base.CodeWriteCommons(writer);
+			base.SaveDecoratorViewState(writer);
 
 			if (ShouldSerializeCustomShape())
 			{
-				CustomShape.WriteCommon(writer, "customShape");
+				CustomShape.WriteXml(writer, "customShape");
 			}
 
 			if (ShouldSerializeBorder())
 			{
-				Border.WriteCommon(writer, "border");
+				Border.Write(writer, "border");
 			}
 			if (ShouldSerializeFilling())
 			{
-				Filling.WriteCommon(writer, "filling");
+				Filling.Write(writer, "filling");
 			}
 			if (ShouldSerializeGradient())
 			{
-				Gradient.WriteCommon(writer, "gradient");
+				Gradient.Write(writer, "gradient");
 			}
 			if (ShouldSerializeCustomImage())
 			{
-				CustomImage.WriteCommon(writer, "customImage");
+				CustomImage.WriteXml(writer, "customImage");
 			}
 			if (ShouldSerializeValueImages())
 			{
 				writer.WriteStartElement("valueImages");
 				foreach (object img in ValueImages)
 				{
-					((CynoLioValueImage)img).CodeWriteCommon(writer);
+					((CynoLioValueImage)img).WriteView(writer);
 				}
 				writer.WriteEndElement();
 			}
@@ -313,7 +313,7 @@ namespace C1.Win.CynoLio
 		/// <remarks>Should be overriden in each particular Decorator class.</remarks>
 		/// </summary>
 		/// <returns>IDecorator object, target for code serialization for design-time defined default objects.</returns>
-		internal override CynoLioDecorator CreateCodeInstance()
+		internal override CynoLioDecorator CtorCreateDecorator()
 		{
 			return new CynoLioMarks();
 		}
@@ -322,9 +322,9 @@ namespace C1.Win.CynoLio
 		/// Copies raw fields, so no change notifications fire. Value images are cloned and
 		/// appended, not replaced.
 		/// </summary>
-		internal override void AssignForCodeDom(CynoLioDecorator decorator)
+		internal override void AssignNonUnique(CynoLioDecorator decorator)
 		{
-			base.AssignForCodeDom(decorator);
+			base.AssignNonUnique(decorator);
 			CynoLioMarks source = (CynoLioMarks)decorator;
 			this._length = source._length;
 			this._length2 = source._length2;
@@ -339,7 +339,7 @@ namespace C1.Win.CynoLio
 			this._border.Assign(source._border);
 			this._filling.Assign(source._filling);
 			this._gradient.Assign(source._gradient);
-			this._customImage.AssignInternal(source._customImage);
+			this._customImage.CopyFrom(source._customImage);
 			foreach (CynoLioValueImage img in source._valueImages)
 			{
 				this.ValueImages.Add((CynoLioValueImage)((ICloneable)img).Clone());
@@ -351,7 +351,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		/// <param name="propName">Property name.</param>
 		/// <returns>True if property should be serialized, false otherwise.</returns>
-		internal override bool GetSerializable(string propName)
+		internal override bool IsPropertyBrowsable(string propName)
 		{
 			// IsRotated has no effect on linear gauges, and ValueImages come from the image map
 			// when one is named, so neither is serialized in those cases.
@@ -361,14 +361,14 @@ namespace C1.Win.CynoLio
 			if (this._imageMapName.Length > 0)
 				if (propName == "ValueImages")
 					return false;
-			return base.GetSerializable(propName);
+			return base.IsPropertyBrowsable(propName);
 		}
 		#endregion ** Design Serialization
 
 		#endregion ** Serialization
 
 		#region ** object model
-		bool IGaugeMarksOptions.IsCustomShape
+		bool ShapeOwner.IsCustomShape
 		{
 			get
 			{
@@ -381,15 +381,15 @@ namespace C1.Win.CynoLio
 				this._shape = CynoLioMarkShape.Custom;
 			}
 		}
-		bool IGaugeMarksOptions.FlipShape
+		bool ShapeOwner.FlipShape
 		{
 			get { return this.FlipShape; }
 		}
-		CynoLioFilling IHasCommonElement.Filling
+		CynoLioFilling GaugeElementOwner.Filling
 		{
 			get { return this.Filling; }
 		}
-		CynoLioGradient IHasCommonElement.Gradient
+		CynoLioGradient GaugeElementOwner.Gradient
 		{
 			get { return this.Gradient; }
 		}
@@ -415,7 +415,7 @@ namespace C1.Win.CynoLio
 					if (value >= 0)
 					{
 						this._length = value;
-						this.PerformOwnerChange();
+						this.OnPropertyChanged();
 					}
 				}
 			}
@@ -437,7 +437,7 @@ namespace C1.Win.CynoLio
 					if (Double.IsNaN(value) || value >= 0)
 					{
 						this._length2 = value;
-						this.PerformOwnerChange();
+						this.OnPropertyChanged();
 					}
 				}
 			}
@@ -463,7 +463,7 @@ namespace C1.Win.CynoLio
 					if (!Double.IsNaN(value))
 					{
 						this._angle = value;
-						this.PerformOwnerChange();
+						this.OnPropertyChanged();
 					}
 				}
 			}
@@ -486,7 +486,7 @@ namespace C1.Win.CynoLio
 				if (this._alignment != value)
 				{
 					this._alignment = value;
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -505,7 +505,7 @@ namespace C1.Win.CynoLio
 					if (!Double.IsNaN(value))
 					{
 						this._offset = value;
-						this.PerformOwnerChange();
+						this.OnPropertyChanged();
 					}
 				}
 			}
@@ -530,7 +530,7 @@ namespace C1.Win.CynoLio
 				if (this._isRotated != value)
 				{
 					this._isRotated = value;
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -567,7 +567,7 @@ namespace C1.Win.CynoLio
 				if (this._flipShape != value)
 				{
 					this._flipShape = value;
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -596,12 +596,12 @@ namespace C1.Win.CynoLio
 					this._shape = value;
 					if (value == CynoLioMarkShape.Custom)
 					{
-						this.CustomShape.ResetCommonShape();
+						this.CustomShape.UnlockValues();
 					}
 					else
 					{
-						this.CustomShape.SetCommonShape(value);
-						this.PerformOwnerChange();
+						this.CustomShape.InitFromMarkShape(value);
+						this.OnPropertyChanged();
 					}
 				}
 			}
@@ -619,10 +619,10 @@ namespace C1.Win.CynoLio
 		{
 			// The width lives in the custom shape, so changing Shape can change it. The setter
 			// does not notify the owner.
-			get { return this.CustomShape._width; }
+			get { return this.CustomShape.Thickness; }
 			set
 			{
-				this.CustomShape._width = value;
+				this.CustomShape.Thickness = value;
 			}
 		}
 		protected bool ShouldSerializeWidth()
@@ -654,15 +654,15 @@ namespace C1.Win.CynoLio
 			{
 				if (value != null)
 				{
-					((IGaugeMarksOptions)this).IsCustomShape = true;
+					((ShapeOwner)this).IsCustomShape = true;
 					this._customShape.Assign(value);
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
 		protected bool ShouldSerializeCustomShape()
 		{
-			return this.Shape == CynoLioMarkShape.Custom && GaugeHelper.HasCommon(this._customShape);
+			return this.Shape == CynoLioMarkShape.Custom && GaugeHelper.ShouldSerialize(this._customShape);
 		}
 		protected void ResetCustomShape()
 		{
@@ -689,13 +689,13 @@ namespace C1.Win.CynoLio
 				if (value != null)
 				{
 					this._border.Assign(value);
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
 		protected bool ShouldSerializeBorder()
 		{
-			return GaugeHelper.HasCommon(this._border);
+			return GaugeHelper.ShouldSerialize(this._border);
 		}
 		protected void ResetBorder()
 		{
@@ -722,13 +722,13 @@ namespace C1.Win.CynoLio
 				if (value != null)
 				{
 					this._filling.Assign(value);
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
 		protected bool ShouldSerializeFilling()
 		{
-			return GaugeHelper.HasCommon(this._filling);
+			return GaugeHelper.ShouldSerialize(this._filling);
 		}
 		protected void ResetFilling()
 		{
@@ -755,13 +755,13 @@ namespace C1.Win.CynoLio
 				if (value != null)
 				{
 					this._gradient.Assign(value);
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
 		protected bool ShouldSerializeGradient()
 		{
-			return GaugeHelper.HasCommon(this._gradient);
+			return GaugeHelper.ShouldSerialize(this._gradient);
 		}
 		protected void ResetGradient()
 		{
@@ -787,14 +787,14 @@ namespace C1.Win.CynoLio
 			{
 				if (value != null)
 				{
-					this._customImage.AssignInternal(value);
-					this.PerformOwnerChange();
+					this._customImage.CopyFrom(value);
+					this.OnPropertyChanged();
 				}
 			}
 		}
 		protected bool ShouldSerializeCustomImage()
 		{
-			return GaugeHelper.HasCommon(this._customImage);
+			return GaugeHelper.ShouldSerialize(this._customImage);
 		}
 		protected void ResetCustomImage()
 		{
@@ -823,7 +823,7 @@ namespace C1.Win.CynoLio
 				if (this._imageMapName != value)
 				{
 					this._imageMapName = value;
-					this.PerformOwnerChange();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -847,7 +847,7 @@ namespace C1.Win.CynoLio
 		}
 		#endregion //object model
 		#region ** Sys
-		internal override double Sys
+		internal override double DefaultLocation
 		{
 			get { return 85.0; }
 		}
@@ -858,45 +858,45 @@ namespace C1.Win.CynoLio
 		{
 			// The owner transform is set for the whole draw and reset at the end; the per-mark
 			// transforms in DrawRadial and DrawLinear are made on top of it.
-			GaugeContainer c = this.Owner._Container;
-			c.SetTransform(g, this.Owner, null, this.Clippings);
+			GaugeContainer c = this.Owner.GaugeContainer;
+			c.ApplyClipOperations(g, this.Owner, null, this.Clippings);
 
-			GaugeRegion disabledRegion = null;
+			CynoLioHitRegion disabledRegion = null;
 			if (this.Owner is C1RadialGauge)
-				this.DrawRadial(g, (RadialGaugeLogic)this.Owner._Logic, fShadow, ref disabledRegion);
+				this.DrawRadial(g, (CynoLioGeometryRadial)this.Owner.InternalState, fShadow, ref disabledRegion);
 			else if (this.Owner is C1LinearGauge)
-				this.DrawLinear(g, (LinearGaugeLogic)this.Owner._Logic, fShadow, ref disabledRegion);
+				this.DrawLinear(g, (CynoLioGeometryLinear)this.Owner.InternalState, fShadow, ref disabledRegion);
 
 			if (disabledRegion != null)
 			{
 				// The collected mark regions are clipped to the current clip before the container
 				// records them.
 				disabledRegion.IntersectMask(g.Clip);
-				c.DisabledRegions.Add(disabledRegion);
+				c.HotSpotList.Add(disabledRegion);
 			}
 
-			c.ResetTransform(g);
+			c.CompleteClipping(g);
 		}
-		internal override bool NeedsIconCache()
+		internal override bool RequiresMainPointer()
 		{
 			CommonImageMap imageMap = this.Owner.ImageMaps[this._imageMapName];
 			// Uses the named image map's images when that map exists, otherwise the element's own.
 			ValueImageCollection imageCollection = (imageMap != null) ? imageMap.ValueImages : this._valueImages;
-			if (imageCollection.HasIcon())
+			if (imageCollection.IsLinkedToAnyPointer())
 				return true;
-			return base.NeedsIconCache();
+			return base.RequiresMainPointer();
 		}
 		/// <summary>
 		/// The cache is valid only for a sequence with a regular interval, or for irregular marks
 		/// without an interval width.
 		/// </summary>
-		internal override bool IsCacheValid()
+		internal override bool RequiresRange()
 		{
 			return this.SequenceNo >= 0
 				&& (!Double.IsNaN(this.Interval)
 				|| ((this.ShowIrregularFrom || this.ShowIrregularTo) && Double.IsNaN(this.IntervalWidth)));
 		}
-		internal override void RecalculateCache()
+		internal override void DrawShadow()
 		{
 			if (this.SequenceNo >= 0)
 			{
@@ -904,32 +904,32 @@ namespace C1.Win.CynoLio
 				if (regular || ((this.ShowIrregularFrom || this.ShowIrregularTo) && Double.IsNaN(this.IntervalWidth)))
 				{
 					double from, to, from2, to2;
-					if (!this.GetOffsets(out from, out to, out from2, out to2))
+					if (!this.HandleMultivalueBinding(out from, out to, out from2, out to2))
 						return;
 
 					// The composed values are put in a local list and dropped here.
-					List<double> vs = Owner._Logic.GetValues(this.SequenceNo);
+					List<double> vs = Owner.InternalState.GetValues(this.SequenceNo);
 					List<double> arr = new List<double>();
 					if (regular)
-						this.ComposeRegularValuesFromFromTo(vs, arr, from, to, from2, to2);
+						this.AddWithInterval(vs, arr, from, to, from2, to2);
 					else
-						this.ComposeIrregularValuesFromFromTo(vs, arr, from, to, from2, to2);
+						this.AddAllExcept(vs, arr, from, to, from2, to2);
 				}
 			}
 		}
 		#region ** private
-		private void DrawRadial(Graphics g, RadialGaugeLogic gauge, bool fShadow, ref GaugeRegion ds)
+		private void DrawRadial(Graphics g, CynoLioGeometryRadial gauge, bool fShadow, ref CynoLioHitRegion ds)
 		{
 			double from, to, from2, to2;
-			if (!this.GetOffsets(out from, out to, out from2, out to2))
+			if (!this.HandleMultivalueBinding(out from, out to, out from2, out to2))
 				return;
 
 			// angular position of the scale
-			double startAngle = gauge._StartAngle;
-			double valueSpan = gauge._SweepAngle;
+			double startAngle = gauge.StartAngle;
+			double valueSpan = gauge.SweepAngle;
 
 			double scaleR1, scaleR2;
-			this.GetScaleRange(out scaleR1, out scaleR2, gauge._ZoomFactor);
+			this.GetLocation(out scaleR1, out scaleR2, gauge.ScaleFactor);
 			scaleR1 += this.AlignmentOffset;
 			scaleR2 += this.AlignmentOffset;
 
@@ -939,18 +939,18 @@ namespace C1.Win.CynoLio
 			if (Double.IsNaN(length2)) 
 				length2 = length;
 
-			length *= gauge._ZoomFactor;
-			length2 *= gauge._ZoomFactor;
+			length *= gauge.ScaleFactor;
+			length2 *= gauge.ScaleFactor;
 
 			// Find a list of tickmarks (values)
 			List<double> arr = new List<double>();
 			if (!Double.IsNaN(this.Interval))
-				this.ComposeRegularValuesFromFromTo(gauge.GetValues(this.SequenceNo), arr, from, to, from2, to2);
+				this.AddWithInterval(gauge.GetValues(this.SequenceNo), arr, from, to, from2, to2);
 			else if (!Double.IsNaN(this.IntervalWidth))
-				this.ComposeIrregularValuesRadFromFromTo
-					(arr, from, to, from2, to2, scaleR1, scaleR2, this.IntervalWidth * gauge._ZoomFactor, valueSpan);
+				this.AddWithIntervalLength
+					(arr, from, to, from2, to2, scaleR1, scaleR2, this.IntervalWidth * gauge.ScaleFactor, valueSpan);
 			else
-				this.ComposeIrregularValuesFromFromTo(gauge.GetValues(this.SequenceNo), arr, from, to, from2, to2);
+				this.AddAllExcept(gauge.GetValues(this.SequenceNo), arr, from, to, from2, to2);
 
 			if (arr.Count == 0) return;
 
@@ -960,12 +960,12 @@ namespace C1.Win.CynoLio
 			int imageIndex = 1;
 			CynoLioValueImage vi = null;
 			// A named image map, if found, takes precedence over this element's own ValueImages.
-			var images = Owner.ImageMaps[ImageMapName]?.ValueImages.GetForSource(this) ?? ValueImages.GetForSource(this);
+			var images = Owner.ImageMaps[ImageMapName]?.ValueImages.GetSortedItems(this) ?? ValueImages.GetSortedItems(this);
 			if (images.Count > 0)
 			{
 				vi = images[0];
-				customImage = vi._CustomImage;
-				imageable = customImage.TryGetImageSize(gauge._ZoomFactor, out w, out h);
+				customImage = vi.InnerCustomImage;
+				imageable = customImage.GetImageSize(gauge.ScaleFactor, out w, out h);
 				// The first image applies from the first mark onward; vi then holds the next
 				// threshold to compare against.
 				if (images.Count > 1)
@@ -976,8 +976,8 @@ namespace C1.Win.CynoLio
 				customImage = CustomImage;
 				CommonImage img = Owner.GetCommonImage(customImage.CommonImageName);
 				if (img != null)
-					customImage = img.Image;
-				imageable = customImage.TryGetImageSize(gauge._ZoomFactor, out w, out h);
+					customImage = img.CynoLioCustomImage;
+				imageable = customImage.GetImageSize(gauge.ScaleFactor, out w, out h);
 				// An image whose size reads as zero cannot be drawn, so nothing is drawn.
 				if (imageable && (w == 0 || h == 0))
 					return;
@@ -991,14 +991,14 @@ namespace C1.Win.CynoLio
 			ColorStop stopNxt = null;
 			double colorScale = 0;
 			ValueColorCollection valueColors;
-			var colorFalloff = this.GetColorFalloff(out valueColors);
+			var colorFalloff = this.GetValueColors(out valueColors);
 			List<CynoLioValueColor> vcs = null;
 			var valFillType = Filling.BrushType;
 			Brush fillingBrush = null;
 			Pen pen = null;
 			if (fShadow)
 			{
-				fillingBrush = new SolidBrush(this.Shadow._SolidColor);
+				fillingBrush = new SolidBrush(this.Shadow.ColorInternal);
 			}
 			else
 			{
@@ -1007,7 +1007,7 @@ namespace C1.Win.CynoLio
 					|| (valFillType == CynoLioBrushType.Hatch)
 					)
 				{
-					vcs = valueColors.GetForObject(this);
+					vcs = valueColors.GetSortedList(this);
 				}
 				// Value colours only apply to solid, gradient and hatch fillings. Without them, a
 				// non-gradient brush is made once here. A gradient brush needs the frame, so it is
@@ -1016,14 +1016,14 @@ namespace C1.Win.CynoLio
 				{
 					vcFill = vcs[0];
 					vcNxt = vcFill;
-					stopFill = new ColorStop(vcFill._Color, 0f);
+					stopFill = new ColorStop(vcFill.InnerColorDefaulted2, 0f);
 					stopNxt = stopFill;
 				}
 				else if (valFillType != CynoLioBrushType.Gradient)
 				{
 					fillingBrush = Filling.GetBrush(null);
 				}
-				pen = Border.GetPen(gauge._ZoomFactor);
+				pen = Border.GetPen(gauge.ScaleFactor);
 			}
 			GraphicsPath path = null;
 			var alignment = Alignment;
@@ -1037,30 +1037,30 @@ namespace C1.Win.CynoLio
 			// Per-mark radius and length interpolation is needed whenever anything varies,
 			// including a scale whose start and end radius differ.
 			bool anyOrhogVar = anyVar || scaleR1 != scaleR2;
-			double shapeBaseAngle = GaugeHelper.BringIn360Frame(this.ShapeAngle); // Define fixed angle
+			double shapeBaseAngle = GaugeHelper.NormalizeAngle(this.ShapeAngle); // Define fixed angle
 			double angle = shapeBaseAngle;
 			bool oppositeSign = false;
-			double orthOffset = OrthogonalOffset * gauge._ZoomFactor;
+			double orthOffset = OrthogonalOffset * gauge.ScaleFactor;
 			// A negative sweep runs the scale the other way, so the sideways offset and the In/Out
 			// sides are mirrored to keep them on the same visual side.
-			if (gauge._SweepAngle < 0)
+			if (gauge.SweepAngle < 0)
 			{
 				orthOffset = -orthOffset;
 				oppositeSign = true;
 			}
 			double orthDist = orthOffset;
-			var frame = new GaugeFrame();
+			var frame = new ElementBounds();
 
 			double offsetX = 0;
 			double offsetY = 0;
 			double valueR = scaleR1;
 			double shapeHeight = length;
-			double centerX = gauge._CenterX;
-			double centerY = gauge._CenterY;
+			double centerX = gauge.CenterX;
+			double centerY = gauge.CenterY;
 			if (fShadow)
 			{
-				centerX += Shadow._OffsetX;
-				centerY += Shadow._OffsetY;
+				centerX += Shadow.OffsetXInternal;
+				centerY += Shadow.OffsetYInternal;
 			}
 
 			for (int i = 0; i < arr.Count; i++)
@@ -1073,17 +1073,17 @@ namespace C1.Win.CynoLio
 					// Images are ordered by threshold; advance while the point value has reached
 					// the next threshold, so each mark uses the image of the last threshold it
 					// passed. vi always points at the next threshold, not the current one.
-					if ((imageIndex < images.Count) && (pointValue >= vi._Value))
+					if ((imageIndex < images.Count) && (pointValue >= vi.InnerValue))
 					{
 						do
 						{
 							imageIndex++;
-							customImage = vi._CustomImage;
+							customImage = vi.InnerCustomImage;
 							if (imageIndex >= images.Count)
 								break;
 							vi = images[imageIndex];
-						} while (pointValue >= vi._Value);
-						imageable = customImage.TryGetImageSize(gauge._ZoomFactor, out w, out h);
+						} while (pointValue >= vi.InnerValue);
+						imageable = customImage.GetImageSize(gauge.ScaleFactor, out w, out h);
 					}
 					// A zero-sized image skips only this mark, whereas the same case without value
 					// images aborts the whole draw.
@@ -1096,7 +1096,7 @@ namespace C1.Win.CynoLio
 				double valueAngle = valueSpan * relativeValue + startAngle;
 				if (isRotated)
 				{
-					angle = GaugeHelper.BringIn360Frame(valueAngle + shapeBaseAngle + 90.0);
+					angle = GaugeHelper.NormalizeAngle(valueAngle + shapeBaseAngle + 90.0);
 				}
 				valueAngle *= Math.PI / 180.0;
 				if (anyOrhogVar)
@@ -1119,7 +1119,7 @@ namespace C1.Win.CynoLio
 						else if (customImage.KeepAspectRatio)
 							frame.Width = shapeHeight * w / h;
 						else
-							frame.Width = Width * gauge._ZoomFactor;
+							frame.Width = Width * gauge.ScaleFactor;
 						frame.Height = shapeHeight;
 
 						frame.X = -frame.Width * 0.5;
@@ -1128,7 +1128,7 @@ namespace C1.Win.CynoLio
 					else
 					{
 						path?.Dispose();
-						path = CustomShape._SetupPath(frame, -shapeHeight * 0.5, shapeHeight, gauge._ZoomFactor);
+						path = CustomShape.CreatePath(frame, -shapeHeight * 0.5, shapeHeight, gauge.ScaleFactor);
 					}
 				}
 				if (third)
@@ -1226,11 +1226,11 @@ namespace C1.Win.CynoLio
 					if (imageable)
 					{
 						if (fShadow)
-							GaugeHelper.DrawShadowImage(g, customImage, frame, Shadow._Color);
+							GaugeHelper.DrawImageShadow(g, customImage, frame, Shadow.OpacityInternal);
 						else
 						{
-							g.DrawImage(customImage._Img, frame.GetRect());
-							if (this.NeedsDisabledRegion())
+							g.DrawImage(customImage.RenderedImage_, frame.GetRect());
+							if (this.IsEnabled())
 							{
 								// The disabled region is built in the same position and rotation
 								// as the image just drawn, so hit masking matches what is visible.
@@ -1241,8 +1241,8 @@ namespace C1.Win.CynoLio
 								r.Transform(m);
 								m.Dispose();
 								if (ds == null)
-									ds = new GaugeRegion(this);
-								ds.Apply(r);
+									ds = new CynoLioHitRegion(this);
+								ds.Add(r);
 								r.Dispose();
 							}
 						}
@@ -1259,7 +1259,7 @@ namespace C1.Win.CynoLio
 							// vcFill is the band the value sits in and vcNxt the next band, whose
 							// _From ends it. For example, bands starting at 0 and 50 with a mark
 							// at 25 give colorScale 1/50 and an interpolation factor of 0.5.
-							if (fillingColorIndex < vcs.Count && pointValue >= vcNxt._From)
+							if (fillingColorIndex < vcs.Count && pointValue >= vcNxt.InnerValue)
 							{
 								do
 								{
@@ -1269,20 +1269,20 @@ namespace C1.Win.CynoLio
 									if (fillingColorIndex >= vcs.Count)
 										break;
 									vcNxt = vcs[fillingColorIndex];
-									stopNxt = new ColorStop(vcNxt._Color, 0f);
-								} while (pointValue >= vcNxt._From);
+									stopNxt = new ColorStop(vcNxt.InnerColorDefaulted2, 0f);
+								} while (pointValue >= vcNxt.InnerValue);
 								// colorScale stays 0 when two bands share the same _From or the
 								// last band is reached, which forces the plain band colour below
 								// instead of a division by zero.
-								colorScale = vcNxt._From - vcFill._From;
+								colorScale = vcNxt.InnerValue - vcFill.InnerValue;
 								if (colorScale != 0)
 									colorScale = 1.0 / colorScale;
 							}
 							int colorAsInt;
 							if (colorFalloff == CynoLioValueColorFalloff.None || colorScale == 0)
-								colorAsInt = vcFill._Color.ToArgb();
+								colorAsInt = vcFill.InnerColorDefaulted2.ToArgb();
 							else
-								colorAsInt = stopFill.Interpolate((float)((pointValue - vcFill._From) * colorScale), stopNxt, colorFalloff);
+								colorAsInt = stopFill.Blend((float)((pointValue - vcFill.InnerValue) * colorScale), stopNxt, colorFalloff);
 
 							// The brush is rebuilt only when the colour changes, except for
 							// gradients on marks of varying length, whose brush depends on the
@@ -1308,7 +1308,7 @@ namespace C1.Win.CynoLio
 							g.DrawPath(pen, path);
 
 						//visibility
-						if (this.NeedsDisabledRegion())
+						if (this.IsEnabled())
 						{
 							System.Drawing.Drawing2D.Matrix m = new System.Drawing.Drawing2D.Matrix();
 							m.Translate((float)posX, (float)posY);
@@ -1317,8 +1317,8 @@ namespace C1.Win.CynoLio
 							r.Transform(m);
 							m.Dispose();
 							if (ds == null)
-								ds = new GaugeRegion(this);
-							ds.Apply(r);
+								ds = new CynoLioHitRegion(this);
+							ds.Add(r);
 							r.Dispose();
 						}
 					}
@@ -1331,56 +1331,56 @@ namespace C1.Win.CynoLio
 			fillingBrush?.Dispose();
 			pen?.Dispose();
 		}
-		private void DrawLinear(Graphics g, LinearGaugeLogic gauge, bool shadow, ref GaugeRegion ds)
+		private void DrawLinear(Graphics g, CynoLioGeometryLinear gauge, bool shadow, ref CynoLioHitRegion ds)
 		{
 			double from, to, from2, to2;
-			if (!this.GetOffsets(out from, out to, out from2, out to2))
+			if (!this.HandleMultivalueBinding(out from, out to, out from2, out to2))
 				return;
 
 			// Orthogonal position
 			bool upsaidedown = false;
 			// An upside-down gauge flips the sign of the user offset before the gauge's own
 			// orthogonal position is added.
-			double orthOffset = this.OrthogonalOffset * gauge._Scale;
-			if (gauge._Upsidedown)
+			double orthOffset = this.OrthogonalOffset * gauge.PixelFactor;
+			if (gauge.Reversed)
 			{
 				orthOffset = -orthOffset;
 				upsaidedown = true;
 			}
-			orthOffset += gauge._OrthoPos;
-			double orthDist = gauge._OrthoLength;
+			orthOffset += gauge.AxisStart;
+			double orthDist = gauge.AxisLength;
 
 			// Baseline step position
 			double sx, ex;
-			this.GetScaleRange(out sx, out ex, gauge._ZoomFactor);
+			this.GetLocation(out sx, out ex, gauge.ScaleFactor);
 
 			bool mirrored = false;
 			double st = this.AlignmentOffset;
 			// Mirroring flips the side the alignment offset is applied to.
-			if(gauge._Mirrored)
+			if(gauge.Mirrored)
 			{
 				st = -st;
 				mirrored = true;
 			}			
 
-			sx += gauge._NormalAxis + st;
-			ex += gauge._NormalAxis + st;
+			sx += gauge.CrossOrigin + st;
+			ex += gauge.CrossOrigin + st;
 
 			double length = this.Length;
 			double length2 = this.Length2;
 			if (Double.IsNaN(length2)) length2 = length;
-			length *= gauge._Scale;
-			length2 *= gauge._Scale;
+			length *= gauge.PixelFactor;
+			length2 *= gauge.PixelFactor;
 
 			// Find a list of tickmarks (values)
 			List<double> valueList = new List<double>();
 			if (!Double.IsNaN(this.Interval))
-				this.ComposeRegularValuesFromFromTo(gauge.GetValues(this.SequenceNo), valueList, from, to, from2, to2);
+				this.AddWithInterval(gauge.GetValues(this.SequenceNo), valueList, from, to, from2, to2);
 			else if (!Double.IsNaN(this.IntervalWidth))
-				this.ComposeIrregularValuesLinFromFromTo
-				(valueList, from, to, from2, to2, sx, ex, IntervalWidth * gauge._Scale, orthDist);
+				this.AddWithLinearIntervalLength
+				(valueList, from, to, from2, to2, sx, ex, IntervalWidth * gauge.PixelFactor, orthDist);
 			else
-				this.ComposeIrregularValuesFromFromTo(gauge.GetValues(this.SequenceNo), valueList, from, to, from2, to2);
+				this.AddAllExcept(gauge.GetValues(this.SequenceNo), valueList, from, to, from2, to2);
 
 			if (valueList.Count == 0) return;
 
@@ -1389,12 +1389,12 @@ namespace C1.Win.CynoLio
 			bool imageable;
 			int imageIndex = 1;
 			CynoLioValueImage vi = null;
-			var images = Owner.ImageMaps[ImageMapName]?.ValueImages.GetForSource(this) ?? ValueImages.GetForSource(this);
+			var images = Owner.ImageMaps[ImageMapName]?.ValueImages.GetSortedItems(this) ?? ValueImages.GetSortedItems(this);
 			if (images.Count > 0)
 			{
 				vi = images[0];
-				customImage = vi._CustomImage;
-				imageable = customImage.TryGetImageSize(gauge._Scale, out w, out h);
+				customImage = vi.InnerCustomImage;
+				imageable = customImage.GetImageSize(gauge.PixelFactor, out w, out h);
 				if (images.Count > 1)
 					vi = images[1];
 			}
@@ -1403,8 +1403,8 @@ namespace C1.Win.CynoLio
 				customImage = CustomImage;
 				CommonImage img = Owner.GetCommonImage(customImage.CommonImageName);
 				if (img != null)
-					customImage = img.Image;
-				imageable = customImage.TryGetImageSize(gauge._Scale, out w, out h);
+					customImage = img.CynoLioCustomImage;
+				imageable = customImage.GetImageSize(gauge.PixelFactor, out w, out h);
 				if (imageable && (w == 0 || h == 0))
 					return;
 			}
@@ -1419,11 +1419,11 @@ namespace C1.Win.CynoLio
 			var valFillType = Filling.BrushType;
 			double colorScale = 0;
 			ValueColorCollection valueColors;
-			var colorFalloff = this.GetColorFalloff(out valueColors);
+			var colorFalloff = this.GetValueColors(out valueColors);
 			Brush fillingBrush = null;
 			Pen pen = null;
 			if (shadow)
-				fillingBrush = new SolidBrush(this.Shadow._SolidColor);
+				fillingBrush = new SolidBrush(this.Shadow.ColorInternal);
 			else
 			{
 				if ((valFillType == CynoLioBrushType.SolidColor)
@@ -1431,18 +1431,18 @@ namespace C1.Win.CynoLio
 					|| (valFillType == CynoLioBrushType.Hatch)
 					)
 				{
-					valColList = valueColors.GetForObject(this);
+					valColList = valueColors.GetSortedList(this);
 				}
 				if (valColList != null && valColList.Count > 0)
 				{
 					vcFill = valColList[0];
 					vcNxt = vcFill;
-					stopFill = new ColorStop(vcFill._Color, 0f);
+					stopFill = new ColorStop(vcFill.InnerColorDefaulted2, 0f);
 					stopNxt = stopFill;
 				}
 				else if (valFillType != CynoLioBrushType.Gradient)
 					fillingBrush = Filling.GetBrush(null);
-				pen = Border.GetPen(gauge._Scale);
+				pen = Border.GetPen(gauge.PixelFactor);
 			}
 
 			GraphicsPath path = null;
@@ -1451,14 +1451,14 @@ namespace C1.Win.CynoLio
 			bool diffShapes = length != length2;
 			bool third = alignment != CynoLioAlignment.Center || orientation != CynoLioAlignment.Center;
 			bool something = diffShapes || sx != ex;
-			var frame = new GaugeFrame();
+			var frame = new ElementBounds();
 			double shapeAngle = this.ShapeAngle;
 			// Linear marks get a base rotation that depends on the orientation and mirroring, so
 			// the marks point across the axis. 90 or 270 is added for vertical gauges, 0 or 180
 			// for horizontal ones.
-			if (gauge._Vertical)
+			if (gauge.Vertical)
 			{
-				if (gauge._Mirrored)
+				if (gauge.Mirrored)
 				{
 					shapeAngle += 270.0;
 				}
@@ -1469,7 +1469,7 @@ namespace C1.Win.CynoLio
 			}
 			else
 			{
-				if (gauge._Mirrored)
+				if (gauge.Mirrored)
 				{
 					shapeAngle += 0.0;
 				}
@@ -1478,7 +1478,7 @@ namespace C1.Win.CynoLio
 					shapeAngle += 180.0;
 				}
 			}
-			shapeAngle = GaugeHelper.BringIn360Frame(shapeAngle);
+			shapeAngle = GaugeHelper.NormalizeAngle(shapeAngle);
 			double offsetX = 0;
 			double offsetY = 0;
 			double start = sx;
@@ -1487,25 +1487,25 @@ namespace C1.Win.CynoLio
 			double shadowOffsetY = 0;
 			if (shadow)
 			{
-				shadowOffsetX = Shadow._OffsetX;
-				shadowOffsetY = Shadow._OffsetY;
+				shadowOffsetX = Shadow.OffsetXInternal;
+				shadowOffsetY = Shadow.OffsetYInternal;
 			}
 			for (int i = 0; i < valueList.Count; i++)
 			{
 				double valV = valueList[i];
 				if (vi != null)
 				{
-					if ((imageIndex < images.Count) && (valV >= vi._Value))
+					if ((imageIndex < images.Count) && (valV >= vi.InnerValue))
 					{
 						do
 						{
 							imageIndex++;
-							customImage = vi._CustomImage;
+							customImage = vi.InnerCustomImage;
 							if (imageIndex >= images.Count)
 								break;
 							vi = images[imageIndex];
-						} while (valV >= vi._Value);
-						imageable = customImage.TryGetImageSize(gauge._Scale, out w, out h);
+						} while (valV >= vi.InnerValue);
+						imageable = customImage.GetImageSize(gauge.PixelFactor, out w, out h);
 					}
 					if (imageable && (w == 0 || h == 0))
 						continue;
@@ -1522,7 +1522,7 @@ namespace C1.Win.CynoLio
 					shapeHeight = (length2 - length) * posOne + length;
 				}
 				double posX, posY;
-				if (gauge._Vertical)
+				if (gauge.Vertical)
 				{
 					posY = posTwo;
 					posX = start;
@@ -1547,7 +1547,7 @@ namespace C1.Win.CynoLio
 						}
 						else
 						{
-							frame.Width = Width * gauge._Scale;
+							frame.Width = Width * gauge.PixelFactor;
 						}
 						frame.Height = shapeHeight;
 
@@ -1557,7 +1557,7 @@ namespace C1.Win.CynoLio
 					else
 					{
 						path?.Dispose();
-						path = CustomShape._SetupPath(frame, -shapeHeight * 0.5, shapeHeight, gauge._Scale);
+						path = CustomShape.CreatePath(frame, -shapeHeight * 0.5, shapeHeight, gauge.PixelFactor);
 					}
 					// Unlike the radial case, linear alignment offsets depend only on the frame,
 					// so they are recomputed only when the frame is rebuilt.
@@ -1567,7 +1567,7 @@ namespace C1.Win.CynoLio
 						offsetY = 0.0;
 
 						bool shouldWorry = false;
-						if (gauge._Vertical)
+						if (gauge.Vertical)
 						{
 							if (shapeAngle == 0 || shapeAngle == 180)
 							{
@@ -1649,12 +1649,12 @@ namespace C1.Win.CynoLio
 					{
 						if (shadow)
 						{
-							GaugeHelper.DrawShadowImage(g, customImage, frame, Shadow._Color);
+							GaugeHelper.DrawImageShadow(g, customImage, frame, Shadow.OpacityInternal);
 						}
 						else
 						{
-							g.DrawImage(customImage._Img, frame.GetRect());
-							if (this.NeedsDisabledRegion())
+							g.DrawImage(customImage.RenderedImage_, frame.GetRect());
+							if (this.IsEnabled())
 							{
 								System.Drawing.Drawing2D.Matrix m = new System.Drawing.Drawing2D.Matrix();
 								m.Translate(x, y);
@@ -1663,8 +1663,8 @@ namespace C1.Win.CynoLio
 								r.Transform(m);
 								m.Dispose();
 								if (ds == null)
-									ds = new GaugeRegion(this);
-								ds.Apply(r);
+									ds = new CynoLioHitRegion(this);
+								ds.Add(r);
 								r.Dispose();
 							}
 						}
@@ -1677,7 +1677,7 @@ namespace C1.Win.CynoLio
 					{
 						if (vcFill != null)
 						{
-							if (fillingColorIndex < valColList.Count && valV >= vcNxt._From)
+							if (fillingColorIndex < valColList.Count && valV >= vcNxt.InnerValue)
 							{
 								do
 								{
@@ -1687,17 +1687,17 @@ namespace C1.Win.CynoLio
 									if (fillingColorIndex >= valColList.Count)
 										break;
 									vcNxt = valColList[fillingColorIndex];
-									stopNxt = new ColorStop(vcNxt._Color, 0f);
-								} while (valV >= vcNxt._From);
-								colorScale = vcNxt._From - vcFill._From;
+									stopNxt = new ColorStop(vcNxt.InnerColorDefaulted2, 0f);
+								} while (valV >= vcNxt.InnerValue);
+								colorScale = vcNxt.InnerValue - vcFill.InnerValue;
 								if (colorScale != 0)
 									colorScale = 1.0 / colorScale;
 							}
 							int colorAsInt;
 							if (colorFalloff == CynoLioValueColorFalloff.None || colorScale == 0)
-								colorAsInt = vcFill._Color.ToArgb();
+								colorAsInt = vcFill.InnerColorDefaulted2.ToArgb();
 							else
-								colorAsInt = stopFill.Interpolate((float)((valV - vcFill._From) * colorScale), stopNxt, colorFalloff);
+								colorAsInt = stopFill.Blend((float)((valV - vcFill.InnerValue) * colorScale), stopNxt, colorFalloff);
 
 							if (colorAsInt != lastArgb
 								|| fillingBrush == null
@@ -1723,7 +1723,7 @@ namespace C1.Win.CynoLio
 							g.DrawPath(pen, path);
 
 						//visibility
-						if (this.NeedsDisabledRegion())
+						if (this.IsEnabled())
 						{
 							System.Drawing.Drawing2D.Matrix m = new System.Drawing.Drawing2D.Matrix();
 							m.Translate(x, y);
@@ -1732,8 +1732,8 @@ namespace C1.Win.CynoLio
 							r.Transform(m);
 							m.Dispose();
 							if (ds == null)
-								ds = new GaugeRegion(this);
-							ds.Apply(r);
+								ds = new CynoLioHitRegion(this);
+							ds.Add(r);
 							r.Dispose();
 						}
 					}

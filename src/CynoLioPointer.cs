@@ -14,8 +14,8 @@ namespace C1.Win.CynoLio
 	/// <summary>
 	/// Represents a gauge pointer.
 	/// </summary>
-	public class CynoLioPointer : ICloneable, IDisposable, ICustomTypeDescriptor, IHitTestElement, ISerializeCustomShape,
-		IGaugeElementOwner, ISerializeGradient, IDrawable
+	public class CynoLioPointer : ICloneable, IDisposable, ICustomTypeDescriptor, IGaugeElement, ShapeOwner,
+		IGaugeElementOwner, GaugeElementOwner, IPainter
 	{
 		#region Constructor
 
@@ -26,16 +26,16 @@ namespace C1.Win.CynoLio
 		{
 			// Each new pointer receives its own view tag. Loading may overwrite it for pointers
 			// that are not the main pointer.
-			_viewTag = GaugeUtils.GetUniqueTag();
+			_viewTag = GaugeHelper.NewViewTag();
 			_border = new CynoLioBorder( ( IGaugeElementOwner )this );
 			_clippings = new ClippingCollection( this );
-			_filling = new CynoLioFilling( ( ISerializeGradient )this );
-			_gradient = new CynoLioGradient( ( ISerializeGradient )this );
+			_filling = new CynoLioFilling( ( GaugeElementOwner )this );
+			_gradient = new CynoLioGradient( ( GaugeElementOwner )this );
 			_customImage = new CynoLioCustomImage( ( IGaugeElementOwner )this );
-			_customShape = new CynoLioCustomShape( ( ISerializeCustomShape )this );
+			_customShape = new CynoLioCustomShape( ( ShapeOwner )this );
 			// The custom shape is seeded from the default shape so Width has storage before any
 			// shape is chosen.
-			_customShape.SetCommonShape( _shape );
+			_customShape.InitFromPointerShape( _shape );
 			_shadow = new CynoLioShadow( ( IGaugeElementOwner )this, false );
 			// Leaves Length and Offset as NaN until EndInit, so their defaults can depend on
 			// whether the owner is radial.
@@ -53,7 +53,7 @@ namespace C1.Win.CynoLio
 
 		internal void ClearPointer()
 		{
-			_customImage.ClearCustomImage();
+			_customImage.Dispose_();
 		}
 
 		#region Serialization
@@ -87,7 +87,7 @@ namespace C1.Win.CynoLio
 			Name = XmlUtil.Read( node, "name", string.Empty );
 			// The main pointer's tag is kept rather than read from the file.
 			if ( !IsMainPointer )
-				ViewTag = GaugeUtils.ReadViewTag( node );
+				ViewTag = GaugeHelper.ReadViewTag( node );
 			Visible = XmlUtil.Read( node, "visible", true );
 			HitTestable = XmlUtil.Read( node, "hitTestable", true );
 			// Value is assigned before ValueFactor and ValueOffset, so the setter's timing update
@@ -136,12 +136,12 @@ namespace C1.Win.CynoLio
 			// The custom shape element is only read when Shape is Custom, matching
 			// ShouldSerializeCustomShape on save.
 			if ( Shape == CynoLioPointerShape.Custom )
-				CustomShape.Load( XmlUtil.GetSubNode( node, "customShape" ) );
-			Border.Load( XmlUtil.GetSubNode( node, "border" ) );
-			Filling.Load( XmlUtil.GetSubNode( node, "filling" ) );
-			Gradient.Load( XmlUtil.GetSubNode( node, "gradient" ) );
-			CustomImage.Load( XmlUtil.GetSubNode( node, "customImage" ) );
-			Shadow.Load( XmlUtil.GetSubNode( node, "shadow" ) );
+				CustomShape.ReadXml( XmlUtil.GetSubNode( node, "customShape" ) );
+			Border.Read( XmlUtil.GetSubNode( node, "border" ) );
+			Filling.Read( XmlUtil.GetSubNode( node, "filling" ) );
+			Gradient.Read( XmlUtil.GetSubNode( node, "gradient" ) );
+			CustomImage.ReadXml( XmlUtil.GetSubNode( node, "customImage" ) );
+			Shadow.Read( XmlUtil.GetSubNode( node, "shadow" ) );
 
 			Clippings.Clear();
 			XmlNodeList nl = node.SelectNodes( "clippings/clipping" );
@@ -171,7 +171,7 @@ namespace C1.Win.CynoLio
 		{
 			XmlUtil.Write( writer, "name", Name, string.Empty );
 			if ( !IsMainPointer )
-				GaugeUtils.WriteViewTag( writer, ViewTag );
+				GaugeHelper.WriteViewTag( writer, ViewTag );
 			XmlUtil.Write( writer, "visible", Visible, true );
 			XmlUtil.Write( writer, "hitTestable", HitTestable, true );
 			XmlUtil.Write( writer, "value", Value, 0.0 );
@@ -200,17 +200,17 @@ namespace C1.Win.CynoLio
 		private void DoWriteSubNodes( XmlWriter writer )
 		{
 			if ( ShouldSerializeCustomShape() )
-				_customShape.Save( writer, "customShape" );
+				_customShape.WriteXml( writer, "customShape" );
 			if ( ShouldSerializeBorder() )
-				Border.Save( writer, "border" );
+				Border.Write( writer, "border" );
 			if ( ShouldSerializeFilling() )
-				Filling.Save( writer, "filling" );
+				Filling.Write( writer, "filling" );
 			if ( ShouldSerializeGradient() )
-				Gradient.Save( writer, "gradient" );
+				Gradient.Write( writer, "gradient" );
 			if ( ShouldSerializeCustomImage() )
-				CustomImage.Save( writer, "customImage" );
+				CustomImage.WriteXml( writer, "customImage" );
 			if ( ShouldSerializeShadow() )
-				Shadow.Save( writer, "shadow" );
+				Shadow.Write( writer, "shadow" );
 			if ( ShouldSerializeClippings() )
 			{
 				writer.WriteStartElement( "clippings" );
@@ -270,12 +270,12 @@ namespace C1.Win.CynoLio
 		private void DoReadSubNodes2( XmlNode node )
 		{
 			if ( Shape == CynoLioPointerShape.Custom )
-				CustomShape.Load( XmlUtil.GetSubNode( node, "customShape" ) );
-			Border.Load( XmlUtil.GetSubNode( node, "border" ) );
-			Filling.Load( XmlUtil.GetSubNode( node, "filling" ) );
-			Gradient.Load( XmlUtil.GetSubNode( node, "gradient" ) );
-			CustomImage.Load( XmlUtil.GetSubNode( node, "customImage" ) );
-			Shadow.Load( XmlUtil.GetSubNode( node, "shadow" ) );
+				CustomShape.ReadXml( XmlUtil.GetSubNode( node, "customShape" ) );
+			Border.Read( XmlUtil.GetSubNode( node, "border" ) );
+			Filling.Read( XmlUtil.GetSubNode( node, "filling" ) );
+			Gradient.Read( XmlUtil.GetSubNode( node, "gradient" ) );
+			CustomImage.ReadXml( XmlUtil.GetSubNode( node, "customImage" ) );
+			Shadow.Read( XmlUtil.GetSubNode( node, "shadow" ) );
 
 			Clippings.Clear();
 			XmlNodeList nl = node.SelectNodes( "clippings/clipping" );
@@ -304,7 +304,7 @@ namespace C1.Win.CynoLio
 		private void DoWriteNode2( XmlWriter writer )
 		{
 			if ( !IsMainPointer )
-				GaugeUtils.WriteViewTag( writer, ViewTag );
+				GaugeHelper.WriteViewTag( writer, ViewTag );
 			XmlUtil.Write( writer, "visible", Visible, true );
 			XmlUtil.Write( writer, "sweepTime", SweepTime, 0.0 );
 
@@ -329,17 +329,17 @@ namespace C1.Win.CynoLio
 		private void DoWriteSubNodes2( XmlWriter writer )
 		{
 			if ( ShouldSerializeCustomShape() )
-				_customShape.Save( writer, "customShape" );
+				_customShape.WriteXml( writer, "customShape" );
 			if ( ShouldSerializeBorder() )
-				Border.Save( writer, "border" );
+				Border.Write( writer, "border" );
 			if ( ShouldSerializeFilling() )
-				Filling.Save( writer, "filling" );
+				Filling.Write( writer, "filling" );
 			if ( ShouldSerializeGradient() )
-				Gradient.Save( writer, "gradient" );
+				Gradient.Write( writer, "gradient" );
 			if ( ShouldSerializeCustomImage() )
-				CustomImage.Save( writer, "customImage" );
+				CustomImage.WriteXml( writer, "customImage" );
 			if ( ShouldSerializeShadow() )
-				Shadow.Save( writer, "shadow" );
+				Shadow.Write( writer, "shadow" );
 			if ( ShouldSerializeClippings() )
 			{
 				writer.WriteStartElement( "clippings" );
@@ -384,12 +384,12 @@ namespace C1.Win.CynoLio
 			_shape = source._shape;
 			// Shape is copied as a field, bypassing the setter, so the custom shape is copied
 			// straight afterward without SetCommonShape overwriting it.
-			_customShape.DoCopyFrom( source._customShape );
-			_border.DoCopyFrom( source._border );
-			_filling.DoCopyFrom( source._filling );
-			_gradient.DoCopyFrom( source._gradient );
-			_customImage.DoCopyFrom( source._customImage );
-			_shadow.DoCopyFrom( source._shadow );
+			_customShape.Assign( source._customShape );
+			_border.Assign( source._border );
+			_filling.Assign( source._filling );
+			_gradient.Assign( source._gradient );
+			_customImage.CopyFrom( source._customImage );
+			_shadow.Clone( source._shadow );
 
 			foreach ( CynoLioClipping clipping in source._clippings )
 				_clippings.Add( ( CynoLioClipping )( ( ICloneable )clipping ).Clone() );
@@ -492,22 +492,22 @@ namespace C1.Win.CynoLio
 		}
 		#endregion ICustomTypeDescriptor interface implementation
 
-		#region IHitTestElement interface implementation
+		#region IGaugeElement interface implementation
 
-		bool IHitTestElement.IsHitTestable()
+		bool IGaugeElement.IsEnabled()
 		{
 			return this.GetHitTestable();
 		}
 
-		IHitTestOwner IHitTestElement.GetHitTestOwner()
+		IGaugeHelper IGaugeElement.GetOwner()
 		{
 			return _owner;
 		}
-		#endregion IHitTestElement interface implementation
+		#endregion IGaugeElement interface implementation
 
-		#region ISerializeCustomShape interface implementation
+		#region ShapeOwner interface implementation
 
-		bool ISerializeCustomShape.CanSerialize
+		bool ShapeOwner.IsCustomShape
 		{
 			get
 			{
@@ -521,18 +521,18 @@ namespace C1.Win.CynoLio
 			}
 		}
 
-		bool ISerializeCustomShape.Flipped
+		bool ShapeOwner.FlipShape
 		{
 			get
 			{
 				return this.FlipShape;
 			}
 		}
-		#endregion ISerializeCustomShape interface implementation
+		#endregion ShapeOwner interface implementation
 
-		#region ISerializeGradient interface implementation
+		#region GaugeElementOwner interface implementation
 
-		CynoLioFilling ISerializeGradient.Filling
+		CynoLioFilling GaugeElementOwner.Filling
 		{
 			get
 			{
@@ -540,14 +540,14 @@ namespace C1.Win.CynoLio
 			}
 		}
 
-		CynoLioGradient ISerializeGradient.Gradient
+		CynoLioGradient GaugeElementOwner.Gradient
 		{
 			get
 			{
 				return this.Gradient;
 			}
 		}
-		#endregion ISerializeGradient interface implementation
+		#endregion GaugeElementOwner interface implementation
 
 		#region IGaugeElementOwner interface implementation
 
@@ -569,27 +569,27 @@ namespace C1.Win.CynoLio
 			}
 		}
 
-		void IGaugeElementOwner.InvalidateOwner( bool immediately )
+		void IGaugeElementOwner.Invalidate( bool immediately )
 		{
 			Invalidate();
 		}
 		#endregion IGaugeElementOwner interface implementation
 
-		#region IDrawable interface implementation
+		#region IPainter interface implementation
 
-		void IDrawable.Draw( Graphics g, bool fillingPassOnly )
+		void IPainter.Paint( Graphics g, bool fillingPassOnly )
 		{
 			// The filling-only pass draws only when the shadow is blurred; the other pass always
 			// draws. Both require an owner.
-			if ( !fillingPassOnly || _shadow.Blur > 0 )
+			if ( !fillingPassOnly || _shadow.OpacityInternal > 0 )
 				_owner.DrawPointer( g, this, fillingPassOnly );
 		}
 
-		bool IDrawable.GetShadowVisible()
+		bool IPainter.IsLoopingType()
 		{
-			return _shadow.GetVisible();
+			return _shadow.UpdateValues();
 		}
-		#endregion IDrawable interface implementation
+		#endregion IPainter interface implementation
 
 		#region Properties
 
@@ -631,7 +631,7 @@ namespace C1.Win.CynoLio
 					{
 						GaugeContainer gaugeContainer = _owner.GaugeContainer;
 						if ( gaugeContainer != null )
-							gaugeContainer.ResetTempRenderingResources( _owner, this, false );
+							gaugeContainer.OnElementChanged( _owner, this, false );
 					}
 					Invalidate();
 				}
@@ -719,7 +719,7 @@ namespace C1.Win.CynoLio
 					try
 					{
 						if ( owner.GaugeContainer != null )
-							invoke = owner.GaugeContainer.ContainerControl as ISynchronizeInvoke;
+							invoke = owner.GaugeContainer.GaugeHost as ISynchronizeInvoke;
 					}
 					catch { }
 					if ( invoke == null || !invoke.InvokeRequired )
@@ -743,7 +743,7 @@ namespace C1.Win.CynoLio
 				// The animated sweep is skipped when there is no container or when in design mode,
 				// so the pointer jumps straight to the new value.
 				UpdateTimings( owner.GaugeContainer == null
-					||  owner.GaugeContainer.IsInDesignMode );
+					||  owner.GaugeContainer.IsDesignMode );
 				owner.Invalidate( false );
 				owner.OnValueChanged( this );
 				if ( this.IsMainPointer )
@@ -1049,10 +1049,10 @@ namespace C1.Win.CynoLio
 					// until it is set. Any other shape replaces the geometry with the common
 					// shape.
 					if ( value == CynoLioPointerShape.Custom )
-						CustomShape.ClearShape();
+						CustomShape.UnlockValues();
 					else
 					{
-						CustomShape.SetCommonShape( value );
+						CustomShape.InitFromPointerShape( value );
 						Invalidate();
 					}
 				}
@@ -1075,7 +1075,7 @@ namespace C1.Win.CynoLio
 			get
 			{
 				// Width is stored in the custom shape, so changing Shape can replace it.
-				return CustomShape._width;
+				return CustomShape.Thickness;
 			}
 			set
 			{
@@ -1084,7 +1084,7 @@ namespace C1.Win.CynoLio
 					// Marks the width as explicit so EndInit does not reset it to the default of
 					// 9. The setter does not invalidate.
 					_widthSet = true;
-					CustomShape._width = value;
+					CustomShape.Thickness = value;
 				}
 			}
 		}
@@ -1122,8 +1122,8 @@ namespace C1.Win.CynoLio
 			{
 				if ( value != null )
 				{
-					( ( ISerializeCustomShape )this ).CanSerialize = true;
-					_customShape.DoCopyFrom( value );
+					( ( ShapeOwner )this ).IsCustomShape = true;
+					_customShape.Assign( value );
 					Invalidate();
 				}
 			}
@@ -1134,7 +1134,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected bool ShouldSerializeCustomShape()
 		{
-			return Shape == CynoLioPointerShape.Custom && GaugeUtils.IsInitialized( _customShape );
+			return Shape == CynoLioPointerShape.Custom && GaugeHelper.ShouldSerialize( _customShape );
 		}
 
 		/// <summary>
@@ -1160,7 +1160,7 @@ namespace C1.Win.CynoLio
 			{
 				if ( value != null )
 				{
-					_border.DoCopyFrom( value );
+					_border.Assign( value );
 					Invalidate();
 				}
 			}
@@ -1171,7 +1171,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected bool ShouldSerializeBorder()
 		{
-			return GaugeUtils.IsInitialized( _border );
+			return GaugeHelper.ShouldSerialize( _border );
 		}
 
 		/// <summary>
@@ -1216,7 +1216,7 @@ namespace C1.Win.CynoLio
 			{
 				if ( value != null )
 				{
-					_filling.DoCopyFrom( value );
+					_filling.Assign( value );
 					Invalidate();
 				}
 			}
@@ -1227,7 +1227,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected bool ShouldSerializeFilling()
 		{
-			return GaugeUtils.IsInitialized( _filling );
+			return GaugeHelper.ShouldSerialize( _filling );
 		}
 
 		/// <summary>
@@ -1253,7 +1253,7 @@ namespace C1.Win.CynoLio
 			{
 				if ( value != null )
 				{
-					_gradient.DoCopyFrom( value );
+					_gradient.Assign( value );
 					Invalidate();
 				}
 			}
@@ -1264,7 +1264,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected bool ShouldSerializeGradient()
 		{
-			return GaugeUtils.IsInitialized( _gradient );
+			return GaugeHelper.ShouldSerialize( _gradient );
 		}
 
 		/// <summary>
@@ -1290,7 +1290,7 @@ namespace C1.Win.CynoLio
 			{
 				if ( value != null )
 				{
-					_customImage.DoCopyFrom( value );
+					_customImage.CopyFrom( value );
 					Invalidate();
 				}
 			}
@@ -1301,7 +1301,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected bool ShouldSerializeCustomImage()
 		{
-			return GaugeUtils.IsInitialized( _customImage );
+			return GaugeHelper.ShouldSerialize( _customImage );
 		}
 
 		/// <summary>
@@ -1327,7 +1327,7 @@ namespace C1.Win.CynoLio
 			{
 				if ( value != null )
 				{
-					_shadow.DoCopyFrom( value );
+					_shadow.Clone( value );
 					Invalidate();
 				}
 			}
@@ -1338,7 +1338,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected bool ShouldSerializeShadow()
 		{
-			return GaugeUtils.IsInitialized( _shadow );
+			return GaugeHelper.ShouldSerialize( _shadow );
 		}
 
 		/// <summary>
@@ -1369,7 +1369,7 @@ namespace C1.Win.CynoLio
 						{
 							GaugeContainer gaugeContainer = _owner.GaugeContainer;
 							if ( gaugeContainer != null )
-								gaugeContainer.ResetTempRenderingResources( _owner, this, false );
+								gaugeContainer.OnElementChanged( _owner, this, false );
 						}
 						_owner.Invalidate( false );
 					}
@@ -1425,12 +1425,12 @@ namespace C1.Win.CynoLio
 				if ( valueFactor != 0 )
 				{
 					if ( !dragging )
-						result = gauge.GetAngleAt( x, y );
+						result = gauge.CalcValue( x, y );
 					else
 					{
 						double value = _value;
 						if ( !double.IsNaN( value ) )
-							value = gauge.GetAngleForValue( valueFactor * value + _valueOffset );
+							value = gauge.GetRelativeValue( valueFactor * value + _valueOffset );
 
 						bool negative = false;
 						C1RadialGauge rg = gauge as C1RadialGauge;
@@ -1460,7 +1460,7 @@ namespace C1.Win.CynoLio
 									negative = false;
 							}
 						}
-						result = gauge.GetAngleAt( x, y, value, negative );
+						result = gauge.CalcValue( x, y, value, negative );
 					}
 					if ( !double.IsNaN( result ) )
 						result = ( gauge.GetValueForAngle( result ) - _valueOffset ) / valueFactor;
@@ -1804,9 +1804,9 @@ namespace C1.Win.CynoLio
 				if ( _owner == null )
 					_alpha = 0;
 				else if ( !double.IsNaN( Value ) )
-					_alpha = _owner.GetAngleForValue( ScaledValue );
+					_alpha = _owner.GetRelativeValue( ScaledValue );
 				else
-					_alpha = _owner.IsClockwise() ? 1 : 0;
+					_alpha = _owner.IsValueOff() ? 1 : 0;
 				return;
 			}
 			double prevTick = _tick;
@@ -1827,9 +1827,9 @@ namespace C1.Win.CynoLio
 			// redirects the pointer from where it is now rather than from where the last sweep
 			// began.
 			if ( !double.IsNaN( Value ) )
-				_delta = _owner.GetAngleForValue( ScaledValue ) - _alpha;
+				_delta = _owner.GetRelativeValue( ScaledValue ) - _alpha;
 			else
-				_delta = ( _owner.IsClockwise() ? 1 : 0 ) - _alpha;
+				_delta = ( _owner.IsValueOff() ? 1 : 0 ) - _alpha;
 		}
 
 		// Checks whether SweepTime takes effect

@@ -16,7 +16,7 @@ namespace C1.Win.CynoLio
     /// between a start and end values.
     /// </summary>
     public class CynoLioRange : CynoLioMultivalueDecorator
-        , IBrushProvider, IGaugeElementOwner
+        , GaugeElementOwner, IGaugeElementOwner
     {
         public CynoLioRange()
         {
@@ -25,18 +25,18 @@ namespace C1.Win.CynoLio
             this.gradient = new CynoLioGradient(this);
         }
 
-        internal override string GetDecoratorName()
+        internal override string GetSchemaPath()
         {
             return "range";
         }
         /// <summary>
         /// The defaults here (12.0, NaN, false, None) must match the field initialisers and the
-        /// defaults passed in SaveToXml, or a save and load round trip would change values. An
+        /// defaults passed in SaveDecoratorParams, or a save and load round trip would change values. An
         /// antiAliasing name that is not a CynoLioRangeAntiAliasing member makes Enum.Parse throw.
         /// </summary>
-        internal override void LoadFromXml(XmlNode node)
+        internal override void LoadDecoratorParams(XmlNode node)
         {
-            base.LoadFromXml(node);
+            base.LoadDecoratorParams(node);
             this.Width = C1.Framework.XmlUtil.Read(node, "width", 12.0);
             this.Width2 = C1.Framework.XmlUtil.Read(node, "width2", double.NaN);
             this.AdjustAngle
@@ -48,19 +48,19 @@ namespace C1.Win.CynoLio
             else
                 this.AntiAliasing = CynoLioRangeAntiAliasing.None;
         }
-        internal override void LoadFromXmlEx(XmlNode node)
+        internal override void LoadDecoratorState(XmlNode node)
         {
-            base.LoadFromXmlEx(node);
-            this.Border.LoadFromXml(
+            base.LoadDecoratorState(node);
+            this.Border.Read(
                 C1.Framework.XmlUtil.GetSubNode(node, "border"));
-            this.Filling.LoadFromXml(
+            this.Filling.Read(
                 C1.Framework.XmlUtil.GetSubNode(node, "filling"));
-            this.Gradient.LoadFromXml(
+            this.Gradient.Read(
                 C1.Framework.XmlUtil.GetSubNode(node, "gradient"));
         }
-        internal override void SaveToXml(XmlWriter writer)
+        internal override void SaveDecoratorParams(XmlWriter writer)
         {
-            base.SaveToXml(writer);
+            base.SaveDecoratorParams(writer);
             C1.Framework.XmlUtil.Write(writer, "width", this.Width, 12.0);
             C1.Framework.XmlUtil.Write(
                 writer, "width2", this.Width2, double.NaN);
@@ -70,23 +70,23 @@ namespace C1.Win.CynoLio
             if (this.AntiAliasing != CynoLioRangeAntiAliasing.None)
                 writer.WriteAttributeString("antiAliasing", this.AntiAliasing.ToString());
         }
-        internal override void SaveToXmlEx(System.Xml.XmlWriter writer)
+        internal override void SaveDecoratorState(System.Xml.XmlWriter writer)
         {
-            base.SaveToXmlEx(writer);
+            base.SaveDecoratorState(writer);
             if (this.ShouldSerializeBorder())
-                this.Border.SaveToXml(writer, "border");
+                this.Border.Write(writer, "border");
             if (this.ShouldSerializeFilling())
-                this.Filling.SaveToXml(writer, "filling");
+                this.Filling.Write(writer, "filling");
             if (this.ShouldSerializeGradient())
-                this.Gradient.SaveToXml(writer, "gradient");
+                this.Gradient.Write(writer, "gradient");
         }
 
         /// <summary>
-        /// Same attribute rules as LoadFromXml, kept in step with CopyToXml.
+        /// Same attribute rules as LoadDecoratorParams, kept in step with SaveDecoratorViewParams.
         /// </summary>
-        internal override void CopyFromXml(XmlNode node)
+        internal override void LoadDecoratorViewParams(XmlNode node)
         {
-            base.CopyFromXml(node);
+            base.LoadDecoratorViewParams(node);
             this.Width = C1.Framework.XmlUtil.Read(node, "width", 12.0);
             this.Width2 = C1.Framework.XmlUtil.Read(node, "width2", double.NaN);
             this.AdjustAngle
@@ -99,20 +99,20 @@ namespace C1.Win.CynoLio
                 this.AntiAliasing = CynoLioRangeAntiAliasing.None;
         }
 
-        internal override void CopyFromXmlEx(XmlNode node)
+        internal override void LoadDecoratorViewState(XmlNode node)
         {
-            base.CopyFromXmlEx(node);
-            this.Border.LoadFromXml(
+            base.LoadDecoratorViewState(node);
+            this.Border.Read(
                 C1.Framework.XmlUtil.GetSubNode(node, "border"));
-            this.Filling.LoadFromXml(
+            this.Filling.Read(
                 C1.Framework.XmlUtil.GetSubNode(node, "filling"));
-            this.Gradient.LoadFromXml(
+            this.Gradient.Read(
                 C1.Framework.XmlUtil.GetSubNode(node, "gradient"));
         }
 
-        internal override void CopyToXml(XmlWriter writer)
+        internal override void SaveDecoratorViewParams(XmlWriter writer)
         {
-            base.CopyToXml(writer);
+            base.SaveDecoratorViewParams(writer);
             C1.Framework.XmlUtil.Write(writer, "width", this.Width, 12.0);
             C1.Framework.XmlUtil.Write(
                 writer, "width2", this.Width2, double.NaN);
@@ -123,30 +123,30 @@ namespace C1.Win.CynoLio
         }
 
 
-        internal override void CopyToXmlEx(System.Xml.XmlWriter writer)
+        internal override void SaveDecoratorViewState(System.Xml.XmlWriter writer)
         {
-            base.CopyToXmlEx(writer);
+            base.SaveDecoratorViewState(writer);
             if (this.ShouldSerializeBorder())
-                this.Border.SaveToXml(writer, "border");
+                this.Border.Write(writer, "border");
             if (this.ShouldSerializeFilling())
-                this.Filling.SaveToXml(writer, "filling");
+                this.Filling.Write(writer, "filling");
             if (this.ShouldSerializeGradient())
-                this.Gradient.SaveToXml(writer, "gradient");
+                this.Gradient.Write(writer, "gradient");
         }
 
         #region Instance creation overridings methods
-        internal override CynoLioDecorator CreateNewInstance()
+        internal override CynoLioDecorator CtorCreateDecorator()
         {
             return new CynoLioRange();
         }
 
         /// <summary>
-        /// The fields are assigned directly so the copy does not raise OnChanged once per property.
+        /// The fields are assigned directly so the copy does not raise OnPropertyChanged once per property.
         /// The sub-objects are copied into this instance's own instances, not shared.
         /// </summary>
-        internal override void CoreCopyFrom(CynoLioDecorator source)
+        internal override void AssignNonUnique(CynoLioDecorator source)
         {
-            base.CoreCopyFrom(source);
+            base.AssignNonUnique(source);
 
             CynoLioRange src = (CynoLioRange)source;
             this.width = src.width;
@@ -154,9 +154,9 @@ namespace C1.Win.CynoLio
 
             this.adjustAngle = src.adjustAngle;
             this.antiAliasing = src.antiAliasing;
-            this.border.CopyFrom(src.border);
-            this.filling.CopyFrom(src.filling);
-            this.gradient.CopyFrom(src.gradient);
+            this.border.Assign(src.border);
+            this.filling.Assign(src.filling);
+            this.gradient.Assign(src.gradient);
         }
         #endregion
 
@@ -170,13 +170,13 @@ namespace C1.Win.CynoLio
             return base.IsPropertyBrowsable(propertyName);
         }
 
-        #region IBrushProvider interface members
-        CynoLioFilling IBrushProvider.Filling
+        #region GaugeElementOwner interface members
+        CynoLioFilling GaugeElementOwner.Filling
         {
             get { return this.Filling; }
         }
 
-        CynoLioGradient IBrushProvider.Gradient
+        CynoLioGradient GaugeElementOwner.Gradient
         {
             get { return this.Gradient; }
         }
@@ -207,7 +207,7 @@ namespace C1.Win.CynoLio
                     // With no Location2, or when it equals Location, the band is not slanted, so
                     // changing the flag has no visible effect.
                     if (!double.IsNaN(Location2) && Location != Location2)
-                        OnChanged();
+                        OnPropertyChanged();
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace C1.Win.CynoLio
                 if (this.antiAliasing != value)
                 {
                     this.antiAliasing = value;
-                    OnChanged();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -251,7 +251,7 @@ namespace C1.Win.CynoLio
                 if (this.width != value && value >= 0.0)
                 {
                     this.width = value;
-                    OnChanged();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -273,7 +273,7 @@ namespace C1.Win.CynoLio
                 if (this.width2 != value && (double.IsNaN(value) || value >= 0.0))
                 {
                     this.width2 = value;
-                    OnChanged();
+                    OnPropertyChanged();
                 }
             }
         }
@@ -297,14 +297,14 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    this.border.CopyFrom(value);
-                    OnChanged();
+                    this.border.Assign(value);
+                    OnPropertyChanged();
                 }
             }
         }
         protected bool ShouldSerializeBorder()
         {
-            return Helpers.ShouldSerialize(this.border);
+            return GaugeHelper.ShouldSerialize(this.border);
         }
         protected void ResetBorder()
         {
@@ -329,14 +329,14 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    this.filling.CopyFrom(value);
-                    OnChanged();
+                    this.filling.Assign(value);
+                    OnPropertyChanged();
                 }
             }
         }
         protected bool ShouldSerializeFilling()
         {
-            return Helpers.ShouldSerialize(this.filling);
+            return GaugeHelper.ShouldSerialize(this.filling);
         }
         protected void ResetFilling()
         {
@@ -360,14 +360,14 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    this.gradient.CopyFrom(value);
-                    OnChanged();
+                    this.gradient.Assign(value);
+                    OnPropertyChanged();
                 }
             }
         }
         protected bool ShouldSerializeGradient()
         {
-            return Helpers.ShouldSerialize(this.gradient);
+            return GaugeHelper.ShouldSerialize(this.gradient);
         }
         protected void ResetGradient()
         {
@@ -398,14 +398,14 @@ namespace C1.Win.CynoLio
         private float outerRadius;
         private float outerRadiusSlope;
         private PointF ptCenter;
-        private UDest[] clrTable;
+        private ColorStop[] clrTable;
         private ColorScaleRange[] colorScaleRange;
         private bool right2Left;
         private static float[] atanTable; // from 0 to 45 deg
         /// <summary>
-        /// 45 is the largest value this decorator reports through MaxRange.
+        /// 45 is the largest value this decorator reports through DefaultLocation.
         /// </summary>
-        internal override double MaxRange { get { return 45.0; } }
+        internal override double DefaultLocation { get { return 45.0; } }
 
         #region Static constructor and fields
         const float q1 = (float)(90 * Math.PI / 180); // 90 deg
@@ -454,74 +454,74 @@ namespace C1.Win.CynoLio
         /// pair with AddDrawingEvent. Hit info is registered only for non-shadow renders that
         /// create it, clipped to the current clip.
         /// </summary>
-        internal override void CoreRender(Graphics g, bool shadow)
+        internal override void Draw(Graphics g, bool shadow)
         {
-            GaugeContainer container = this.Owner.Container;
+            GaugeContainer container = this.Owner.GaugeContainer;
 
-            container.AddDrawingEvent(g, this.Owner, null, this.Clippings);
+            container.ApplyClipOperations(g, this.Owner, null, this.Clippings);
 
-            CynoLioHitInfo newInfo = null;
+            CynoLioHitRegion newInfo = null;
 
             if (this.Owner is C1RadialGauge)
-                CoreRenderInRadialGauge(g, (RadialGaugeMetrics)this.Owner.Metrics, shadow, ref newInfo);
+                CoreRenderInRadialGauge(g, (CynoLioGeometryRadial)this.Owner.InternalState, shadow, ref newInfo);
             else if (this.Owner is C1LinearGauge)
-                CoreRenderInLinearGauge(g, (LinearGaugeMetrics)this.Owner.Metrics, shadow, ref newInfo);
+                CoreRenderInLinearGauge(g, (CynoLioGeometryLinear)this.Owner.InternalState, shadow, ref newInfo);
 
             if (newInfo != null)
             {
-                newInfo.InitHitRegion(g.Clip);
-                container.DecoratorHitTest.Add(newInfo);
+                newInfo.IntersectMask(g.Clip);
+                container.HotSpotList.Add(newInfo);
             }
 
-            container.RemoveDrawingEvent(g);
+            container.CompleteClipping(g);
         }
 
 
         #region Linear gauge
         private void CoreRenderInLinearGauge(
-            Graphics g, LinearGaugeMetrics lgm, bool shadow
-            , ref CynoLioHitInfo newInfo
+            Graphics g, CynoLioGeometryLinear lgm, bool shadow
+            , ref CynoLioHitRegion newInfo
             )
         {
             double startValue, endValue, startLimit, endLimit;
 
-            if (!GetLocalLimits(out startValue, out endValue, out startLimit, out endLimit))
+            if (!HandleMultivalueBinding(out startValue, out endValue, out startLimit, out endLimit))
                 return;
             if (startValue == endValue || startLimit == endLimit)
                 return;
 
             double startLocation, endLocation;
-            GetRealLocations(out startLocation, out endLocation, lgm.ScaleFactor);
+            GetLocation(out startLocation, out endLocation, lgm.ScaleFactor);
 
             double startWidth = this.Width;
             double endWidth = this.Width2;
             if (double.IsNaN(endWidth))
                 endWidth = startWidth;
 
-            startWidth *= lgm.widthScaleFactor;
-            endWidth *= lgm.widthScaleFactor;
+            startWidth *= lgm.PixelFactor;
+            endWidth *= lgm.PixelFactor;
 
             {
                 // Same linear interpolation of location and width along the value axis as in the
                 // radial case. endLocation is computed first because startLocation is still needed
                 // in its original form.
-                double tScale = Owner.Transform(endValue, startLimit, endLimit);
+                double tScale = Owner.GetRelativeValue(endValue, startLimit, endLimit);
                 double yy = endLocation - startLocation;
                 double dAdd = endWidth - startWidth;
                 endLocation = yy * tScale + startLocation;
                 endWidth = dAdd * tScale + startWidth;
 
-                tScale = Owner.Transform(startValue, startLimit, endLimit);
+                tScale = Owner.GetRelativeValue(startValue, startLimit, endLimit);
                 startLocation = startLocation + yy * tScale;
                 startWidth = startWidth + dAdd * tScale;
             }
 
             // make the value scaled to 0..1 range
-            startValue = Owner.TransformValue(startValue);
-            endValue = Owner.TransformValue(endValue);
+            startValue = Owner.GetRelativeValue(startValue);
+            endValue = Owner.GetRelativeValue(endValue);
 
-            double valuePosition = lgm.referenceValue;
-            double valueLength = lgm.referenceValueStep;
+            double valuePosition = lgm.AxisStart;
+            double valueLength = lgm.AxisLength;
             valuePosition += valueLength * startValue;
             valueLength *= endValue - startValue;
 
@@ -546,10 +546,10 @@ namespace C1.Win.CynoLio
 
                 deltaAngle = Math.Atan2(endLocation, valueLength) * (180.0 / Math.PI);
 
-                if (lgm.vertical)
+                if (lgm.Vertical)
                     deltaAngle = -deltaAngle;
 
-                if (lgm.insideIn)
+                if (lgm.InsideIn)
                     deltaAngle += 180.0;
 
                 // After rotation the band is straight, so both ends share the start location.
@@ -565,8 +565,8 @@ namespace C1.Win.CynoLio
                 startLocation -= startWidth * 0.5;
                 endLocation -= endWidth * 0.5;
             }
-            else if (lgm.inverted && Alignment == CynoLioAlignment.Out ||
-                !lgm.inverted && Alignment == CynoLioAlignment.In)
+            else if (lgm.Mirrored && Alignment == CynoLioAlignment.Out ||
+                !lgm.Mirrored && Alignment == CynoLioAlignment.In)
             {
                 startLocation -= startWidth;
                 endLocation -= endWidth;
@@ -575,9 +575,9 @@ namespace C1.Win.CynoLio
             // custom alignment offset
             double addLoc = this.AlignmentOffset;
             // An inverted scale flips the direction of the alignment offset.
-            if (lgm.inverted)
+            if (lgm.Mirrored)
                 addLoc = -addLoc;
-            locationMargin += lgm.locationMargin + addLoc;
+            locationMargin += lgm.CrossOrigin + addLoc;
 
             PointF[] points = new PointF[4];
 
@@ -586,7 +586,7 @@ namespace C1.Win.CynoLio
 
             // Points run start-inner, end-inner, end-outer, start-outer. The value axis is Y for
             // vertical gauges and X for horizontal ones, and the offsets are swapped to match.
-            if (lgm.vertical)
+            if (lgm.Vertical)
             {
                 points[0].X = (float)startLocation;
                 points[0].Y = 0;
@@ -617,8 +617,8 @@ namespace C1.Win.CynoLio
 
             if (shadow)
             {
-                offsetV += Shadow.DeltaX;
-                offsetL += Shadow.DeltaY;
+                offsetV += Shadow.OffsetXInternal;
+                offsetL += Shadow.OffsetYInternal;
             }
 
             GraphicsPath path = new GraphicsPath();
@@ -645,8 +645,8 @@ namespace C1.Win.CynoLio
                     )
                 {
                     ValueColorCollection c;
-                    this.valueColorFalloff = this.GetRangeValueColors(out c);
-                    items = c.GetDescendingSequence(this);
+                    this.valueColorFalloff = this.GetValueColors(out c);
+                    items = c.GetSortedList(this);
                 }
 
                 float minX = Math.Min(Math.Min(points[0].X, points[1].X), Math.Min(points[2].X, points[3].X));
@@ -658,10 +658,10 @@ namespace C1.Win.CynoLio
                     this.CoreRenderLinearGaugeWithValueColors(g, lgm, items, valuePosition, deltaScaleY, valueLength, startLocation, endLocation, startWidth, endWidth, new RectangleF(minX, minY, maxX - minX, maxY - minY));
                 else
                 {
-                    DoubleRect fillingRc = new DoubleRect(
+                    ElementBounds fillingRc = new ElementBounds(
                         minX, minY, maxX - minX, maxY - minY);
 
-                    Brush tempBrush = this.Filling.GetFillingBrush(fillingRc);
+                    Brush tempBrush = this.Filling.GetBrush(fillingRc);
                     if (tempBrush != null)
                     {
                         g.FillPath(tempBrush, path);
@@ -669,7 +669,7 @@ namespace C1.Win.CynoLio
                     }
                 }
 
-                Pen pen = this.Border.GetMeasuredBorderPen(lgm.widthScaleFactor);
+                Pen pen = this.Border.GetPen(lgm.PixelFactor);
                 if (pen != null)
                 {
                     g.DrawPath(pen, path);
@@ -678,7 +678,7 @@ namespace C1.Win.CynoLio
 
                 // The hit region is built in device space with the same translate and rotate. It
                 // must be built before ResetTransform.
-                if (this.CheckHitsVisibility())
+                if (this.IsEnabled())
                 {
                     Matrix matrix = new Matrix();
                     matrix.Translate((float)offsetV, (float)offsetL);
@@ -687,8 +687,8 @@ namespace C1.Win.CynoLio
                     rgn.Transform(matrix);
                     matrix.Dispose();
 
-                    newInfo = new CynoLioHitInfo(this);
-                    newInfo.InitRawRegion(rgn);
+                    newInfo = new CynoLioHitRegion(this);
+                    newInfo.Add(rgn);
                     rgn.Dispose();
                 }
             }
@@ -702,7 +702,7 @@ namespace C1.Win.CynoLio
         /// Renders gauge range with scale-colored filling in linear gauge.
         /// </summary>
         private void CoreRenderLinearGaugeWithValueColors(
-            Graphics g, LinearGaugeMetrics lgm, List<CynoLioValueColor> items, double valuePosition
+            Graphics g, CynoLioGeometryLinear lgm, List<CynoLioValueColor> items, double valuePosition
             , double deltaScaleY, double valueLength
             , double startLocation, double endLocation, double startWidth, double endWidth
             , RectangleF rcFill)
@@ -715,8 +715,8 @@ namespace C1.Win.CynoLio
             double valueStart = 0;
             // Stop positions are converted to the same coordinates as the band: relative to the
             // band start and stretched by deltaScaleY when AdjustAngle has lengthened it.
-            double colorOffset = (lgm.referenceValue - valuePosition) * deltaScaleY;
-            double colorScale = lgm.referenceValueStep * deltaScaleY;
+            double colorOffset = (lgm.AxisStart - valuePosition) * deltaScaleY;
+            double colorScale = lgm.AxisLength * deltaScaleY;
 
             // Lengths are grown by half a pixel away from zero, so the edge rows and columns are
             // covered.
@@ -738,7 +738,7 @@ namespace C1.Win.CynoLio
 
                 // For the offscreen bitmap, all coordinates are moved so rcFill's corner is at
                 // 0,0, then multiplied by the supersampling factor.
-                if (lgm.vertical)
+                if (lgm.Vertical)
                 {
                     valueStart -= rcFill.Y;
                     colorOffset -= rcFill.Y;
@@ -774,13 +774,13 @@ namespace C1.Win.CynoLio
             #endregion
 
             #region Control colors
-            UDest[] clrTable = new UDest[items.Count];
+            ColorStop[] clrTable = new ColorStop[items.Count];
             for (int index = 0; index < items.Count; index++)
             {
                 CynoLioValueColor item = items[index];
 
-                float x = (float)(Owner.DoTransformX(item.Value) * colorScale + colorOffset);
-                clrTable[index] = new UDest(item.Color, x);
+                float x = (float)(Owner.GetRelativeValue(item.Value) * colorScale + colorOffset);
+                clrTable[index] = new ColorStop(item.Color, x);
             }
             #endregion
 
@@ -805,7 +805,7 @@ namespace C1.Win.CynoLio
 
             int clrIndex = 0;
             int clrLength = clrTable.Length;
-            UDest curPoint, foundPoint;
+            ColorStop curPoint, foundPoint;
             // The caller only gets here with items.Count > 0, so clrTable[0] exists.
             curPoint = foundPoint = clrTable[0];
 
@@ -815,7 +815,7 @@ namespace C1.Win.CynoLio
 
             {
                 #region Vertical
-                if (lgm.vertical)
+                if (lgm.Vertical)
                 {
                     // A positive length is walked from low to high pixel. A negative length is
                     // walked the other way, so the one-way colour walk always meets the stops in
@@ -860,7 +860,7 @@ namespace C1.Win.CynoLio
                                     if (calcFalloff == CynoLioValueColorFalloff.None || positionX == 0)
                                         clr = curPoint.Color;
                                     else
-                                        clr = curPoint.mblend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
+                                        clr = curPoint.Blend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
 
                                     iRad -= valueFrom;
 
@@ -873,7 +873,7 @@ namespace C1.Win.CynoLio
                                 }
                                 rowOffset += sizeX;
                             }
-                            Helpers.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
+                            GaugeHelper.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
                         }
                     }
                     else
@@ -916,7 +916,7 @@ namespace C1.Win.CynoLio
                                     if (calcFalloff == CynoLioValueColorFalloff.None || positionX == 0)
                                         clr = curPoint.Color;
                                     else
-                                        clr = curPoint.mblend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
+                                        clr = curPoint.Blend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
 
                                     iRad -= valueFrom;
 
@@ -926,7 +926,7 @@ namespace C1.Win.CynoLio
                                         points[x1++] = clr;
                                 }
                             }
-                            Helpers.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
+                            GaugeHelper.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
                         }
                     }
                 }
@@ -970,7 +970,7 @@ namespace C1.Win.CynoLio
                                     if (calcFalloff == CynoLioValueColorFalloff.None || positionX == 0)
                                         clr = curPoint.Color;
                                     else
-                                        clr = curPoint.mblend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
+                                        clr = curPoint.Blend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
 
                                     iRad -= valueFrom;
 
@@ -987,7 +987,7 @@ namespace C1.Win.CynoLio
                                     }
                                 }
                             }
-                            Helpers.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
+                            GaugeHelper.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
                         }
                     }
                     else
@@ -1026,7 +1026,7 @@ namespace C1.Win.CynoLio
                                     if (calcFalloff == CynoLioValueColorFalloff.None || positionX == 0)
                                         clr = curPoint.Color;
                                     else
-                                        clr = curPoint.mblend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
+                                        clr = curPoint.Blend((iRad - curPoint.Position) * positionX, foundPoint, calcFalloff);
 
                                     iRad -= valueFrom;
 
@@ -1041,7 +1041,7 @@ namespace C1.Win.CynoLio
                                     }
                                 }
                             }
-                            Helpers.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
+                            GaugeHelper.FillRectangle(g2, points, minX, minY, sizeX, sizeY);
                         }
                     }
                 } 
@@ -1075,19 +1075,19 @@ namespace C1.Win.CynoLio
 
         #region Radial gauge
 
-        private void CoreRenderInRadialGauge(Graphics g, RadialGaugeMetrics rgm, bool shadow
-            , ref CynoLioHitInfo newInfo
+        private void CoreRenderInRadialGauge(Graphics g, CynoLioGeometryRadial rgm, bool shadow
+            , ref CynoLioHitRegion newInfo
             )
         {
             double startValue, endValue, startLimit, endLimit;
 
-            if (!GetLocalLimits(out startValue, out endValue, out startLimit, out endLimit))
+            if (!HandleMultivalueBinding(out startValue, out endValue, out startLimit, out endLimit))
                 return;
             if (startValue == endValue || startLimit == endLimit)
                 return;
 
             double startLocation, endLocation;
-            GetRealLocations(out startLocation, out endLocation, rgm.ScaleFactor);
+            GetLocation(out startLocation, out endLocation, rgm.ScaleFactor);
             double startWidth = this.Width;
             double endWidth = this.Width2;
             if (double.IsNaN(endWidth))
@@ -1102,13 +1102,13 @@ namespace C1.Win.CynoLio
                 // each value. endLocation must be computed before startLocation is overwritten,
                 // because both use the original start plus yy. Example: locations 10 and 30 with
                 // tScale 0.5 give 20.
-                double tScale = Owner.Transform(endValue, startLimit, endLimit);
+                double tScale = Owner.GetRelativeValue(endValue, startLimit, endLimit);
                 double yy = endLocation - startLocation;
                 double dAdd = endWidth - startWidth;
                 endLocation = yy * tScale + startLocation;
                 endWidth = dAdd * tScale + startWidth;
 
-                tScale = Owner.Transform(startValue, startLimit, endLimit);
+                tScale = Owner.GetRelativeValue(startValue, startLimit, endLimit);
                 startLocation = startLocation + yy * tScale;
                 startWidth = startWidth + dAdd * tScale;
             }
@@ -1144,12 +1144,12 @@ namespace C1.Win.CynoLio
                 if (endWidth < 0) endWidth = 0;
             }
 
-            startValue = Owner.TransformValue(startValue);
-            endValue = Owner.TransformValue(endValue);
+            startValue = Owner.GetRelativeValue(startValue);
+            endValue = Owner.GetRelativeValue(endValue);
             // Angles in degrees: the start value's position times the degrees per unit, plus the
             // dial's start angle.
-            double radialMargin = startValue * rgm.ValueDelta + rgm.locationMargin;
-            double radialLength = (endValue - startValue) * rgm.ValueDelta;
+            double radialMargin = startValue * rgm.SweepAngle + rgm.StartAngle;
+            double radialLength = (endValue - startValue) * rgm.SweepAngle;
 
             // Inner edge of the band.
             PointF[] points = RenderSegmentRange(rgm, radialMargin, radialLength, startLocation, endLocation);
@@ -1181,7 +1181,7 @@ namespace C1.Win.CynoLio
             if (shadow)
             {
                 SolidBrush brush = new SolidBrush(Shadow.Color);
-                g.TranslateTransform((float)Shadow.DeltaX, (float)Shadow.DeltaY);
+                g.TranslateTransform((float)Shadow.OffsetXInternal, (float)Shadow.OffsetYInternal);
                 g.FillPath(brush, path);
                 g.ResetTransform();
                 brush.Dispose();
@@ -1195,8 +1195,8 @@ namespace C1.Win.CynoLio
                     )
                 {
                     ValueColorCollection c;
-                    this.valueColorFalloff = this.GetRangeValueColors(out c);
-                    items = c.GetDescendingSequence(this);
+                    this.valueColorFalloff = this.GetValueColors(out c);
+                    items = c.GetSortedList(this);
                 }
 
                 if (items != null && items.Count > 0)
@@ -1205,16 +1205,16 @@ namespace C1.Win.CynoLio
                 }
                 else
                 {
-                    DoubleRect drcGauge = new DoubleRect();
+                    ElementBounds drcGauge = new ElementBounds();
                     // A filling brush is sized to the square around the gauge centre that reaches
                     // the outermost radius, so gradients follow the dial and not the band's own
                     // bounds.
                     double radius = Math.Max(startLocation + startWidth, endLocation + endWidth);
-                    drcGauge.X = rgm.centerX - radius;
-                    drcGauge.Y = rgm.centerY - radius;
+                    drcGauge.X = rgm.CenterX - radius;
+                    drcGauge.Y = rgm.CenterY - radius;
                     drcGauge.Width = drcGauge.Height = radius + radius;
 
-                    Brush tempBrush = this.Filling.GetFillingBrush(drcGauge);
+                    Brush tempBrush = this.Filling.GetBrush(drcGauge);
                     if (tempBrush != null)
                     {
                         g.FillPath(tempBrush, path);
@@ -1222,18 +1222,18 @@ namespace C1.Win.CynoLio
                     }
                 }
 
-                pen = this.Border.GetMeasuredBorderPen(rgm.ScaleFactor);
+                pen = this.Border.GetPen(rgm.ScaleFactor);
                 if (pen != null)
                 {
                     g.DrawPath(pen, path);
                     pen.Dispose();
                 }
 
-                if (this.CheckHitsVisibility())
+                if (this.IsEnabled())
                 {
                     Region rgn = new Region(path);
-                    newInfo = new CynoLioHitInfo(this);
-                    newInfo.InitRawRegion(rgn);
+                    newInfo = new CynoLioHitRegion(this);
+                    newInfo.Add(rgn);
                     rgn.Dispose();
                 }
             }
@@ -1244,7 +1244,7 @@ namespace C1.Win.CynoLio
         /// Renders gauge range with scale-colored filling in radial gauge.
         /// </summary>
         private void CoreRenderRadialGaugeWithValueColors(
-            Graphics g, RadialGaugeMetrics rgm, List<CynoLioValueColor> items
+            Graphics g, CynoLioGeometryRadial rgm, List<CynoLioValueColor> items
             , double radialMargin, double radialLength
             , double startLocation, double endLocation, double startWidth, double endWidth
             , RectangleF rcFill)
@@ -1256,8 +1256,8 @@ namespace C1.Win.CynoLio
             #region Coordinates
             // The stop positions are converted to radians at the same offset and scale as
             // angleFrom/angleTo, so they can be compared directly with pixel angles.
-            double colorOffset = rgm.locationMargin * degToRad;
-            double colorScale = rgm.ValueDelta * degToRad;
+            double colorOffset = rgm.StartAngle * degToRad;
+            double colorScale = rgm.SweepAngle * degToRad;
 
             // Widths are grown by half a pixel away from zero, so the rasterised band covers the
             // edge pixels that the border pen is drawn on.
@@ -1276,7 +1276,7 @@ namespace C1.Win.CynoLio
             if (this.AntiAliasing == CynoLioRangeAntiAliasing.None)
             {
                 this.ptCenter = new PointF(
-                    (float)rgm.centerX, (float)rgm.centerY);
+                    (float)rgm.CenterX, (float)rgm.CenterY);
             }
             else
             {
@@ -1290,8 +1290,8 @@ namespace C1.Win.CynoLio
                 endLocation *= factor;
 
                 this.ptCenter = new PointF(
-                    ((float)rgm.centerX - rcFill.X) * factor,
-                    ((float)rgm.centerY - rcFill.Y) * factor);
+                    ((float)rgm.CenterX - rcFill.X) * factor,
+                    ((float)rgm.CenterY - rcFill.Y) * factor);
 
                 bmp = new Bitmap(
                     (int)(rcFill.Width * factor + .5f),
@@ -1307,14 +1307,14 @@ namespace C1.Win.CynoLio
             #endregion
 
             #region Control colors
-            this.clrTable = new UDest[items.Count];
+            this.clrTable = new ColorStop[items.Count];
             for (int index = 0; index < items.Count; index++)
             {
                 CynoLioValueColor item = items[index];
 
-                float x = (float)(Owner.DoTransformX(item.Value)
+                float x = (float)(Owner.GetRelativeValue(item.Value)
                     * colorScale + colorOffset);
-                this.clrTable[index] = new UDest(item.Color, x);
+                this.clrTable[index] = new ColorStop(item.Color, x);
             }
             #endregion
 
@@ -1467,8 +1467,8 @@ namespace C1.Win.CynoLio
 
             int index = 0;
             int count = this.clrTable.Length;
-            UDest curPoint = this.clrTable[0];
-            UDest foundPoint = curPoint;
+            ColorStop curPoint = this.clrTable[0];
+            ColorStop foundPoint = curPoint;
             ColorScaleRange range = new ColorScaleRange();
             float positionX = 0;
             bool reverse = this.right2Left;
@@ -1558,7 +1558,7 @@ namespace C1.Win.CynoLio
                     if (calcFalloff == CynoLioValueColorFalloff.None || positionX == 0)
                         range.color = curPoint.Color;
                     else
-                        range.color = curPoint.mblend((angle - curPoint.Position) * positionX, foundPoint, calcFalloff);
+                        range.color = curPoint.Blend((angle - curPoint.Position) * positionX, foundPoint, calcFalloff);
 
                     // Radii are linear in the angle measured from the range start. The slopes come
                     // from CoreRenderRadialGaugeWithValueColors.
@@ -1657,7 +1657,7 @@ namespace C1.Win.CynoLio
                     }
                     yc += 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -1718,7 +1718,7 @@ namespace C1.Win.CynoLio
                     }
                     yc += 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -1778,7 +1778,7 @@ namespace C1.Win.CynoLio
                     }
                     yc += 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -1838,7 +1838,7 @@ namespace C1.Win.CynoLio
                     }
                     yc += 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -1897,7 +1897,7 @@ namespace C1.Win.CynoLio
                     }
                     yc -= 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -1957,7 +1957,7 @@ namespace C1.Win.CynoLio
                     }
                     yc -= 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -2015,7 +2015,7 @@ namespace C1.Win.CynoLio
                     }
                     yc -= 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         }
 
@@ -2076,7 +2076,7 @@ namespace C1.Win.CynoLio
                     }
                     yc -= 1.0f;
                 }
-                Helpers.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
+                GaugeHelper.FillRectangle(g, points, gaussLeft, gaussTop, gaussRight, gaussBottom);
             }
         } 
         #endregion
@@ -2090,7 +2090,7 @@ namespace C1.Win.CynoLio
         /// floor of 9. Example: 100 degrees gives 100 / 15 = 6, times 3 = 18 steps and 19 points. A
         /// negative length is mirrored so the count is always positive.
         /// </summary>
-        private static PointF[] RenderSegmentRange(RadialGaugeMetrics rgm, double offsetAngle, double lengthAngle
+        private static PointF[] RenderSegmentRange(CynoLioGeometryRadial rgm, double offsetAngle, double lengthAngle
             , double startRadius, double endRadius)
         {
             List<PointF> list = new List<PointF>();
@@ -2101,8 +2101,8 @@ namespace C1.Win.CynoLio
             if (num < 9)
                 num = 9;
 
-            double ldbr = Math.Cos(offsetAngle * degToRad) * startRadius + rgm.centerX;
-            double ldbd = Math.Sin(offsetAngle * degToRad) * startRadius + rgm.centerY;
+            double ldbr = Math.Cos(offsetAngle * degToRad) * startRadius + rgm.CenterX;
+            double ldbd = Math.Sin(offsetAngle * degToRad) * startRadius + rgm.CenterY;
 
             list.Add(new PointF((float)ldbr, (float)ldbd));
 
@@ -2111,8 +2111,8 @@ namespace C1.Win.CynoLio
                 double k = (double)(i + 1) / (double)num;
                 double rad = (endRadius - startRadius) * k + startRadius;
                 double angle = (lengthAngle * k + offsetAngle) * degToRad;
-                ldbr = Math.Cos(angle) * rad + rgm.centerX;
-                ldbd = Math.Sin(angle) * rad + rgm.centerY;
+                ldbr = Math.Cos(angle) * rad + rgm.CenterX;
+                ldbd = Math.Sin(angle) * rad + rgm.CenterY;
 
                 list.Add(new PointF((float)ldbr, (float)ldbd));
             }

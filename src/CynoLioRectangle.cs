@@ -129,7 +129,7 @@ namespace C1.Win.CynoLio
                 if (_width != value && !double.IsNaN(value))
                 {
                     _width = value;
-                    NotifyChanged();
+                    OnPropertyChanged();
                 }
             } 
         }
@@ -151,7 +151,7 @@ namespace C1.Win.CynoLio
               if (_height != value && !double.IsNaN(value))
               {
                 _height = value;
-                NotifyChanged();
+                OnPropertyChanged();
               }
             }
         }
@@ -175,7 +175,7 @@ namespace C1.Win.CynoLio
               if ((_slantAngle != value) && ((value > -90) && (value < 90)))
               {
                 _slantAngle = value;
-                NotifyChanged();
+                OnPropertyChanged();
               }
             }
         }
@@ -201,7 +201,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || ((value > -90) && (value < 90)))
                     {
                         _slantAngle2 = value;
-                        NotifyChanged();
+                        OnPropertyChanged();
                     }
                 }
             }
@@ -225,7 +225,7 @@ namespace C1.Win.CynoLio
               if ((_cornerRadius != value) && (value >= 0))
               {
                 _cornerRadius = value;
-                NotifyChanged();
+                OnPropertyChanged();
               }
             }
         }
@@ -247,7 +247,7 @@ namespace C1.Win.CynoLio
               if (_rotation != value && !double.IsNaN(value))
               {
                 _rotation = value;
-                NotifyChanged();
+                OnPropertyChanged();
               }
             }
         }
@@ -273,7 +273,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || (value >= 0))
                     {
                         _leftTop = value;
-                        NotifyChanged();
+                        OnPropertyChanged();
                     }
                 }
             }
@@ -299,7 +299,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || (value >= 0))
                     {
                         _leftBottom = value;
-                        NotifyChanged();
+                        OnPropertyChanged();
                     }
                 }
             }
@@ -325,7 +325,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || (value >= 0))
                     {
                         _rightTop = value;
-                        NotifyChanged();
+                        OnPropertyChanged();
                     }
                 }
             }
@@ -351,13 +351,13 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || (value >= 0))
                     {
                         _rightBottom = value;
-                        NotifyChanged();
+                        OnPropertyChanged();
                     }
                 }
             }
         }
 
-        internal override void Draw(Graphics gc, RenderInfo ri)
+        internal override void Draw(Graphics gc, ProjectionInfo ri)
         {
             double width = Width;
             // A negative Width is a fraction of the full width, and a non-negative one is a
@@ -372,26 +372,27 @@ namespace C1.Win.CynoLio
             if ((width == 0) || (height == 0))
                 return;
 
-            InitGraphics4Draw(gc);
+            InitGraphics(gc);
 
             System.Drawing.Drawing2D.GraphicsPath gp = CreateRectGraphPath(width, height, ri.Scale);
-            float cx = GetX4Draw(ri);
-            float cy = GetY4Draw(ri);
-            float rotation = (float)CynoLioAngle.Deg2Rad(this.RotateAngle);
+            float cx = GetX(ri);
+            float cy = GetY(ri);
+            // RotateTransform and Matrix.Rotate take degrees, as RotateAngle is.
+            float rotation = (float)this.RotateAngle;
             gc.TranslateTransform(cx, cy);
             gc.RotateTransform(rotation);
 
             // The path is built centred on the origin, so the brush bounds use the same local,
             // unrotated coordinates.
-            RectangleD bounds = new RectangleD(-width * 0.5, -height * 0.5, width, height);
-            System.Drawing.Brush br = Filling.Create(bounds);
+            ElementBounds bounds = new ElementBounds(-width * 0.5, -height * 0.5, width, height);
+            System.Drawing.Brush br = Filling.GetBrush(bounds);
             if (br != null)
             {
                 gc.FillPath(br, gp);
                 br.Dispose();
             }
 
-            Pen pen = Border.Create(ri.Scale);
+            Pen pen = Border.GetPen(ri.Scale);
             if (pen != null)
             {
                 gc.DrawPath(pen, gp);
@@ -403,9 +404,9 @@ namespace C1.Win.CynoLio
             // own matrix instead.
             gc.ResetTransform();
 
-            // The hit region is rebuilt only when the shape uses its default region. It must be
+            // The hit region is built only when the shape is hit-testable. It must be
             // built before the path is disposed below.
-            if (this.IsDefaultHitTestRegion())
+            if (this.NeedsHitRegion())
             {
                 Matrix mx = new Matrix();
                 mx.Translate((float)cx, (float)cy);
@@ -415,21 +416,21 @@ namespace C1.Win.CynoLio
                 mx.Dispose();
 
                 CynoLioHitRegion hr = new CynoLioHitRegion(this);
-                hr.MakeGeometry(rgn);
+                hr.Add(rgn);
                 rgn.Dispose();
-                hr.MakeScreen(gc.Clip);
-                this.SetMyRegion(hr);
+                hr.IntersectMask(gc.Clip);
+                this.SetHitRegion(hr);
             }
             gp.Dispose();
 
-            DrawBaseShape(gc);
+            DrawChildren(gc);
         }
 
         /// <summary>
         /// Builds the same geometry as Draw, translated and rotated the same way, without drawing.
         /// Returns null for a zero-sized rectangle, and the caller owns the returned Region.
         /// </summary>
-        internal override Region GetClientRegion(RenderInfo ri, double scale)
+        internal override Region CreateScaledRegion(ProjectionInfo ri, double scale)
         {
             double w = this.Width, h = this.Height;
             w *= (w >= 0) ? ri.Scale : -ri.FullWidth;
@@ -445,9 +446,9 @@ namespace C1.Win.CynoLio
 
             System.Drawing.Drawing2D.GraphicsPath myPath = this.CreateRectGraphPath(w, h, ri.Scale * scale);
             System.Drawing.Drawing2D.Matrix mx = new System.Drawing.Drawing2D.Matrix();
-            mx.Translate((float)this.GetX4Draw(ri),
-                         (float)this.GetY4Draw(ri));
-            mx.Rotate((float)CynoLioAngle.Deg2Rad(this.RotateAngle));
+            mx.Translate((float)this.GetX(ri),
+                         (float)this.GetY(ri));
+            mx.Rotate((float)this.RotateAngle);
             Region result = new Region(myPath);
             result.Transform(mx);
             myPath.Dispose();
@@ -724,6 +725,8 @@ namespace C1.Win.CynoLio
                     gp.AddArc((float)(x1 + t0 - lb), (float)(y1 - t), (float)t, (float)t, 90f, (float)slL);
                 }
             }
+            // Closed, so that regions built from the path combine on every GDI+ implementation.
+            gp.CloseFigure();
             return gp;
         }
     }

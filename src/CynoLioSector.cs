@@ -39,7 +39,7 @@ namespace C1.Win.CynoLio
 		{
 		}
 
-		internal override string GetXmlTagName()
+		internal override string GetTagName()
 		{
 			return "sector";
 		}
@@ -80,9 +80,9 @@ namespace C1.Win.CynoLio
 			return new CynoLioSector();
 		}
 
-		internal override void CopyFrom(CynoLioBaseShape source)
+		internal override void Assign(CynoLioBaseShape source)
 		{
-			base.CopyFrom(source);
+			base.Assign(source);
 			//
 			CynoLioSector src = ((CynoLioSector)source);
 			this._outerRadius = src._outerRadius;
@@ -266,21 +266,21 @@ namespace C1.Win.CynoLio
 			}
 		}
 
-		internal override void OnPaintInternal(Graphics g, ptr pt)
+		internal override void Draw(Graphics g, ProjectionInfo pt)
 		{
-			double fr = OuterRadius * pt.scale;
-			double dr = CenterRadius * pt.scale;
+			double fr = OuterRadius * pt.Scale;
+			double dr = CenterRadius * pt.Scale;
 			// Draws nothing, not even background or foreground, unless the outer radius exceeds
 			// the center radius. This also keeps gapAngle's Asin argument below 1.
 			if (fr <= dr) return;
-			double ox = InnerOffset * pt.scale;
-			double or = InnerRadius * pt.scale;
-			double cr = CornerRadius * pt.scale;
+			double ox = InnerOffset * pt.Scale;
+			double or = InnerRadius * pt.Scale;
+			double cr = CornerRadius * pt.Scale;
 			// GDI+ measures 0° along +x, clockwise on screen. Adding 270 puts StartAngle 0 at the
 			// top.
 			double startAngle = StartAngle + 270;
 			double sweepAngle = SweepAngle;
-			OnDrawBackground(g);
+			InitGraphics(g);
 			//
 			GraphicsPath gp = MakeGraphicsPath(startAngle, sweepAngle, ox, or, fr, dr, cr);
 			float x = GetX(pt);
@@ -288,15 +288,15 @@ namespace C1.Win.CynoLio
 			g.TranslateTransform(x, y);
 			// The outer circle's bounding square around the origin, e.g. fr = 50 gives -50, -50,
 			// 100, 100.
-			R r = new R(-fr, -fr, fr + fr, fr + fr);
-			Brush bbg = Filling.FillBrush(r);
+			ElementBounds r = new ElementBounds(-fr, -fr, fr + fr, fr + fr);
+			Brush bbg = Filling.GetBrush(r);
 			if (bbg != null)
 			{
 				g.FillPath(bbg, gp);
 				bbg.Dispose();
 			}
 			//
-			Pen pen = Border.GetPen(pt.scale);
+			Pen pen = Border.GetPen(pt.Scale);
 			if (pen != null)
 			{
 				g.DrawPath(pen, gp);
@@ -305,9 +305,9 @@ namespace C1.Win.CynoLio
 			//
 			g.ResetTransform();
 			//
-			if (NeedShadow())
+			if (NeedsHitRegion())
 			{
-				// The transform was reset, so the shadow region gets the same offset through its
+				// The transform was reset, so the hit region gets the same offset through its
 				// own matrix.
 				Matrix mtx = new Matrix();
 				mtx.Translate(x, y);
@@ -315,23 +315,23 @@ namespace C1.Win.CynoLio
 				region.Transform(mtx);
 				mtx.Dispose();
 				//
-				ClipData clip = new ClipData(this);
-				clip.SetExclip(region);
+				CynoLioHitRegion clip = new CynoLioHitRegion(this);
+				clip.Add(region);
 				region.Dispose();
 				//
-				clip.GetScale(g.Clip);
+				clip.IntersectMask(g.Clip);
 				//
-				OnDrawShadow(clip);
+				SetHitRegion(clip);
 			}
 			//
 			gp.Dispose();
 			//
-			OnDrawForeground(g);
+			DrawChildren(g);
 		}
 
-		internal override Region OnBuildRestrictedArea(ptr pt, double scale)
+		internal override Region CreateScaledRegion(ProjectionInfo pt, double scale)
 		{
-			double r = pt.scale * scale;
+			double r = pt.Scale * scale;
 			//
 			double fullRadius = OuterRadius * r;
 			double centerRadius = CenterRadius * r;
@@ -570,6 +570,7 @@ namespace C1.Win.CynoLio
 								gp.AddLine((float)p3x, (float)p3y, (float)p5x, (float)p5y);
 							}
 						}
+						gp.CloseFigure();
 						return gp;
 					}
 				}
@@ -789,6 +790,7 @@ namespace C1.Win.CynoLio
 							}
 						}
 						//
+						gp.CloseFigure();
 						return gp;
 					}
 				}
@@ -818,6 +820,7 @@ namespace C1.Win.CynoLio
 						gp.AddArc(outerLeft, outerLeft, outerDiam, outerDiam, (float)(startAngle + sweepAngle), (float)(-sweepAngle));
 					}
 				}
+				gp.CloseFigure();
 				return gp;
 			}
 			//
@@ -994,6 +997,7 @@ namespace C1.Win.CynoLio
 					gp.AddArc((float)(p1x - cornerRadius), (float)(p1y - cornerRadius), cornerDiam, cornerDiam, (float)(startAngle + 180.0), (float)tmp);
 				}
 			}
+			gp.CloseFigure();
 			return gp;
 		}
 	}

@@ -31,7 +31,7 @@ namespace C1.Win.CynoLio
 
 		#region Overrides
 
-		internal override string GetXmlRoot()
+		internal override string GetTagName()
 		{
 			return "segment";
 		}
@@ -72,10 +72,10 @@ namespace C1.Win.CynoLio
 		/// Copies the backing fields directly, bypassing the setter checks and change notification.
 		/// The cast throws InvalidCastException if source is not a CynoLioSegment.
 		/// </summary>
-		internal override void Copy(CynoLioBaseShape source)
+		internal override void Assign(CynoLioBaseShape source)
 		{
 			// Do the base class stuff.
-			base.Copy(source);
+			base.Assign(source);
 
 			CynoLioSegment sh = (CynoLioSegment)source;
 
@@ -112,7 +112,7 @@ namespace C1.Win.CynoLio
 				if (this._outerRadius != value && value >= 0.0d)
 				{
 					this._outerRadius = value;
-					this.NotifyChanged();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -136,7 +136,7 @@ namespace C1.Win.CynoLio
 				if (this._innerRadius != value && !Double.IsNaN(value))
 				{
 					this._innerRadius = value;
-					this.NotifyChanged();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -163,7 +163,7 @@ namespace C1.Win.CynoLio
 				if (this._cornerRadius != value && value >= 0.0d)
 				{
 					this._cornerRadius = value;
-					this.NotifyChanged();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -189,7 +189,7 @@ namespace C1.Win.CynoLio
 				if (this._startAngle != value && !double.IsNaN(value))
 				{
 					this._startAngle = value;
-					this.NotifyChanged();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -213,7 +213,7 @@ namespace C1.Win.CynoLio
 				if (this._sweepAngle != value && value > -360.0d && value < 360.0d)
 				{
 					this._sweepAngle = value;
-					this.NotifyChanged();
+					this.OnPropertyChanged();
 				}
 			}
 		}
@@ -230,38 +230,38 @@ namespace C1.Win.CynoLio
 		/// Reference to the Graphics object that do drawings.
 		/// </param>
 		/// <param name="info">
-		/// Specifies a <see cref="DrawingInfo"/> object that represents a painting device and translates scale coordinates to device coordinates.
+		/// Specifies a <see cref="ProjectionInfo"/> object that represents a painting device and translates scale coordinates to device coordinates.
 		/// </param>
-		internal override void OnDraw(Graphics g, DrawingInfo info)
+		internal override void Draw(Graphics g, ProjectionInfo info)
 		{
 			// ScaleFactor turns logical radii into device units. Zero or negative results are
 			// skipped, since the arcs below need a positive bounding box.
-			double radius = this.OuterRadius * info.ScaleFactor;
+			double radius = this.OuterRadius * info.Scale;
 
 			// Do nothing if the radius is too small.
 			if (radius <= 1e-11) { return; }
 
-			double innerRadius = this.InnerRadius * info.ScaleFactor;
-			double cornerRadius = this.CornerRadius * info.ScaleFactor;
+			double innerRadius = this.InnerRadius * info.Scale;
+			double cornerRadius = this.CornerRadius * info.Scale;
 			// GDI+ measures 0 degrees at the positive x axis, clockwise. Adding 270 moves 0 to the
 			// top, so StartAngle -120 becomes 150 degrees in GDI+ terms.
 			double startAngle = this.StartAngle + 270.0;
 			double sweepAngle = this.SweepAngle;
 
-			this.ApplyRenderingHints(g);
+			this.InitGraphics(g);
 
 			// Create the curve path.
 			GraphicsPath path = this.BuildPath(startAngle, sweepAngle, radius, innerRadius, cornerRadius);
 
-			float dx = this.GetTranslateDeltaX(info);
-			float dy = this.GetTranslateDeltaY(info);
+			float dx = this.GetX(info);
+			float dy = this.GetY(info);
 
 			// The path is built around the origin and translated to the shape centre;
 			// ResetTransform below clears the whole transform, not only this translation.
 			g.TranslateTransform(dx, dy);
 
 			// Fill the interior region.
-			RectangleD fillRect = new RectangleD(-radius, -radius, radius + radius, radius + radius);
+			ElementBounds fillRect = new ElementBounds(-radius, -radius, radius + radius, radius + radius);
 			Brush fillBrush = this.Filling.GetBrush(fillRect);
 
 			if (fillBrush != null)
@@ -272,7 +272,7 @@ namespace C1.Win.CynoLio
 
 
 			// Draw the shape boundary.
-			Pen boundaryPen = this.Border.GetPen(info.ScaleFactor);
+			Pen boundaryPen = this.Border.GetPen(info.Scale);
 
 			if (boundaryPen != null)
 			{
@@ -284,7 +284,7 @@ namespace C1.Win.CynoLio
 			// applied to the region through a matrix instead.
 			g.ResetTransform();
 
-			if (this.HasClippingColors())
+			if (this.NeedsHitRegion())
 			{
 				Matrix shapeClippingMatrix = new Matrix();
 				shapeClippingMatrix.Translate(dx, dy);
@@ -293,26 +293,26 @@ namespace C1.Win.CynoLio
 				regShape.Transform(shapeClippingMatrix);
 				shapeClippingMatrix.Dispose();
 
-				ShapeClippingRegions clippingRegions = new ShapeClippingRegions(this);
-				clippingRegions.CreateClippingRegions(regShape);
+				CynoLioHitRegion clippingRegions = new CynoLioHitRegion(this);
+				clippingRegions.Add(regShape);
 				regShape.Dispose();
 
-				// The current clip of g is recorded in the clipping regions for later restoring.
-				clippingRegions.SetOriginalClipRegion(g.Clip);
-				SetClippingColors(clippingRegions);
+				// The region is cut to the current clip of g, so a clipped shape is hit only where drawn.
+				clippingRegions.IntersectMask(g.Clip);
+				SetHitRegion(clippingRegions);
 			}
 
 			path.Dispose();
 
-			this.DrawDecorators(g);
+			this.DrawChildren(g);
 
 		}
 
-		internal override Region GetRegion(DrawingInfo info, double overlap)
+		internal override Region CreateScaledRegion(ProjectionInfo info, double overlap)
 		{
 			// overlap scales every radius, so the hit or invalidation region can be made larger or
 			// smaller than the drawn shape.
-			double scaleFactor = info.ScaleFactor * overlap;
+			double scaleFactor = info.Scale * overlap;
 
 			double radius = this.OuterRadius * scaleFactor;
 
@@ -330,7 +330,7 @@ namespace C1.Win.CynoLio
 			Region region = new Region(path);
 
 			// Uses the same offsets as OnDraw, so the region covers the painted area.
-			region.Translate(this.GetTranslateDeltaX(info), this.GetTranslateDeltaY(info));
+			region.Translate(this.GetX(info), this.GetY(info));
 
 			path.Dispose();
 
@@ -739,6 +739,7 @@ namespace C1.Win.CynoLio
 				}
 			}
 
+			path.CloseFigure();
 			return path;
 		}
 	}

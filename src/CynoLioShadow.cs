@@ -1254,8 +1254,8 @@ namespace C1.Win.CynoLio
         /// </summary>
         protected bool ShouldSerializeCustomImage()
         {
-            // The image is serialized only when a common image name is set, so an image without a
-            // name is not written here.
+            // The image is serialized when any of its settings (the common image name included)
+            // differs from its default.
             return GaugeHelper.ShouldSerialize(_customImage);
         }
 

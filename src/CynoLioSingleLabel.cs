@@ -62,7 +62,7 @@ namespace C1.Win.CynoLio
 
         #region Serialization
 
-        internal override string bc()
+        internal override string GetSchemaPath()
         {
             return "singleLabel";
         }
@@ -72,9 +72,9 @@ namespace C1.Win.CynoLio
         /// assigned. Values pass through the setters, so a NaN valueFactor, valueOffset, textAngle
         /// or orthogonalOffset, or a sequenceNo below -1, is ignored and the current value kept.
         /// </summary>
-        internal override void aa(XmlNode node)
+        internal override void LoadDecoratorParams(XmlNode node)
         {
-            base.aa(node);
+            base.LoadDecoratorParams(node);
 
             //  properties
             this.Angle = C1.Framework.XmlUtil.Read(node, "angle", double.NaN);
@@ -96,7 +96,7 @@ namespace C1.Win.CynoLio
             // container default.
             string s = C1.Framework.XmlUtil.Read(node, "color", string.Empty);
             if (s.Length > 0)
-                this.Color = global::ah.g(s);
+                this.Color = GaugeHelper.ParseColor(s);
             else
                 this.ResetColor();
 
@@ -126,14 +126,14 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Attribute names and defaults here must match those read in aa.
+        /// Attribute names and defaults here must match those read in LoadDecoratorParams.
         /// </summary>
-        internal override void ac(XmlWriter writer)
+        internal override void SaveDecoratorParams(XmlWriter writer)
         {
-            base.ac(writer);
+            base.SaveDecoratorParams(writer);
 
             // Angle is saved only for a radial owner, and Position only for a linear one. A label
-            // saved under the other gauge type loses that setting, and aa reads it back as NaN.
+            // saved under the other gauge type loses that setting, and LoadDecoratorParams reads it back as NaN.
             if (ShouldSerializeAngle())
                 writer.WriteAttributeString("angle", this.Angle.ToString(CultureInfo.InvariantCulture));
             if (ShouldSerializePosition())
@@ -151,8 +151,8 @@ namespace C1.Win.CynoLio
             C1.Framework.XmlUtil.Write(writer, "text", this.Text, string.Empty);
             C1.Framework.XmlUtil.Write(writer, "commonFontName", this.CommonFontName, string.Empty);
             if (ShouldSerializeColor())
-                writer.WriteAttributeString("color", global::ah.f(this.Color));
-            // A null Font writes nothing, and aa reads the missing attribute back as null.
+                writer.WriteAttributeString("color", GaugeHelper.ColorToString(this.Color));
+            // A null Font writes nothing, and LoadDecoratorParams reads the missing attribute back as null.
             if (this.Font != null)
             {
                 string s = TypeDescriptor.GetConverter(typeof(Font)).ConvertToString(null, CultureInfo.InvariantCulture, this.Font);
@@ -160,11 +160,11 @@ namespace C1.Win.CynoLio
             }
             C1.Framework.XmlUtil.Write(writer, "fontSize", this.FontSize, double.NaN);
             C1.Framework.XmlUtil.Write(writer, "textAngle", this.TextAngle, 0.0);
-            // Center is left out because aa maps a missing attribute back to Center.
+            // Center is left out because LoadDecoratorParams maps a missing attribute back to Center.
             if (this.OrthogonalAlignment != CynoLioAlignment.Center)
                 writer.WriteAttributeString("orthogonalAlignment", this.OrthogonalAlignment.ToString());
             C1.Framework.XmlUtil.Write(writer, "orthogonalOffset", this.OrthogonalOffset, 0.0);
-            // IsRotated and AllowFlip are saved only when true and the owner is radial. aa reads
+            // IsRotated and AllowFlip are saved only when true and the owner is radial. LoadDecoratorParams reads
             // anything missing as false.
             if (ShouldSerializeIsRotated())
                 writer.WriteAttributeString("isRotated", this.IsRotated.ToString());
@@ -174,12 +174,12 @@ namespace C1.Win.CynoLio
 
         /// <summary>
         /// Design-time subset. Value, PointerIndex, ImmediateUpdate, ValueFactor, ValueOffset and
-        /// SequenceNo are not read here or written by ag, so they keep what the label already
+        /// SequenceNo are not read here or written by SaveDecoratorViewParams, so they keep what the label already
         /// holds.
         /// </summary>
-        internal override void ae(XmlNode node)
+        internal override void LoadDecoratorViewParams(XmlNode node)
         {
-            base.ae(node);
+            base.LoadDecoratorViewParams(node);
 
             //  design properties
             this.Angle = C1.Framework.XmlUtil.Read(node, "angle", double.NaN);
@@ -191,7 +191,7 @@ namespace C1.Win.CynoLio
 
             string s = C1.Framework.XmlUtil.Read(node, "color", string.Empty);
             if (s.Length > 0)
-                this.Color = global::ah.g(s);
+                this.Color = GaugeHelper.ParseColor(s);
             else
                 this.ResetColor();
 
@@ -217,11 +217,11 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Must write exactly the attributes that ae reads.
+        /// Must write exactly the attributes that LoadDecoratorViewParams reads.
         /// </summary>
-        internal override void ag(XmlWriter writer)
+        internal override void SaveDecoratorViewParams(XmlWriter writer)
         {
-            base.ag(writer);
+            base.SaveDecoratorViewParams(writer);
 
             if (ShouldSerializeAngle())
                 writer.WriteAttributeString("angle", this.Angle.ToString(CultureInfo.InvariantCulture));
@@ -232,7 +232,7 @@ namespace C1.Win.CynoLio
             C1.Framework.XmlUtil.Write(writer, "text", this.Text, string.Empty);
             C1.Framework.XmlUtil.Write(writer, "commonFontName", this.CommonFontName, string.Empty);
             if (ShouldSerializeColor())
-                writer.WriteAttributeString("color", global::ah.f(this.Color));
+                writer.WriteAttributeString("color", GaugeHelper.ColorToString(this.Color));
             if (this.Font != null)
             {
                 string s = TypeDescriptor.GetConverter(typeof(Font)).ConvertToString(null, CultureInfo.InvariantCulture, this.Font);
@@ -253,19 +253,19 @@ namespace C1.Win.CynoLio
 
         #region copy and compare
 
-        internal override CynoLioDecorator ai()
+        internal override CynoLioDecorator CtorCreateDecorator()
         {
             return new CynoLioSingleLabel();
         }
 
         /// <summary>
         /// The cast throws InvalidCastException for any other decorator type. Fields are copied
-        /// directly, bypassing the setters, their checks and their i() calls. Font is a reference,
+        /// directly, bypassing the setters, their checks and their OnPropertyChanged() calls. Font is a reference,
         /// so both labels then share one Font object.
         /// </summary>
-        internal override void aj(CynoLioDecorator source)
+        internal override void AssignNonUnique(CynoLioDecorator source)
         {
-            base.aj(source);
+            base.AssignNonUnique(source);
 
             CynoLioSingleLabel x = (CynoLioSingleLabel)source;
 
@@ -297,7 +297,7 @@ namespace C1.Win.CynoLio
         /// false for Angle, AllowFlip and IsRotated on a linear owner, and for Position on a radial
         /// owner. All other names go to the base.
         /// </summary>
-        internal override bool an(string propName)
+        internal override bool IsPropertyBrowsable(string propName)
         {
             //  specific
             if (this._commonFontName.Length > 0)
@@ -315,7 +315,7 @@ namespace C1.Win.CynoLio
                 if (this.Owner is C1RadialGauge)
                     return false;
             }
-            return base.an(propName);
+            return base.IsPropertyBrowsable(propName);
         }
 
         #endregion
@@ -333,12 +333,12 @@ namespace C1.Win.CynoLio
             get { return this._angle; }
             set
             {
-                // Setters call i() only on a change. NaN never equals itself, so assigning NaN
+                // Setters call OnPropertyChanged() only on a change. NaN never equals itself, so assigning NaN
                 // over NaN still passes this test.
                 if (this._angle != value)
                 {
                     this._angle = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -370,7 +370,7 @@ namespace C1.Win.CynoLio
                 if (this._position != value)
                 {
                     this._position = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -402,7 +402,7 @@ namespace C1.Win.CynoLio
                 if (this._value != value)
                 {
                     this._value = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -422,7 +422,7 @@ namespace C1.Win.CynoLio
                 if (this._pointerIndex != value)
                 {
                     this._pointerIndex = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -441,7 +441,7 @@ namespace C1.Win.CynoLio
                 if (this._immediateUpdate != value)
                 {
                     this._immediateUpdate = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -462,7 +462,7 @@ namespace C1.Win.CynoLio
                 if (this._valueFactor != value && !double.IsNaN(value))
                 {
                     this._valueFactor = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -483,7 +483,7 @@ namespace C1.Win.CynoLio
                 if (this._valueOffset != value && !double.IsNaN(value))
                 {
                     this._valueOffset = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -500,11 +500,11 @@ namespace C1.Win.CynoLio
             set
             {
                 // Values below -1 are ignored. -1 opts out of ordering, and 0 or more joins it
-                // through aq and ar.
+                // through RequiresRange and DrawShadow.
                 if (this._sequenceNo != value && value >= -1)
                 {
                     this._sequenceNo = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -528,7 +528,7 @@ namespace C1.Win.CynoLio
                 if (this._format != value)
                 {
                     this._format = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -553,7 +553,7 @@ namespace C1.Win.CynoLio
                 if (this._text != value)
                 {
                     this._text = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -570,14 +570,14 @@ namespace C1.Win.CynoLio
             get { return this._commonFontName; }
             set
             {
-                // While this is non-empty, an hides Color, Font and FontSize, and drawing takes
+                // While this is non-empty, IsPropertyBrowsable hides Color, Font and FontSize, and drawing takes
                 // them from the template when the name resolves.
                 if (value == null)
                     value = string.Empty;
                 if (this._commonFontName != value)
                 {
                     this._commonFontName = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -595,7 +595,7 @@ namespace C1.Win.CynoLio
                 if (this._color != value)
                 {
                     this._color = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -626,7 +626,7 @@ namespace C1.Win.CynoLio
                 if (this._font != value)
                 {
                     this._font = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -651,7 +651,7 @@ namespace C1.Win.CynoLio
                     if (double.IsNaN(value) || value > 0.0)
                     {
                         this._fontSize = value;
-                        this.i();
+                        this.OnPropertyChanged();
                     }
                 }
             }
@@ -668,12 +668,12 @@ namespace C1.Win.CynoLio
             get { return this._textAngle; }
             set
             {
-                // NaN is ignored. The stored angle is passed through ah.b before the drawing
+                // NaN is ignored. The stored angle is passed through GaugeHelper.NormalizeAngle before the drawing
                 // branches compare it with 0, 90, 180 and 270.
                 if (this._textAngle != value && !double.IsNaN(value))
                 {
                     this._textAngle = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -692,7 +692,7 @@ namespace C1.Win.CynoLio
                 if (this._orthogonalAlignment != value)
                 {
                     this._orthogonalAlignment = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -711,7 +711,7 @@ namespace C1.Win.CynoLio
                 if (this._orthogonalOffset != value && !double.IsNaN(value))
                 {
                     this._orthogonalOffset = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -730,7 +730,7 @@ namespace C1.Win.CynoLio
                 if (this._isRotated != value)
                 {
                     this._isRotated = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -759,7 +759,7 @@ namespace C1.Win.CynoLio
                 if (this._allowFlip != value)
                 {
                     this._allowFlip = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -778,47 +778,47 @@ namespace C1.Win.CynoLio
 
         #region drawing
 
-        internal override double o
+        internal override double DefaultLocation
         {
             get { return 65.0; }
         }
 
         /// <summary>
         /// Draws one pass, shadow or normal, for a radial or linear owner. Any other owner draws
-        /// nothing. There is no early return, so ar always follows ap. A hot region, when made,
-        /// gets the current clip through f before it goes to cb_.
+        /// nothing. There is no early return, so CompleteClipping always follows ApplyClipOperations. A hot region, when made,
+        /// gets the current clip through IntersectMask before it goes to HotSpotList.
         /// </summary>
-        internal override void al(Graphics graphics, bool isShadow)
+        internal override void Draw(Graphics graphics, bool isShadow)
         {
-            GaugeContainer container = this.Owner.h_;
-            container.ap(graphics, this.Owner, null, this.Clippings);
+            GaugeContainer container = this.Owner.GaugeContainer;
+            container.ApplyClipOperations(graphics, this.Owner, null, this.Clippings);
 
-            v hotRegion = null;
+            CynoLioHitRegion hotRegion = null;
             if (this.Owner is C1RadialGauge)
-                DrawRadial(graphics, (s)this.Owner.k_, isShadow, ref hotRegion);
+                DrawRadial(graphics, (CynoLioGeometryRadial)this.Owner.InternalState, isShadow, ref hotRegion);
             else if (this.Owner is C1LinearGauge)
-                DrawLinear(graphics, (t)this.Owner.k_, isShadow, ref hotRegion);
+                DrawLinear(graphics, (CynoLioGeometryLinear)this.Owner.InternalState, isShadow, ref hotRegion);
 
             if (hotRegion != null)
             {
-                hotRegion.f(graphics.Clip);
-                container.cb_.a(hotRegion);
+                hotRegion.IntersectMask(graphics.Clip);
+                container.HotSpotList.Add(hotRegion);
             }
-            container.ar(graphics);
+            container.CompleteClipping(graphics);
         }
 
         /// <summary>
         /// True when the value comes from a pointer, meaning the label is bound and has no fixed
         /// Value. Otherwise the base decides.
         /// </summary>
-        internal override bool ao()
+        internal override bool RequiresMainPointer()
         {
             if (this.PointerIndex >= 0 && double.IsNaN(this.Value))
                 return true;
-            return base.ao();
+            return base.RequiresMainPointer();
         }
 
-        internal override bool ap()
+        internal override bool RequiresPointers()
         {
             return this.ImmediateUpdate;
         }
@@ -826,12 +826,12 @@ namespace C1.Win.CynoLio
         /// <summary>
         /// True only for a sequenced label that has a value source, either fixed or bound.
         /// </summary>
-        internal override bool aq()
+        internal override bool RequiresRange()
         {
             return this.SequenceNo >= 0 && (!double.IsNaN(this.Value) || this.PointerIndex >= 0);
         }
 
-        internal override void ar()
+        internal override void DrawShadow()
         {
             // Resolves the value exactly as drawing does, so the sequence entry gets the same
             // number the label would show. NaN values are not passed on.
@@ -839,25 +839,25 @@ namespace C1.Win.CynoLio
             {
                 double value = this.Value;
                 if (this.PointerIndex >= 0 && double.IsNaN(value))
-                    value = this.Owner.t(this.PointerIndex, this.ImmediateUpdate);
+                    value = this.Owner.GetPointerValue(this.PointerIndex, this.ImmediateUpdate);
                 if (!double.IsNaN(value))
-                    this.f(this.Owner.k_.b(this.SequenceNo), value);
+                    this.AddUniqueValue(this.Owner.InternalState.GetSequenceValues(this.SequenceNo), value);
             }
         }
 
-        void DrawRadial(Graphics graphics, s layout, bool isShadow, ref v hotRegion)
+        void DrawRadial(Graphics graphics, CynoLioGeometryRadial layout, bool isShadow, ref CynoLioHitRegion hotRegion)
         {
             // A fixed Value takes precedence. The pointer is read only while Value is NaN and
             // PointerIndex is 0 or more, and ImmediateUpdate is passed through to that read.
             double value = this.Value;
 
             if (this.PointerIndex >= 0 && double.IsNaN(value))
-                value = this.Owner.t(this.PointerIndex, this.ImmediateUpdate);
+                value = this.Owner.GetPointerValue(this.PointerIndex, this.ImmediateUpdate);
 
-            // A sequenced label is skipped when f returns false for its sequence entry. A NaN
-            // value bypasses this check. ar makes the same call.
+            // A sequenced label is skipped when AddUniqueValue returns false for its sequence entry. A NaN
+            // value bypasses this check. DrawShadow makes the same call.
             if (this.SequenceNo >= 0 && !double.IsNaN(value) &&
-                !this.f(this.Owner.k_.b(this.SequenceNo), value))
+                !this.AddUniqueValue(this.Owner.InternalState.GetSequenceValues(this.SequenceNo), value))
             {
                 return;
             }
@@ -879,7 +879,7 @@ namespace C1.Win.CynoLio
                 if (text.Length == 0)
                 {
                     string format = this.Format;
-                    if (format.Length == 0) format = global::o.a;
+                    if (format.Length == 0) format = GaugeConstants.defaultFormatString;
                     text = result.ToString(format, CultureInfo.CurrentCulture);
                 }
             }
@@ -888,8 +888,8 @@ namespace C1.Win.CynoLio
             // is used. The label is dropped only if that text is empty, so a handler can supply
             // text for a label with no value.
             FormatLabelEventArgs e = new FormatLabelEventArgs(this);
-            e.a(value, result, text);
-            this.Owner.i(e);
+            e.Init(value, result, text);
+            this.Owner.RaisePendingEvent(e);
             text = e.Text;
             if (text.Length == 0) return;
 
@@ -898,17 +898,17 @@ namespace C1.Win.CynoLio
             // Adding 270 makes an explicit Angle of 0 point straight up, because screen y grows
             // downward. 0 becomes 270 (cos 0, sin -1), and 90 becomes 360, which points right.
             if (!double.IsNaN(angle)) angle += 270;
-            else if (!double.IsNaN(value)) angle = this.Owner.v(value) * layout.m + layout.l;
+            else if (!double.IsNaN(value)) angle = this.Owner.GetRelativeValue(value) * layout.SweepAngle + layout.StartAngle;
             else
             {
-                angle = layout.n;
-                // With no explicit angle, no value and a NaN layout.n, the label cannot be placed
+                angle = layout.OffAngle;
+                // With no explicit angle, no value and a NaN layout.OffAngle, the label cannot be placed
                 // and is skipped.
                 if (double.IsNaN(angle)) return;
             }
 
-            // Location is scaled by layout.a, but AlignmentOffset is added unscaled.
-            double location = this.Location * ((p)layout).a + this.AlignmentOffset;
+            // Location is scaled by layout.ScaleFactor, but AlignmentOffset is added unscaled.
+            double location = this.Location * ((CynoLioGeometry)layout).ScaleFactor + this.AlignmentOffset;
 
             Color color;
             double fontSize;
@@ -932,16 +932,16 @@ namespace C1.Win.CynoLio
                 font = this.Font;
             }
 
-            // A null font falls back to the container's as_.
+            // A null font falls back to the container's Font.
             if (font == null)
-                font = this.Owner.h_.as_;
+                font = this.Owner.GaugeContainer.Font;
 
             // The template, own or container font is only borrowed. A new pixel-sized Font is made
-            // only when a logical size is set: FontSize 0.1 at a layout.a of 200 gives 20 px.
+            // only when a logical size is set: FontSize 0.1 at a layout.ScaleFactor of 200 gives 20 px.
             // Every later dispose of font uses the same NaN test, so a borrowed font is never
             // disposed.
             if (!double.IsNaN(fontSize))
-                font = new Font(font.FontFamily, (float)(fontSize * ((p)layout).a), font.Style,
+                font = new Font(font.FontFamily, (float)(fontSize * ((CynoLioGeometry)layout).ScaleFactor), font.Style,
                     GraphicsUnit.Pixel, font.GdiCharSet, font.GdiVerticalFont);
 
             // Text under 0.1 units is not drawn. This early return must still free the font made
@@ -954,9 +954,9 @@ namespace C1.Win.CynoLio
 
             SolidBrush brush = null;
 
-            // The shadow pass takes its color from Shadow.ae_ and ignores value colors and the
+            // The shadow pass takes its color from Shadow.ColorInternal and ignores value colors and the
             // label's Color.
-            if (isShadow) brush = new SolidBrush(this.Shadow.ae_);
+            if (isShadow) brush = new SolidBrush(this.Shadow.ColorInternal);
             else
             {
                 // Value colors apply only to a real value. A NaN value or an empty list falls
@@ -965,25 +965,25 @@ namespace C1.Win.CynoLio
                 {
                     ValueColorCollection valueColors;
                     CynoLioValueColorFalloff colorFalloff =
-                        this.g(out valueColors);
+                        this.GetValueColors(out valueColors);
                     List<CynoLioValueColor> sortedColors =
-                        valueColors.e(this);
+                        valueColors.GetSortedList(this);
                     if (sortedColors.Count > 0)
                     {
                         int p = 0;
                         CynoLioValueColor valueColor = sortedColors[0];
                         CynoLioValueColor prevValueColor = valueColor;
-                        u falloffPoint =
-                            new u(valueColor.ah_, 0);
-                        u prevFalloffPoint = falloffPoint;
+                        ColorStop falloffPoint =
+                            new ColorStop(valueColor.InnerColorDefaulted, 0);
+                        ColorStop prevFalloffPoint = falloffPoint;
                         double mult = 0.0;
 
                         // Walks the sorted entries so that on exit valueColor is the last entry
-                        // whose af_ is at or below the value, and prevValueColor is the one after
+                        // whose InnerValue is at or below the value, and prevValueColor is the one after
                         // it. Below the first entry the loop never runs and mult stays 0, so the
                         // first entry's color is used flat. Past the last entry the loop breaks
                         // with both variables on the same entry.
-                        if (value >= prevValueColor.af_)
+                        if (value >= prevValueColor.InnerValue)
                         {
                             do
                             {
@@ -995,13 +995,13 @@ namespace C1.Win.CynoLio
                                 prevValueColor =
                                     sortedColors[p];
                                 prevFalloffPoint =
-                                    new u(prevValueColor.ah_, 0);
-                            } while (value >= prevValueColor.af_);
-                            // Example: with af_ of 0 and 100 and a value of 25, mult is 0.01 and
-                            // the fraction passed on is 0.25. Neighbours with equal af_, or
+                                    new ColorStop(prevValueColor.InnerColorDefaulted, 0);
+                            } while (value >= prevValueColor.InnerValue);
+                            // Example: with InnerValue of 0 and 100 and a value of 25, mult is 0.01 and
+                            // the fraction passed on is 0.25. Neighbours with equal InnerValue, or
                             // running past the last entry, give a zero difference, so mult stays 0
                             // and no division happens.
-                            mult = prevValueColor.af_ - valueColor.af_;
+                            mult = prevValueColor.InnerValue - valueColor.InnerValue;
                             if (mult != 0.0) mult = 1 / mult;
                         }
 
@@ -1010,12 +1010,12 @@ namespace C1.Win.CynoLio
                         if (colorFalloff == CynoLioValueColorFalloff.None ||
                             mult == 0.0)
                         {
-                            brush = new SolidBrush(valueColor.ah_);
+                            brush = new SolidBrush(valueColor.InnerColorDefaulted);
                         }
                         else
                         {
                             // p is reused here to hold the ARGB integer given to Color.FromArgb.
-                            p = falloffPoint.e((float)((value - valueColor.af_) * mult),
+                            p = falloffPoint.Blend((float)((value - valueColor.InnerValue) * mult),
                                 prevFalloffPoint, colorFalloff);
                             brush = new SolidBrush(Color.FromArgb(p));
                         }
@@ -1023,33 +1023,33 @@ namespace C1.Win.CynoLio
                 }
                 if (brush == null)
                 {
-                    // An empty color falls back to the container's at_.
-                    if (color.IsEmpty) color = this.Owner.h_.at_;
+                    // An empty color falls back to the container's ForeColor.
+                    if (color.IsEmpty) color = this.Owner.GaugeContainer.ForeColor;
                     brush = new SolidBrush(color);
                 }
             }
 
             CynoLioAlignment alignment = this.Alignment;
             CynoLioAlignment orthAlignment = this.OrthogonalAlignment;
-            double orthOffset = this.OrthogonalOffset * ((p)layout).a;
+            double orthOffset = this.OrthogonalOffset * ((CynoLioGeometry)layout).ScaleFactor;
             bool negOrthOffset = false;
 
-            // When layout.m is negative, the orthogonal offset is negated and negOrthOffset swaps
+            // When layout.SweepAngle is negative, the orthogonal offset is negated and negOrthOffset swaps
             // which text edge In and Out put on the anchor.
-            if (layout.m < 0)
+            if (layout.SweepAngle < 0)
             {
                 orthOffset = -orthOffset;
                 negOrthOffset = true;
             }
 
-            double textAngle = global::ah.b(this.TextAngle);
+            double textAngle = GaugeHelper.NormalizeAngle(this.TextAngle);
 
-            double xoff = layout.j;
-            double yoff = layout.k;
+            double xoff = layout.CenterX;
+            double yoff = layout.CenterY;
             if (isShadow)
             {
-                xoff += this.Shadow.ab_;
-                yoff += this.Shadow.ac_;
+                xoff += this.Shadow.OffsetXInternal;
+                yoff += this.Shadow.OffsetYInternal;
             }
 
             SizeF size = graphics.MeasureString(text, font);
@@ -1100,7 +1100,7 @@ namespace C1.Win.CynoLio
 
                 // The hot region is built with the same translate and rotate as the drawn text, so
                 // it covers the rotated rectangle. Shadow passes never make one.
-                if (!isShadow && this.e())
+                if (!isShadow && this.IsEnabled())
                 {
                     Matrix m = new Matrix();
                     m.Translate((float)ex, (float)ey);
@@ -1111,8 +1111,8 @@ namespace C1.Win.CynoLio
                     r.Transform(m);
                     m.Dispose();
 
-                    hotRegion = new v(this);
-                    hotRegion.e(r);
+                    hotRegion = new CynoLioHitRegion(this);
+                    hotRegion.Add(r);
                     r.Dispose();
                 }
             }
@@ -1120,7 +1120,7 @@ namespace C1.Win.CynoLio
             {
                 double ex = x;
                 double ey;
-                angle = global::ah.b(angle + 90);
+                angle = GaugeHelper.NormalizeAngle(angle + 90);
 
                 // The frame is turned by angle+90 so the text runs across the radius at -location.
                 // With AllowFlip and an angle between 90 and 270, the frame turns a further 180
@@ -1129,7 +1129,7 @@ namespace C1.Win.CynoLio
                 if (textAngle == 0 && this.AllowFlip && angle > 90 && angle < 270 ||
                     textAngle == 180 && (!this.AllowFlip || angle <= 90 || angle >= 270))
                 {
-                    angle = global::ah.b(angle - 180);
+                    angle = GaugeHelper.NormalizeAngle(angle - 180);
 
                     if (alignment == CynoLioAlignment.Out)
                         ey = location;
@@ -1170,7 +1170,7 @@ namespace C1.Win.CynoLio
                 graphics.DrawString(text, font, brush, (float)ex, (float)ey);
                 graphics.ResetTransform();
 
-                if (!isShadow && this.e())
+                if (!isShadow && this.IsEnabled())
                 {
                     Matrix m = new Matrix();
                     m.Translate((float)xoff, (float)yoff);
@@ -1181,8 +1181,8 @@ namespace C1.Win.CynoLio
                     r.Transform(m);
                     m.Dispose();
 
-                    hotRegion = new v(this);
-                    hotRegion.e(r);
+                    hotRegion = new CynoLioHitRegion(this);
+                    hotRegion.Add(r);
                     r.Dispose();
                 }
             }
@@ -1193,12 +1193,12 @@ namespace C1.Win.CynoLio
                 // For TextAngle 90 or 270 the frame is turned by angle+180, so x runs along the
                 // radius and the text reads radially. Location goes into ex and the orthogonal
                 // offset into ey, with the same half-turn rule as above.
-                angle = global::ah.b(angle + 180);
+                angle = GaugeHelper.NormalizeAngle(angle + 180);
 
                 if (textAngle == 90 && this.AllowFlip && angle > 90 && angle < 270 ||
                     textAngle == 270 && (!this.AllowFlip || angle >= 90 && angle <= 270))
                 {
-                    angle = global::ah.b(angle - 180);
+                    angle = GaugeHelper.NormalizeAngle(angle - 180);
 
                     if (alignment == CynoLioAlignment.Out)
                         ex = location;
@@ -1236,7 +1236,7 @@ namespace C1.Win.CynoLio
                 graphics.DrawString(text, font, brush, (float)ex, (float)ey);
                 graphics.ResetTransform();
 
-                if (!isShadow && this.e())
+                if (!isShadow && this.IsEnabled())
                 {
                     Matrix m = new Matrix();
                     m.Translate((float)xoff, (float)yoff);
@@ -1247,8 +1247,8 @@ namespace C1.Win.CynoLio
                     r.Transform(m);
                     m.Dispose();
 
-                    hotRegion = new v(this);
-                    hotRegion.e(r);
+                    hotRegion = new CynoLioHitRegion(this);
+                    hotRegion.Add(r);
                     r.Dispose();
                 }
             }
@@ -1256,12 +1256,12 @@ namespace C1.Win.CynoLio
             {
                 // For any other TextAngle the text turns about its own anchor by angle + TextAngle
                 // + 90. Angle is still in degrees here and is converted only below.
-                double textAngle2 = global::ah.b(angle + textAngle + 90);
+                double textAngle2 = GaugeHelper.NormalizeAngle(angle + textAngle + 90);
                 if (this.AllowFlip && textAngle2 > 90 && textAngle2 < 270)
                 {
                     // The extra half turn swaps In and Out for both alignments, so the same text
                     // edge stays toward the anchor side it had before the turn.
-                    textAngle2 = global::ah.b(textAngle2 + 180);
+                    textAngle2 = GaugeHelper.NormalizeAngle(textAngle2 + 180);
                     if (alignment == CynoLioAlignment.Out) alignment = CynoLioAlignment.In;
                     else if (alignment == CynoLioAlignment.In) alignment = CynoLioAlignment.Out;
                     if (orthAlignment == CynoLioAlignment.Out) orthAlignment = CynoLioAlignment.In;
@@ -1294,7 +1294,7 @@ namespace C1.Win.CynoLio
                 graphics.DrawString(text, font, brush, x, y);
                 graphics.ResetTransform();
 
-                if (!isShadow && this.e())
+                if (!isShadow && this.IsEnabled())
                 {
                     Matrix m = new Matrix();
                     m.Translate((float)ex, (float)ey);
@@ -1305,8 +1305,8 @@ namespace C1.Win.CynoLio
                     r.Transform(m);
                     m.Dispose();
 
-                    hotRegion = new v(this);
-                    hotRegion.e(r);
+                    hotRegion = new CynoLioHitRegion(this);
+                    hotRegion.Add(r);
                     r.Dispose();
                 }
             }
@@ -1321,16 +1321,16 @@ namespace C1.Win.CynoLio
         /// Uses the same value, text, font, color and brush rules as DrawRadial. Only the placement
         /// differs: it runs along a straight axis instead of around a centre.
         /// </summary>
-        void DrawLinear(Graphics graphics, t layout,
-            bool isShadow, ref v hotRegion)
+        void DrawLinear(Graphics graphics, CynoLioGeometryLinear layout,
+            bool isShadow, ref CynoLioHitRegion hotRegion)
         {
             double value = this.Value;
 
             if (this.PointerIndex >= 0 && double.IsNaN(value))
-                value = this.Owner.t(this.PointerIndex, this.ImmediateUpdate);
+                value = this.Owner.GetPointerValue(this.PointerIndex, this.ImmediateUpdate);
 
             if (this.SequenceNo >= 0 && !double.IsNaN(value) &&
-                !this.f(this.Owner.k_.b(this.SequenceNo), value))
+                !this.AddUniqueValue(this.Owner.InternalState.GetSequenceValues(this.SequenceNo), value))
             {
                 return;
             }
@@ -1348,36 +1348,36 @@ namespace C1.Win.CynoLio
                 if (text.Length == 0)
                 {
                     string format = this.Format;
-                    if (format.Length == 0) format = global::o.a;
+                    if (format.Length == 0) format = GaugeConstants.defaultFormatString;
                     text = result.ToString(format, CultureInfo.CurrentCulture);
                 }
             }
 
             FormatLabelEventArgs e = new FormatLabelEventArgs(this);
-            e.a(value, result, text);
-            this.Owner.i(e);
+            e.Init(value, result, text);
+            this.Owner.RaisePendingEvent(e);
             text = e.Text;
             if (text.Length == 0) return;
 
             double position = this.Position;
 
-            // An explicit Position is a fraction mapped through layout.r and layout.q: 0.5 with r
+            // An explicit Position is a fraction mapped through layout.AxisLength and layout.AxisStart: 0.5 with r
             // 200 and q 20 gives 120. Otherwise the value is mapped the same way through Owner.v.
-            // layout.s is the last fallback, and NaN there skips the label.
-            if (!double.IsNaN(position)) position = position * layout.r + layout.q;
-            else if (!double.IsNaN(value)) position = this.Owner.v(value) * layout.r + layout.q;
+            // layout.OffPosition is the last fallback, and NaN there skips the label.
+            if (!double.IsNaN(position)) position = position * layout.AxisLength + layout.AxisStart;
+            else if (!double.IsNaN(value)) position = this.Owner.GetRelativeValue(value) * layout.AxisLength + layout.AxisStart;
             else
             {
-                position = layout.s;
+                position = layout.OffPosition;
                 if (double.IsNaN(position)) return;
             }
 
-            double orthOffset = this.OrthogonalOffset * layout.p;
+            double orthOffset = this.OrthogonalOffset * layout.PixelFactor;
             bool negOrthOffset = false;
 
-            // When layout.ib is set, the offset is negated and negOrthOffset swaps which edge In
+            // When layout.Reversed is set, the offset is negated and negOrthOffset swaps which edge In
             // and Out put on the anchor.
-            if (layout.ib)
+            if (layout.Reversed)
             {
                 orthOffset = -orthOffset;
                 negOrthOffset = true;
@@ -1407,10 +1407,10 @@ namespace C1.Win.CynoLio
             }
 
             if (font == null)
-                font = this.Owner.h_.as_;
+                font = this.Owner.GaugeContainer.Font;
 
             if (!double.IsNaN(fontSize))
-                font = new Font(font.FontFamily, (float)(fontSize * layout.p), font.Style,
+                font = new Font(font.FontFamily, (float)(fontSize * layout.PixelFactor), font.Style,
                     GraphicsUnit.Pixel, font.GdiCharSet, font.GdiVerticalFont);
 
             if (font.Size < 0.1f)
@@ -1421,27 +1421,27 @@ namespace C1.Win.CynoLio
 
             SolidBrush brush = null;
 
-            if (isShadow) brush = new SolidBrush(this.Shadow.ae_);
+            if (isShadow) brush = new SolidBrush(this.Shadow.ColorInternal);
             else
             {
                 if (!double.IsNaN(value))
                 {
                     ValueColorCollection valueColors;
                     CynoLioValueColorFalloff colorFalloff =
-                        this.g(out valueColors);
+                        this.GetValueColors(out valueColors);
                     List<CynoLioValueColor> sortedColors =
-                        valueColors.e(this);
+                        valueColors.GetSortedList(this);
                     if (sortedColors.Count > 0)
                     {
                         int p = 0;
                         CynoLioValueColor valueColor = sortedColors[0];
                         CynoLioValueColor prevValueColor = valueColor;
-                        u falloffPoint =
-                            new u(valueColor.ah_, 0);
-                        u prevFalloffPoint = falloffPoint;
+                        ColorStop falloffPoint =
+                            new ColorStop(valueColor.InnerColorDefaulted, 0);
+                        ColorStop prevFalloffPoint = falloffPoint;
                         double mult = 0.0;
 
-                        if (value >= prevValueColor.af_)
+                        if (value >= prevValueColor.InnerValue)
                         {
                             do
                             {
@@ -1453,20 +1453,20 @@ namespace C1.Win.CynoLio
                                 prevValueColor =
                                     sortedColors[p];
                                 prevFalloffPoint =
-                                    new u(prevValueColor.ah_, 0);
-                            } while (value >= prevValueColor.af_);
-                            mult = prevValueColor.af_ - valueColor.af_;
+                                    new ColorStop(prevValueColor.InnerColorDefaulted, 0);
+                            } while (value >= prevValueColor.InnerValue);
+                            mult = prevValueColor.InnerValue - valueColor.InnerValue;
                             if (mult != 0.0) mult = 1 / mult;
                         }
 
                         if (colorFalloff == CynoLioValueColorFalloff.None ||
                             mult == 0.0)
                         {
-                            brush = new SolidBrush(valueColor.ah_);
+                            brush = new SolidBrush(valueColor.InnerColorDefaulted);
                         }
                         else
                         {
-                            p = falloffPoint.e((float)((value - valueColor.af_) * mult),
+                            p = falloffPoint.Blend((float)((value - valueColor.InnerValue) * mult),
                                 prevFalloffPoint, colorFalloff);
                             brush = new SolidBrush(Color.FromArgb(p));
                         }
@@ -1474,23 +1474,23 @@ namespace C1.Win.CynoLio
                 }
                 if (brush == null)
                 {
-                    if (color.IsEmpty) color = this.Owner.h_.at_;
+                    if (color.IsEmpty) color = this.Owner.GaugeContainer.ForeColor;
                     brush = new SolidBrush(color);
                 }
             }
 
-            double textAngle = global::ah.b(this.TextAngle);
+            double textAngle = GaugeHelper.NormalizeAngle(this.TextAngle);
 
             bool negLocation = false;
             double location = this.AlignmentOffset;
-            // layout.u negates only AlignmentOffset. Location * layout.a + layout.o is added
+            // layout.Mirrored negates only AlignmentOffset. Location * layout.ScaleFactor + layout.CrossOrigin is added
             // afterwards unchanged.
-            if (layout.u)
+            if (layout.Mirrored)
             {
                 location = -location;
                 negLocation = true;
             }
-            location += this.Location * ((p)layout).a + layout.o;
+            location += this.Location * ((CynoLioGeometry)layout).ScaleFactor + layout.CrossOrigin;
 
             CynoLioAlignment alignment = this.Alignment;
             CynoLioAlignment orthAlignment = this.OrthogonalAlignment;
@@ -1498,16 +1498,16 @@ namespace C1.Win.CynoLio
             double xoff = 0.0, yoff = 0.0;
             if (isShadow)
             {
-                xoff = this.Shadow.ab_;
-                yoff = this.Shadow.ac_;
+                xoff = this.Shadow.OffsetXInternal;
+                yoff = this.Shadow.OffsetYInternal;
             }
 
             double coords;
             double offset;
 
-            // With layout.v set, the position drives y and the location drives x. Otherwise the
+            // With layout.Vertical set, the position drives y and the location drives x. Otherwise the
             // two are swapped.
-            if (layout.v)
+            if (layout.Vertical)
             {
                 coords = position;
                 offset = location;
@@ -1526,7 +1526,7 @@ namespace C1.Win.CynoLio
             // sizes, subtracting one moves the anchor forward by half a width or height.
             if (textAngle == 0 || textAngle == 180)
             {
-                if (layout.v)
+                if (layout.Vertical)
                 {
                     if (orthAlignment == CynoLioAlignment.Out)
                         coords = negOrthOffset ? coords + y : coords - y;
@@ -1566,7 +1566,7 @@ namespace C1.Win.CynoLio
                     graphics.ResetTransform();
                 }
 
-                if (!isShadow && this.e())
+                if (!isShadow && this.IsEnabled())
                 {
                     Matrix m = new Matrix();
                     m.Translate((float)ex, (float)ey);
@@ -1577,8 +1577,8 @@ namespace C1.Win.CynoLio
                     r.Transform(m);
                     m.Dispose();
 
-                    hotRegion = new v(this);
-                    hotRegion.e(r);
+                    hotRegion = new CynoLioHitRegion(this);
+                    hotRegion.Add(r);
                     r.Dispose();
                 }
             }
@@ -1588,7 +1588,7 @@ namespace C1.Win.CynoLio
                 // y swap roles in the shifts.
                 if (textAngle == 90 || textAngle == 270)
                 {
-                    if (layout.v)
+                    if (layout.Vertical)
                     {
                         if (orthAlignment == CynoLioAlignment.Out)
                             coords = negOrthOffset ? coords + x : coords - x;
@@ -1617,7 +1617,7 @@ namespace C1.Win.CynoLio
                 {
                     // At other angles the anchor stays put, and the text's own x and y move to an
                     // edge before rotating.
-                    if (layout.v)
+                    if (layout.Vertical)
                     {
                         if (orthAlignment == CynoLioAlignment.Out)
                             y = negOrthOffset ? -size.Height : 0;
@@ -1650,7 +1650,7 @@ namespace C1.Win.CynoLio
                 graphics.DrawString(text, font, brush, x, y);
                 graphics.ResetTransform();
 
-                if (!isShadow && this.e())
+                if (!isShadow && this.IsEnabled())
                 {
                     Matrix m = new Matrix();
                     m.Translate((float)ex, (float)ey);
@@ -1661,8 +1661,8 @@ namespace C1.Win.CynoLio
                     r.Transform(m);
                     m.Dispose();
 
-                    hotRegion = new v(this);
-                    hotRegion.e(r);
+                    hotRegion = new CynoLioHitRegion(this);
+                    hotRegion.Add(r);
                     r.Dispose();
                 }
             }
@@ -1672,7 +1672,7 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Looks in the owner's CommonFonts first, then in the container's bq_, so an owner entry
+        /// Looks in the owner's CommonFonts first, then in the container's CommonFonts, so an owner entry
         /// hides a container entry with the same name. Returns null for an empty name or an unknown
         /// one, and drawing then uses the label's own settings.
         /// </summary>
@@ -1684,7 +1684,7 @@ namespace C1.Win.CynoLio
             {
                 cFont = this.Owner.CommonFonts[name];
                 if (cFont == null)
-                    cFont = this.Owner.h_.bq_[name];
+                    cFont = this.Owner.GaugeContainer.CommonFonts[name];
             }
             return cFont;
         }

@@ -11,7 +11,7 @@ namespace C1.Win.CynoLio
     using System.Globalization;
     using System.Xml;
 
-    public class CynoLioSingleMark : CynoLioDecorator, ae, IGaugeElementOwner, ag
+    public class CynoLioSingleMark : CynoLioDecorator, ShapeOwner, IGaugeElementOwner, GaugeElementOwner
     {
         /// <summary>
         /// NaN means "not set". Drawing then falls back to Value, then to the live pointer reading.
@@ -67,14 +67,14 @@ namespace C1.Win.CynoLio
             this.imageMapName = string.Empty;
             this.shape = CynoLioMarkShape.Rectangle;
             this.border = new CynoLioBorder((IGaugeElementOwner) this);
-            this.filling = new CynoLioFilling((ag) this);
-            this.gradient = new CynoLioGradient((ag) this);
+            this.filling = new CynoLioFilling((GaugeElementOwner) this);
+            this.gradient = new CynoLioGradient((GaugeElementOwner) this);
             this.customImage = new CynoLioCustomImage((IGaugeElementOwner) this);
             this.valueImages = new ValueImageCollection(this);
-            this.customShape = new CynoLioCustomShape((ae) this);
+            this.customShape = new CynoLioCustomShape((ShapeOwner) this);
             // This keeps the custom shape's outline in step with the default Rectangle shape
             // before any property is set.
-            this.customShape.h(this.shape);
+            this.customShape.InitFromMarkShape(this.shape);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace C1.Win.CynoLio
         /// </summary>
         internal override void Dispose()
         {
-            this.customImage.a();
+            this.customImage.Dispose_();
             this.valueImages.ClearAndDispose();
             base.Dispose();
         }
@@ -99,11 +99,11 @@ namespace C1.Win.CynoLio
             set
             {
                 // Setters with no real change return early, so no repaint is requested. Every real
-                // change calls i() to notify the owner.
+                // change calls OnPropertyChanged() to notify the owner.
                 if (this.angle != value)
                 {
                     this.angle = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -120,7 +120,7 @@ namespace C1.Win.CynoLio
                 if (this.position != value)
                 {
                     this.position = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -137,7 +137,7 @@ namespace C1.Win.CynoLio
                 if (this.value != value)
                 {
                     this.value = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -159,7 +159,7 @@ namespace C1.Win.CynoLio
                 if (this.pointerIndex != value)
                 {
                     this.pointerIndex = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -176,7 +176,7 @@ namespace C1.Win.CynoLio
                 if (this.immediateUpdate != value)
                 {
                     this.immediateUpdate = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -195,7 +195,7 @@ namespace C1.Win.CynoLio
                 if ((this.sequenceNo != value) && (value >= -1))
                 {
                     this.sequenceNo = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -214,7 +214,7 @@ namespace C1.Win.CynoLio
                 if ((this.length != value) && (value >= 0.0))
                 {
                     this.length = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -233,7 +233,7 @@ namespace C1.Win.CynoLio
                 if (!((this.shapeAngle == value) || double.IsNaN(value)))
                 {
                     this.shapeAngle = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -250,7 +250,7 @@ namespace C1.Win.CynoLio
                 if (this.orthogonalAlignment != value)
                 {
                     this.orthogonalAlignment = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -269,7 +269,7 @@ namespace C1.Win.CynoLio
                 if (!((this.orthogonalOffset == value) || double.IsNaN(value)))
                 {
                     this.orthogonalOffset = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -286,7 +286,7 @@ namespace C1.Win.CynoLio
                 if (this.isRotated != value)
                 {
                     this.isRotated = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -303,7 +303,7 @@ namespace C1.Win.CynoLio
                 if (this.flipShape != value)
                 {
                     this.flipShape = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -320,17 +320,17 @@ namespace C1.Win.CynoLio
                 if (this.shape != value)
                 {
                     this.shape = value;
-                    // For Custom, the existing outline is kept and f() is called on it, with no
-                    // i() here. For a predefined shape, the outline is rebuilt from the enum first
+                    // For Custom, the existing outline is kept and UnlockValues() is called on it, with no
+                    // OnPropertyChanged() here. For a predefined shape, the outline is rebuilt from the enum first
                     // and then the owner is notified.
                     if (value == CynoLioMarkShape.Custom)
                     {
-                        this.CustomShape.f();
+                        this.CustomShape.UnlockValues();
                     }
                     else
                     {
-                        this.CustomShape.h(value);
-                        this.i();
+                        this.CustomShape.InitFromMarkShape(value);
+                        this.OnPropertyChanged();
                     }
                 }
             }
@@ -346,11 +346,11 @@ namespace C1.Win.CynoLio
         {
             get
             {
-                return this.CustomShape.t_;
+                return this.CustomShape.Thickness;
             }
             set
             {
-                this.CustomShape.t_ = value;
+                this.CustomShape.Thickness = value;
             }
         }
 
@@ -365,12 +365,12 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    ((ae) this).f = true;
+                    ((ShapeOwner) this).IsCustomShape = true;
                     // The incoming object's settings are copied into the owned instance. The
                     // reference is not replaced, so the owner link that was set up in the
                     // constructor stays in place.
-                    this.customShape.c(value);
-                    this.i();
+                    this.customShape.Assign(value);
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -388,8 +388,8 @@ namespace C1.Win.CynoLio
                 {
                     // As with the other parts, the settings are copied into the existing instance
                     // and the reference is not replaced. A null value is ignored.
-                    this.border.c(value);
-                    this.i();
+                    this.border.Assign(value);
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -405,8 +405,8 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    this.filling.c(value);
-                    this.i();
+                    this.filling.Assign(value);
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -422,8 +422,8 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    this.gradient.c(value);
-                    this.i();
+                    this.gradient.Assign(value);
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -439,8 +439,8 @@ namespace C1.Win.CynoLio
             {
                 if (value != null)
                 {
-                    this.customImage.d(value);
-                    this.i();
+                    this.customImage.CopyFrom(value);
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -463,7 +463,7 @@ namespace C1.Win.CynoLio
                 if (this.imageMapName != value)
                 {
                     this.imageMapName = value;
-                    this.i();
+                    this.OnPropertyChanged();
                 }
             }
         }
@@ -481,7 +481,7 @@ namespace C1.Win.CynoLio
         /// The getter reports whether a custom outline is in use. The setter forces Custom without
         /// rebuilding the outline. It can only turn Custom on, never off.
         /// </summary>
-        bool ae.f
+        bool ShapeOwner.IsCustomShape
         {
             get
             {
@@ -493,7 +493,7 @@ namespace C1.Win.CynoLio
             }
         }
 
-        bool ae.g
+        bool ShapeOwner.FlipShape
         {
             get
             {
@@ -501,7 +501,7 @@ namespace C1.Win.CynoLio
             }
         }
 
-        CynoLioFilling ag.m
+        CynoLioFilling GaugeElementOwner.Filling
         {
             get
             {
@@ -509,7 +509,7 @@ namespace C1.Win.CynoLio
             }
         }
 
-        CynoLioGradient ag.n
+        CynoLioGradient GaugeElementOwner.Gradient
         {
             get
             {
@@ -523,7 +523,7 @@ namespace C1.Win.CynoLio
         /// This is the XML element name for the mark. Saved settings depend on it, so it must not
         /// change.
         /// </summary>
-        internal override string bc()
+        internal override string GetSchemaPath()
         {
             return "singleMark";
         }
@@ -535,9 +535,9 @@ namespace C1.Win.CynoLio
         /// before Width. Width is applied only for predefined shapes, because a custom outline
         /// carries its own width.
         /// </summary>
-        internal override void aa(XmlNode node)
+        internal override void LoadDecoratorParams(XmlNode node)
         {
-            base.aa(node);
+            base.LoadDecoratorParams(node);
             this.Angle = XmlUtil.Read(node, "angle", double.NaN);
             this.Position = XmlUtil.Read(node, "position", double.NaN);
             this.Value = XmlUtil.Read(node, "value", double.NaN);
@@ -580,20 +580,20 @@ namespace C1.Win.CynoLio
 
         /// <summary>
         /// This loads the child elements. customShape is read only when Shape is Custom, and so it
-        /// depends on aa having run first. The value images are rebuilt from scratch: the old ones
+        /// depends on LoadDecoratorParams having run first. The value images are rebuilt from scratch: the old ones
         /// are disposed and new ones are created in document order.
         /// </summary>
-        internal override void ab(XmlNode node)
+        internal override void LoadDecoratorState(XmlNode node)
         {
-            base.ab(node);
+            base.LoadDecoratorState(node);
             if (this.Shape == CynoLioMarkShape.Custom)
             {
-                this.CustomShape.a(XmlUtil.GetSubNode(node, "customShape"));
+                this.CustomShape.ReadXml(XmlUtil.GetSubNode(node, "customShape"));
             }
-            this.Border.a(XmlUtil.GetSubNode(node, "border"));
-            this.Filling.a(XmlUtil.GetSubNode(node, "filling"));
-            this.Gradient.a(XmlUtil.GetSubNode(node, "gradient"));
-            this.CustomImage.b(XmlUtil.GetSubNode(node, "customImage"));
+            this.Border.Read(XmlUtil.GetSubNode(node, "border"));
+            this.Filling.Read(XmlUtil.GetSubNode(node, "filling"));
+            this.Gradient.Read(XmlUtil.GetSubNode(node, "gradient"));
+            this.CustomImage.ReadXml(XmlUtil.GetSubNode(node, "customImage"));
             this.ValueImages.ClearAndDispose();
             foreach (XmlNode node2 in node.SelectNodes("valueImages/valueImage"))
             {
@@ -601,7 +601,7 @@ namespace C1.Win.CynoLio
                 // The item is added before it is loaded. This gives it its owner before item.b
                 // reads the node.
                 this.ValueImages.Add(item);
-                item.b(node2);
+                item.Read(node2);
             }
         }
 
@@ -610,9 +610,9 @@ namespace C1.Win.CynoLio
         /// are written only when they apply to the owner's gauge type, so a mark moved between
         /// gauge kinds drops the field that no longer applies.
         /// </summary>
-        internal override void ac(XmlWriter w)
+        internal override void SaveDecoratorParams(XmlWriter w)
         {
-            base.ac(w);
+            base.SaveDecoratorParams(w);
             if (this.ShouldSerializeAngle())
             {
                 w.WriteAttributeString("angle", this.Angle.ToString(CultureInfo.InvariantCulture));
@@ -621,7 +621,7 @@ namespace C1.Win.CynoLio
             {
                 w.WriteAttributeString("position", this.Position.ToString(CultureInfo.InvariantCulture));
             }
-            // The defaults passed here must equal the ones aa reads back. Otherwise an omitted
+            // The defaults passed here must equal the ones LoadDecoratorParams reads back. Otherwise an omitted
             // attribute would load as a different value.
             XmlUtil.Write(w, "value", this.Value, double.NaN);
             XmlUtil.Write(w, "pointerIndex", this.PointerIndex, -1);
@@ -637,7 +637,7 @@ namespace C1.Win.CynoLio
             if (this.ShouldSerializeIsRotated())
             {
                 // This is written only when it is false on a radial gauge. True is the default and
-                // is what aa assumes when the attribute is absent.
+                // is what LoadDecoratorParams assumes when the attribute is absent.
                 w.WriteAttributeString("isRotated", this.IsRotated.ToString());
             }
             XmlUtil.Write(w, "imageMapName", this.ImageMapName, string.Empty);
@@ -653,50 +653,50 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// This writes child elements. Each part is written only when the ah.c test passes for it,
+        /// This writes child elements. Each part is written only when the GaugeHelper.ShouldSerialize test passes for it,
         /// and value images are written only when the collection is non-empty.
         /// </summary>
-        internal override void ad(XmlWriter w)
+        internal override void SaveDecoratorState(XmlWriter w)
         {
-            base.ad(w);
+            base.SaveDecoratorState(w);
             if (this.ShouldSerializeCustomShape())
             {
-                this.CustomShape.b(w, "customShape");
+                this.CustomShape.WriteXml(w, "customShape");
             }
             if (this.ShouldSerializeBorder())
             {
-                this.Border.b(w, "border");
+                this.Border.Write(w, "border");
             }
             if (this.ShouldSerializeFilling())
             {
-                this.Filling.b(w, "filling");
+                this.Filling.Write(w, "filling");
             }
             if (this.ShouldSerializeGradient())
             {
-                this.Gradient.b(w, "gradient");
+                this.Gradient.Write(w, "gradient");
             }
             if (this.ShouldSerializeCustomImage())
             {
-                this.CustomImage.c(w, "customImage");
+                this.CustomImage.WriteXml(w, "customImage");
             }
             if (this.ShouldSerializeValueImages())
             {
                 w.WriteStartElement("valueImages");
                 foreach (object item in this.ValueImages)
                 {
-                    ((CynoLioValueImage) item).c(w);
+                    ((CynoLioValueImage) item).Write(w);
                 }
                 w.WriteEndElement();
             }
         }
 
         /// <summary>
-        /// This is the view variant of aa. It reads the layout and appearance settings but not
+        /// This is the view variant of LoadDecoratorParams. It reads the layout and appearance settings but not
         /// Value, PointerIndex, ImmediateUpdate or SequenceNo, so those keep their current values.
         /// </summary>
-        internal override void ae(XmlNode node)
+        internal override void LoadDecoratorViewParams(XmlNode node)
         {
-            base.ae(node);
+            base.LoadDecoratorViewParams(node);
             this.Angle = XmlUtil.Read(node, "angle", double.NaN);
             this.Position = XmlUtil.Read(node, "position", double.NaN);
             this.Length = XmlUtil.Read(node, "length", 14.0);
@@ -730,38 +730,38 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Unlike ab, this does not rebuild the value images. Each valueImageView node is matched
-        /// to an existing image by the id that ah.j reads. Nodes with no match are skipped.
+        /// Unlike LoadDecoratorState, this does not rebuild the value images. Each valueImageView node is matched
+        /// to an existing image by the id that GaugeHelper.ReadViewTag reads. Nodes with no match are skipped.
         /// </summary>
-        internal override void af(XmlNode node)
+        internal override void LoadDecoratorViewState(XmlNode node)
         {
-            base.af(node);
+            base.LoadDecoratorViewState(node);
             if (this.Shape == CynoLioMarkShape.Custom)
             {
-                this.CustomShape.a(XmlUtil.GetSubNode(node, "customShape"));
+                this.CustomShape.ReadXml(XmlUtil.GetSubNode(node, "customShape"));
             }
-            this.Border.a(XmlUtil.GetSubNode(node, "border"));
-            this.Filling.a(XmlUtil.GetSubNode(node, "filling"));
-            this.Gradient.a(XmlUtil.GetSubNode(node, "gradient"));
-            this.CustomImage.b(XmlUtil.GetSubNode(node, "customImage"));
+            this.Border.Read(XmlUtil.GetSubNode(node, "border"));
+            this.Filling.Read(XmlUtil.GetSubNode(node, "filling"));
+            this.Gradient.Read(XmlUtil.GetSubNode(node, "gradient"));
+            this.CustomImage.ReadXml(XmlUtil.GetSubNode(node, "customImage"));
             foreach (XmlNode node2 in node.SelectNodes("valueImages/valueImageView"))
             {
-                long num = global::ah.j(node2);
-                CynoLioValueImage imageByAttachedTo = this.ValueImages.a(num);
+                long num = GaugeHelper.ReadViewTag(node2);
+                CynoLioValueImage imageByAttachedTo = this.ValueImages.GetByViewTag(num);
                 if (imageByAttachedTo != null)
                 {
-                    imageByAttachedTo.d(node2);
+                    imageByAttachedTo.ReadView(node2);
                 }
             }
         }
 
         /// <summary>
-        /// This is the view counterpart of ac. It leaves out the binding attributes so that it
-        /// mirrors what ae reads.
+        /// This is the view counterpart of SaveDecoratorParams. It leaves out the binding attributes so that it
+        /// mirrors what LoadDecoratorViewParams reads.
         /// </summary>
-        internal override void ag(XmlWriter w)
+        internal override void SaveDecoratorViewParams(XmlWriter w)
         {
-            base.ag(w);
+            base.SaveDecoratorViewParams(w);
             if (this.ShouldSerializeAngle())
             {
                 w.WriteAttributeString("angle", this.Angle.ToString(CultureInfo.InvariantCulture));
@@ -794,38 +794,38 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// This is the view counterpart of ad. Value images are written through e() as views, which
-        /// af later matches by id.
+        /// This is the view counterpart of SaveDecoratorState. Value images are written through WriteView() as views, which
+        /// LoadDecoratorViewState later matches by id.
         /// </summary>
-        internal override void ah(XmlWriter w)
+        internal override void SaveDecoratorViewState(XmlWriter w)
         {
-            base.ah(w);
+            base.SaveDecoratorViewState(w);
             if (this.ShouldSerializeCustomShape())
             {
-                this.CustomShape.b(w, "customShape");
+                this.CustomShape.WriteXml(w, "customShape");
             }
             if (this.ShouldSerializeBorder())
             {
-                this.Border.b(w, "border");
+                this.Border.Write(w, "border");
             }
             if (this.ShouldSerializeFilling())
             {
-                this.Filling.b(w, "filling");
+                this.Filling.Write(w, "filling");
             }
             if (this.ShouldSerializeGradient())
             {
-                this.Gradient.b(w, "gradient");
+                this.Gradient.Write(w, "gradient");
             }
             if (this.ShouldSerializeCustomImage())
             {
-                this.CustomImage.c(w, "customImage");
+                this.CustomImage.WriteXml(w, "customImage");
             }
             if (this.ShouldSerializeValueImages())
             {
                 w.WriteStartElement("valueImages");
                 foreach (object item in this.ValueImages)
                 {
-                    ((CynoLioValueImage) item).e(w);
+                    ((CynoLioValueImage) item).WriteView(w);
                 }
                 w.WriteEndElement();
             }
@@ -835,7 +835,7 @@ namespace C1.Win.CynoLio
 
         #region ** trasform
 
-        internal override CynoLioDecorator ai()
+        internal override CynoLioDecorator CtorCreateDecorator()
         {
             return new CynoLioSingleMark();
         }
@@ -845,9 +845,9 @@ namespace C1.Win.CynoLio
         /// fires for each property during the copy. The owned parts are copied into place instead
         /// of being shared.
         /// </summary>
-        internal override void aj(CynoLioDecorator source)
+        internal override void AssignNonUnique(CynoLioDecorator source)
         {
-            base.aj(source);
+            base.AssignNonUnique(source);
             CynoLioSingleMark mark = (CynoLioSingleMark) source;
             this.angle = mark.angle;
             this.position = mark.position;
@@ -863,11 +863,11 @@ namespace C1.Win.CynoLio
             this.imageMapName = mark.imageMapName;
             this.flipShape = mark.flipShape;
             this.shape = mark.shape;
-            this.customShape.c(mark.customShape);
-            this.border.c(mark.border);
-            this.filling.c(mark.filling);
-            this.gradient.c(mark.gradient);
-            this.customImage.d(mark.customImage);
+            this.customShape.Assign(mark.customShape);
+            this.border.Assign(mark.border);
+            this.filling.Assign(mark.filling);
+            this.gradient.Assign(mark.gradient);
+            this.customImage.CopyFrom(mark.customImage);
             foreach (CynoLioValueImage image in mark.valueImages)
             {
                 // Each image is cloned so that the two marks never share a value image, which
@@ -882,7 +882,7 @@ namespace C1.Win.CynoLio
         /// gauges, and Position is hidden on radial gauges. ValueImages is hidden while a named
         /// image map supplies the images.
         /// </summary>
-        internal override bool an(string k)
+        internal override bool IsPropertyBrowsable(string k)
         {
             if (((k == "Angle") || (k == "IsRotated")) && (this.Owner is C1LinearGauge))
             {
@@ -896,7 +896,7 @@ namespace C1.Win.CynoLio
             {
                 return false;
             }
-            return base.an(k);
+            return base.IsPropertyBrowsable(k);
         }
         #endregion
 
@@ -936,7 +936,7 @@ namespace C1.Win.CynoLio
 
         protected bool ShouldSerializeWidth()
         {
-            // This is never written for Custom shapes. 5.0 must match the default used in aa, ae
+            // This is never written for Custom shapes. 5.0 must match the default used in LoadDecoratorParams, LoadDecoratorViewParams
             // and ResetWidth.
             return ((this.Shape != CynoLioMarkShape.Custom) && (this.Width != 5.0));
         }
@@ -944,28 +944,28 @@ namespace C1.Win.CynoLio
         protected bool ShouldSerializeCustomShape()
         {
             // A custom outline is saved only while Shape is Custom, which matches the load side,
-            // where ab and af read it under the same condition.
-            return ((this.Shape == CynoLioMarkShape.Custom) && global::ah.c(this.customShape));
+            // where LoadDecoratorState and LoadDecoratorViewState read it under the same condition.
+            return ((this.Shape == CynoLioMarkShape.Custom) && GaugeHelper.ShouldSerialize(this.customShape));
         }
 
         protected bool ShouldSerializeBorder()
         {
-            return global::ah.c(this.border);
+            return GaugeHelper.ShouldSerialize(this.border);
         }
 
         protected bool ShouldSerializeFilling()
         {
-            return global::ah.c(this.filling);
+            return GaugeHelper.ShouldSerialize(this.filling);
         }
 
         protected bool ShouldSerializeGradient()
         {
-            return global::ah.c(this.gradient);
+            return GaugeHelper.ShouldSerialize(this.gradient);
         }
 
         protected bool ShouldSerializeCustomImage()
         {
-            return global::ah.c(this.customImage);
+            return GaugeHelper.ShouldSerialize(this.customImage);
         }
 
         protected bool ShouldSerializeValueImages()
@@ -1016,7 +1016,7 @@ namespace C1.Win.CynoLio
         /// <summary>
         /// This is a fixed value for this element type. Its meaning is set by the base class.
         /// </summary>
-        internal override double o
+        internal override double DefaultLocation
         {
             get
             {
@@ -1029,35 +1029,35 @@ namespace C1.Win.CynoLio
         /// clip. If the draw recorded a clickable region, that region is clipped to the current
         /// clip and handed to the container.
         /// </summary>
-        internal override void al(Graphics g, bool isShadow)
+        internal override void Draw(Graphics g, bool isShadow)
         {
-            GaugeContainer h_ = this.Owner.h_;
-            h_.ap(g, this.Owner, null, this.Clippings);
-            v oa = null;
+            GaugeContainer h_ = this.Owner.GaugeContainer;
+            h_.ApplyClipOperations(g, this.Owner, null, this.Clippings);
+            CynoLioHitRegion oa = null;
             if (this.Owner is C1RadialGauge)
             {
-                this.DrawRadial(g, (s) this.Owner.k_, isShadow, ref oa);
+                this.DrawRadial(g, (CynoLioGeometryRadial) this.Owner.InternalState, isShadow, ref oa);
             }
             else if (this.Owner is C1LinearGauge)
             {
-                this.DrawLinear(g, (t) this.Owner.k_, isShadow, ref oa);
+                this.DrawLinear(g, (CynoLioGeometryLinear) this.Owner.InternalState, isShadow, ref oa);
             }
             if (oa != null)
             {
                 // The click region is cut to the visible clip so that hidden parts of the mark do
                 // not respond to clicks.
-                oa.f(g.Clip);
-                h_.cb_.a(oa);
+                oa.IntersectMask(g.Clip);
+                h_.HotSpotList.Add(oa);
             }
-            h_.ar(g);
+            h_.CompleteClipping(g);
         }
 
         /// <summary>
         /// This returns true when the appearance depends on a changing value. That is the case when
         /// the mark follows a pointer with no fixed Value, or when the active value-image set
-        /// reports d().
+        /// reports IsLinkedToAnyPointer().
         /// </summary>
-        internal override bool ao()
+        internal override bool RequiresMainPointer()
         {
             if (!((this.PointerIndex < 0) || !double.IsNaN(this.Value)))
             {
@@ -1066,14 +1066,14 @@ namespace C1.Win.CynoLio
             // When the named image map exists, its images take the place of the mark's own
             // collection. An empty or unknown name falls back to this.valueImages.
             CommonImageMap map = this.Owner.ImageMaps[this.imageMapName];
-            if (((map == null) ? this.valueImages : map.ValueImages).d())
+            if (((map == null) ? this.valueImages : map.ValueImages).IsLinkedToAnyPointer())
             {
                 return true;
             }
-            return base.ao();
+            return base.RequiresMainPointer();
         }
 
-        internal override bool ap()
+        internal override bool RequiresPointers()
         {
             return this.ImmediateUpdate;
         }
@@ -1082,12 +1082,12 @@ namespace C1.Win.CynoLio
         /// Sequencing applies only when SequenceNo is 0 or more and some value is available, either
         /// a fixed Value or a pointer binding.
         /// </summary>
-        internal override bool aq()
+        internal override bool RequiresRange()
         {
             return ((this.SequenceNo >= 0) && (!double.IsNaN(this.Value) || (this.PointerIndex >= 0)));
         }
 
-        internal override void ar()
+        internal override void DrawShadow()
         {
             if (this.SequenceNo >= 0)
             {
@@ -1096,29 +1096,29 @@ namespace C1.Win.CynoLio
                 {
                     // A fixed Value always takes priority over the pointer. The pointer is read
                     // only when Value is NaN.
-                    v = this.Owner.t(this.PointerIndex, this.ImmediateUpdate);
+                    v = this.Owner.GetPointerValue(this.PointerIndex, this.ImmediateUpdate);
                 }
                 if (!double.IsNaN(v))
                 {
-                    this.f(this.Owner.k_.c(this.SequenceNo), v);
+                    this.AddUniqueValue(this.Owner.InternalState.GetValues(this.SequenceNo), v);
                 }
             }
         }
 
         /// <summary>
         /// The position rule is, in order: a fixed Angle, then the angle of the value on the gauge
-        /// sweep, then ellipse.n. When none of these gives a number, nothing is drawn.
+        /// sweep, then ellipse.OffAngle. When none of these gives a number, nothing is drawn.
         /// </summary>
-        private void DrawRadial(Graphics g, s ellipse, bool isShadow, ref v region)
+        private void DrawRadial(Graphics g, CynoLioGeometryRadial ellipse, bool isShadow, ref CynoLioHitRegion region)
         {
             double value = this.Value;
             if ((this.PointerIndex >= 0) && double.IsNaN(value))
             {
-                value = this.Owner.t(this.PointerIndex, this.ImmediateUpdate);
+                value = this.Owner.GetPointerValue(this.PointerIndex, this.ImmediateUpdate);
             }
-            // When sequencing is off or there is no value, the mark is drawn. Otherwise f()
+            // When sequencing is off or there is no value, the mark is drawn. Otherwise AddUniqueValue()
             // decides, and it is called only in that case because of the short-circuit.
-            if (((this.SequenceNo < 0) || double.IsNaN(value)) || this.f(this.Owner.k_.c(this.SequenceNo), value))
+            if (((this.SequenceNo < 0) || double.IsNaN(value)) || this.AddUniqueValue(this.Owner.InternalState.GetValues(this.SequenceNo), value))
             {
                 double angle = this.Angle;
                 if (!double.IsNaN(angle))
@@ -1130,14 +1130,14 @@ namespace C1.Win.CynoLio
                 }
                 else if (!double.IsNaN(value))
                 {
-                    // v() maps the value to a fraction of the scale. That fraction is multiplied
+                    // GetRelativeValue() maps the value to a fraction of the scale. That fraction is multiplied
                     // by the sweep and added to the start angle. For example, a fraction of 0.5, a
                     // sweep of 270 and a start of 135 give 270, which points up.
-                    angle = (this.Owner.v(value) * ellipse.m) + ellipse.l;
+                    angle = (this.Owner.GetRelativeValue(value) * ellipse.SweepAngle) + ellipse.StartAngle;
                 }
                 else
                 {
-                    angle = ellipse.n;
+                    angle = ellipse.OffAngle;
                     if (double.IsNaN(angle))
                     {
                         return;
@@ -1145,8 +1145,8 @@ namespace C1.Win.CynoLio
                 }
                 // The radial distance from the centre is the logical Location scaled by the gauge
                 // factor, plus the alignment offset.
-                double loc = (this.Location * ((p) ellipse).a) + this.AlignmentOffset;
-                double len = this.Length * ((p) ellipse).a;
+                double loc = (this.Location * ((CynoLioGeometry) ellipse).ScaleFactor) + this.AlignmentOffset;
+                double len = this.Length * ((CynoLioGeometry) ellipse).ScaleFactor;
                 double imageWidth;
                 double imageHeight;
                 CynoLioCustomImage img = null;
@@ -1156,10 +1156,10 @@ namespace C1.Win.CynoLio
                     CommonImageMap imageMap = this.Owner.ImageMaps[this.ImageMapName];
                     // e(this) returns the images that apply to this mark. The loop below assumes
                     // they are in ascending threshold order.
-                    System.Collections.Generic.List<CynoLioValueImage> images = (imageMap != null) ? imageMap.ValueImages.e(this) : this.ValueImages.e(this);
+                    System.Collections.Generic.List<CynoLioValueImage> images = (imageMap != null) ? imageMap.ValueImages.GetSortedItems(this) : this.ValueImages.GetSortedItems(this);
                     if (images.Count > 0)
                     {
-                        img = images[0].al_;
+                        img = images[0].InnerCustomImage;
                         if (images.Count > 1)
                         {
                             int imageInd = 1;
@@ -1168,10 +1168,10 @@ namespace C1.Win.CynoLio
                             // The first image applies to everything below the second threshold.
                             // For example, with thresholds 0, 50 and 80, a value of 60 gives the
                             // second image and a value of 95 gives the third.
-                            while (value >= nextImage.ak_)
+                            while (value >= nextImage.InnerValue)
                             {
                                 imageInd++;
-                                img = nextImage.al_;
+                                img = nextImage.InnerCustomImage;
                                 if (imageInd >= images.Count)
                                 {
                                     break;
@@ -1186,46 +1186,46 @@ namespace C1.Win.CynoLio
                 if (img == null)
                 {
                     img = this.CustomImage;
-                    CommonImage refImg = base.Owner.r(img.CommonImageName);
+                    CommonImage refImg = base.Owner.GetCommonImage(img.CommonImageName);
                     if (refImg != null)
                     {
-                        img = refImg.a;
+                        img = refImg.CynoLioCustomImage;
                     }
                 }
-                // h() reports whether there is an image and gives its scaled size. An image with
+                // GetImageSize() reports whether there is an image and gives its scaled size. An image with
                 // zero width or height is skipped entirely rather than drawn.
-                if ((hasImage = img.h(((p) ellipse).a, out imageWidth, out imageHeight)) && ((imageWidth == 0.0) || (imageHeight == 0.0)))
+                if ((hasImage = img.GetImageSize(((CynoLioGeometry) ellipse).ScaleFactor, out imageWidth, out imageHeight)) && ((imageWidth == 0.0) || (imageHeight == 0.0)))
                 {
                     return;
                 }
-                double tangle = global::ah.b(this.ShapeAngle);
+                double tangle = GaugeHelper.NormalizeAngle(this.ShapeAngle);
                 // The rotation applied to the mark. When IsRotated is set, the mark follows the
                 // radius: the placement angle plus ShapeAngle plus 90, so that the length runs
                 // along the radius. Otherwise only ShapeAngle applies.
-                double r = this.IsRotated ? global::ah.b((angle + tangle) + 90.0) : tangle;
+                double r = this.IsRotated ? GaugeHelper.NormalizeAngle((angle + tangle) + 90.0) : tangle;
                 // This converts degrees to radians for Math.Cos and Math.Sin.
                 double alpha = angle * 0.017453292519943295;
                 CynoLioAlignment hAlig = this.Alignment;
                 CynoLioAlignment vAlig = this.OrthogonalAlignment;
-                double offset = this.OrthogonalOffset * ((p) ellipse).a;
+                double offset = this.OrthogonalOffset * ((CynoLioGeometry) ellipse).ScaleFactor;
                 bool reversedOffsets = false;
                 // A negative sweep means the scale runs anticlockwise. The orthogonal offset is
                 // mirrored so that it keeps the same side relative to increasing values.
-                if (ellipse.m < 0.0)
+                if (ellipse.SweepAngle < 0.0)
                 {
                     offset = -offset;
                     reversedOffsets = true;
                 }
-                double tx = ellipse.j;
-                double ty = ellipse.k;
+                double tx = ellipse.CenterX;
+                double ty = ellipse.CenterY;
                 // The shadow pass draws the same mark shifted by the shadow offset.
                 if (isShadow)
                 {
-                    tx += this.Shadow.ab_;
-                    ty += this.Shadow.ac_;
+                    tx += this.Shadow.OffsetXInternal;
+                    ty += this.Shadow.OffsetYInternal;
                 }
                 GraphicsPath shapePath = null;
-                aa ds = new aa();
+                ElementBounds ds = new ElementBounds();
                 if (hasImage)
                 {
                     // KeepSize uses the image's own scaled size. KeepAspectRatio fits the width to
@@ -1234,27 +1234,27 @@ namespace C1.Win.CynoLio
                     if (img.KeepSize)
                     {
                         len = imageHeight;
-                        ds.iy = imageWidth;
+                        ds.Width = imageWidth;
                     }
                     else if (img.KeepAspectRatio)
                     {
-                        ds.iy = (len * imageWidth) / imageHeight;
+                        ds.Width = (len * imageWidth) / imageHeight;
                     }
                     else
                     {
-                        ds.iy = this.Width * ((p) ellipse).a;
+                        ds.Width = this.Width * ((CynoLioGeometry) ellipse).ScaleFactor;
                     }
-                    ds.d = len;
+                    ds.Height = len;
                     // Both corners are set to minus half the size, so the rectangle is centred on
                     // the origin that the transform later moves to the mark's position.
-                    ds.iw = -ds.iy * 0.5;
-                    ds.ix = -len * 0.5;
+                    ds.X = -ds.Width * 0.5;
+                    ds.Y = -len * 0.5;
                 }
                 else
                 {
                     // The outline is built centred on the origin. The call also fills ds with its
                     // size and corner, which the alignment code below reads.
-                    shapePath = this.CustomShape.j(ds, -len * 0.5, len, ((p) ellipse).a);
+                    shapePath = this.CustomShape.CreatePath(ds, -len * 0.5, len, ((CynoLioGeometry) ellipse).ScaleFactor);
                 }
                 // Center alignment leaves the mark centred on its point. In and Out move it by
                 // half its size, either along the radius (Alignment) or across it
@@ -1270,38 +1270,38 @@ namespace C1.Win.CynoLio
                         {
                             if (vAlig == CynoLioAlignment.Out)
                             {
-                                offset += reversedOffsets ? ds.iw : -ds.iw;
+                                offset += reversedOffsets ? ds.X : -ds.X;
                             }
                             else if (vAlig == CynoLioAlignment.In)
                             {
-                                offset += reversedOffsets ? -ds.iw : ds.iw;
+                                offset += reversedOffsets ? -ds.X : ds.X;
                             }
                             if (hAlig == CynoLioAlignment.Out)
                             {
-                                loc -= ds.ix;
+                                loc -= ds.Y;
                             }
                             else if (hAlig == CynoLioAlignment.In)
                             {
-                                loc += ds.ix;
+                                loc += ds.Y;
                             }
                         }
                         else if (tangle == 270d || tangle == 90d)
                         {
                             if (vAlig == CynoLioAlignment.Out)
                             {
-                                offset += reversedOffsets ? ds.ix : -ds.ix;
+                                offset += reversedOffsets ? ds.Y : -ds.Y;
                             }
                             else if (vAlig == CynoLioAlignment.In)
                             {
-                                offset += reversedOffsets ? -ds.ix : ds.ix;
+                                offset += reversedOffsets ? -ds.Y : ds.Y;
                             }
                             if (hAlig == CynoLioAlignment.Out)
                             {
-                                loc -= ds.iw;
+                                loc -= ds.X;
                             }
                             else if (hAlig == CynoLioAlignment.In)
                             {
-                                loc += ds.iw;
+                                loc += ds.X;
                             }
                         }
                         else
@@ -1321,19 +1321,19 @@ namespace C1.Win.CynoLio
                         double dy = 0.0;
                         if (vAlig == CynoLioAlignment.Out)
                         {
-                            dx = reversedOffsets ? ds.iw : -ds.iw;
+                            dx = reversedOffsets ? ds.X : -ds.X;
                         }
                         else if (vAlig == CynoLioAlignment.In)
                         {
-                            dx = reversedOffsets ? -ds.iw : ds.iw;
+                            dx = reversedOffsets ? -ds.X : ds.X;
                         }
                         if (hAlig == CynoLioAlignment.Out)
                         {
-                            dy = ds.ix;
+                            dy = ds.Y;
                         }
                         else if (hAlig == CynoLioAlignment.In)
                         {
-                            dy = -ds.ix;
+                            dy = -ds.Y;
                         }
                         // This rotates the shift (dx, dy) by ShapeAngle. Asin gives only -90 to 90
                         // degrees, so a negative dx is mapped to the other half-plane. For
@@ -1365,7 +1365,7 @@ namespace C1.Win.CynoLio
                     }
                 }
                 // Marks with zero width or length are not drawn and leave no click region.
-                if (ds.iy > 0.0 && ds.d > 0.0)
+                if (ds.Width > 0.0 && ds.Height > 0.0)
                 {
                     if (offset != 0.0)
                     {
@@ -1383,24 +1383,24 @@ namespace C1.Win.CynoLio
                     {
                         if (isShadow)
                         {
-                            global::ah.e(g, img, ds, this.Shadow.ad_);
+                            GaugeHelper.DrawImageShadow(g, img, ds, this.Shadow.OpacityInternal);
                         }
                         else
                         {
-                            g.DrawImage(img.r_, ds.b());
-                            // A click region is recorded only when e() is true. The region is
+                            g.DrawImage(img.RenderedImage_, ds.GetRect());
+                            // A click region is recorded only when IsEnabled() is true. The region is
                             // built with the same translate and rotate as the drawing, so clicks
                             // match what is shown.
-                            if (this.e())
+                            if (this.IsEnabled())
                             {
                                 Matrix transform = new Matrix();
                                 transform.Translate((float) tx, (float) ty);
                                 transform.Rotate((float) r);
-                                Region gr = new Region(ds.b());
+                                Region gr = new Region(ds.GetRect());
                                 gr.Transform(transform);
                                 transform.Dispose();
-                                region = new v(this);
-                                region.e(gr);
+                                region = new CynoLioHitRegion(this);
+                                region.Add(gr);
                                 gr.Dispose();
                             }
                         }
@@ -1410,7 +1410,7 @@ namespace C1.Win.CynoLio
                         Brush fill = null;
                         if (isShadow)
                         {
-                            fill = new SolidBrush(this.Shadow.ae_);
+                            fill = new SolidBrush(this.Shadow.ColorInternal);
                             g.FillPath(fill, shapePath);
                             fill.Dispose();
                         }
@@ -1425,19 +1425,19 @@ namespace C1.Win.CynoLio
                                 if ((((bt == CynoLioBrushType.SolidColor) || (bt == CynoLioBrushType.Gradient)) || (bt == CynoLioBrushType.Hatch)))
                                 {
                                     ValueColorCollection cols;
-                                    CynoLioValueColorFalloff falloff = this.g(out cols);
-                                    System.Collections.Generic.List<CynoLioValueColor> svc = cols.e(this);
+                                    CynoLioValueColorFalloff falloff = this.GetValueColors(out cols);
+                                    System.Collections.Generic.List<CynoLioValueColor> svc = cols.GetSortedList(this);
                                     if (svc.Count > 0)
                                     {
                                         int colorInd = 0;
                                         vc = svc[0];
                                         CynoLioValueColor nextVc = vc;
-                                        u color1 = new u(vc.ai_, 0f);
-                                        u color2 = color1;
+                                        ColorStop color1 = new ColorStop(vc.InnerColorDefaulted2, 0f);
+                                        ColorStop color2 = color1;
                                         double valFraction = 0.0;
                                         // A value below the first threshold keeps the first
                                         // colour, and valFraction stays 0, so no blending happens.
-                                        if (value >= nextVc.af_)
+                                        if (value >= nextVc.InnerValue)
                                         {
                                             do
                                             {
@@ -1449,14 +1449,14 @@ namespace C1.Win.CynoLio
                                                     break;
                                                 }
                                                 nextVc = svc[colorInd];
-                                                color2 = new u(nextVc.ai_, 0f);
+                                                color2 = new ColorStop(nextVc.InnerColorDefaulted2, 0f);
                                             }
-                                            while (value >= nextVc.af_);
+                                            while (value >= nextVc.InnerValue);
                                             // This is the reciprocal of the width of the interval
                                             // between the two bracketing thresholds. Past the last
                                             // threshold, nextVc equals vc, the width is 0, and the
                                             // last colour is used without blending.
-                                            valFraction = nextVc.af_ - vc.af_;
+                                            valFraction = nextVc.InnerValue - vc.InnerValue;
                                             if (valFraction != 0.0)
                                             {
                                                 valFraction = 1.0 / valFraction;
@@ -1465,28 +1465,28 @@ namespace C1.Win.CynoLio
                                         // colorInd is reused here as an ARGB value. For example,
                                         // thresholds 20 and 40 with a value of 25 give a blend
                                         // position of 0.25 between the two colours.
-                                        colorInd = ((falloff == CynoLioValueColorFalloff.None) || (valFraction == 0.0)) ? vc.ai_.ToArgb() : color1.e((float) ((value - vc.af_) * valFraction), color2, falloff);
-                                        fill = this.Filling.f(ds, colorInd);
+                                        colorInd = ((falloff == CynoLioValueColorFalloff.None) || (valFraction == 0.0)) ? vc.InnerColorDefaulted2.ToArgb() : color1.Blend((float) ((value - vc.InnerValue) * valFraction), color2, falloff);
+                                        fill = this.Filling.GetBrush(ds, colorInd);
                                     }
                                 }
                             }
                             if (vc == null)
                             {
                                 // With no value colour, the normal filling brush is used.
-                                fill = this.Filling.e(ds);
+                                fill = this.Filling.GetBrush(ds);
                             }
                             if (fill != null)
                             {
                                 g.FillPath(fill, shapePath);
                                 fill.Dispose();
                             }
-                            Pen borderPen = this.Border.e(((p) ellipse).a);
+                            Pen borderPen = this.Border.GetPen(((CynoLioGeometry) ellipse).ScaleFactor);
                             if (borderPen != null)
                             {
                                 g.DrawPath(borderPen, shapePath);
                                 borderPen.Dispose();
                             }
-                            if (this.e())
+                            if (this.IsEnabled())
                             {
                                 Matrix transform2 = new Matrix();
                                 transform2.Translate((float) tx, (float) ty);
@@ -1494,8 +1494,8 @@ namespace C1.Win.CynoLio
                                 Region gr2 = new Region(shapePath);
                                 gr2.Transform(transform2);
                                 transform2.Dispose();
-                                region = new v(this);
-                                region.e(gr2);
+                                region = new CynoLioHitRegion(this);
+                                region.Add(gr2);
                                 gr2.Dispose();
                             }
                         }
@@ -1512,31 +1512,31 @@ namespace C1.Win.CynoLio
         /// This is the linear counterpart of DrawRadial. Position is a fraction of the scale
         /// length, offset from the scale start.
         /// </summary>
-        private void DrawLinear(Graphics g, t linear, bool isShadow, ref v region)
+        private void DrawLinear(Graphics g, CynoLioGeometryLinear linear, bool isShadow, ref CynoLioHitRegion region)
         {
             double value = this.Value;
             if ((this.PointerIndex >= 0) && double.IsNaN(value))
             {
-                value = this.Owner.t(this.PointerIndex, this.ImmediateUpdate);
+                value = this.Owner.GetPointerValue(this.PointerIndex, this.ImmediateUpdate);
             }
-            if (((this.SequenceNo < 0) || double.IsNaN(value)) || this.f(this.Owner.k_.c(this.SequenceNo), value))
+            if (((this.SequenceNo < 0) || double.IsNaN(value)) || this.AddUniqueValue(this.Owner.InternalState.GetValues(this.SequenceNo), value))
             {
                 double position = this.Position;
                 if (!double.IsNaN(position))
                 {
                     // The fraction is mapped onto the scale. For example, 0.5 on a scale of length
                     // 200 starting at 10 gives 110.
-                    position = (position * linear.r) + linear.q;
+                    position = (position * linear.AxisLength) + linear.AxisStart;
                 }
                 else if (!double.IsNaN(value))
                 {
-                    position = (this.Owner.v(value) * linear.r) + linear.q;
+                    position = (this.Owner.GetRelativeValue(value) * linear.AxisLength) + linear.AxisStart;
                 }
                 else
                 {
-                    // With no Position and no value, linear.s is used. If that is NaN too, nothing
+                    // With no Position and no value, linear.OffPosition is used. If that is NaN too, nothing
                     // is drawn.
-                    position = linear.s;
+                    position = linear.OffPosition;
                     if (double.IsNaN(position))
                     {
                         return;
@@ -1549,18 +1549,18 @@ namespace C1.Win.CynoLio
                 if (!double.IsNaN(value))
                 {
                     CommonImageMap imageMap = this.Owner.ImageMaps[this.ImageMapName];
-                    System.Collections.Generic.List<CynoLioValueImage> images = (imageMap != null) ? imageMap.ValueImages.e(this) : this.ValueImages.e(this);
+                    System.Collections.Generic.List<CynoLioValueImage> images = (imageMap != null) ? imageMap.ValueImages.GetSortedItems(this) : this.ValueImages.GetSortedItems(this);
                     if (images.Count > 0)
                     {
-                        img = images[0].al_;
+                        img = images[0].InnerCustomImage;
                         if (images.Count > 1)
                         {
                             int imageInd = 1;
                             CynoLioValueImage nextImage = images[1];
-                            while (value >= nextImage.ak_)
+                            while (value >= nextImage.InnerValue)
                             {
                                 imageInd++;
-                                img = nextImage.al_;
+                                img = nextImage.InnerCustomImage;
                                 if (imageInd >= images.Count)
                                 {
                                     break;
@@ -1573,23 +1573,23 @@ namespace C1.Win.CynoLio
                 if (img == null)
                 {
                     img = this.CustomImage;
-                    CommonImage refImg = base.Owner.r(img.CommonImageName);
+                    CommonImage refImg = base.Owner.GetCommonImage(img.CommonImageName);
                     if (refImg != null)
                     {
-                        img = refImg.a;
+                        img = refImg.CynoLioCustomImage;
                     }
                 }
-                if ((hasImage = img.h(linear.p, out imageWidth, out imageHeight)) && ((imageWidth == 0.0) || (imageHeight == 0.0)))
+                if ((hasImage = img.GetImageSize(linear.PixelFactor, out imageWidth, out imageHeight)) && ((imageWidth == 0.0) || (imageHeight == 0.0)))
                 {
                     return;
                 }
                 double angle = this.ShapeAngle;
                 // The base rotation follows the gauge orientation and direction: 270 or 90 when
                 // vertical, 0 or 180 when horizontal, depending on u. ShapeAngle is added on top,
-                // and ah.b then normalises the result.
-                if (linear.v)
+                // and GaugeHelper.NormalizeAngle then normalises the result.
+                if (linear.Vertical)
                 {
-                    if (linear.u)
+                    if (linear.Mirrored)
                     {
                         angle += 270.0;
                     }
@@ -1598,7 +1598,7 @@ namespace C1.Win.CynoLio
                         angle += 90.0;
                     }
                 }
-                else if (linear.u)
+                else if (linear.Mirrored)
                 {
                     angle += 0.0;
                 }
@@ -1606,14 +1606,14 @@ namespace C1.Win.CynoLio
                 {
                     angle += 180.0;
                 }
-                angle = global::ah.b(angle);
+                angle = GaugeHelper.NormalizeAngle(angle);
                 CynoLioAlignment hAlig = this.Alignment;
                 CynoLioAlignment vAlig = this.OrthogonalAlignment;
-                double offset = this.OrthogonalOffset * linear.p;
+                double offset = this.OrthogonalOffset * linear.PixelFactor;
                 bool reversedOffsets = false;
                 // When ib is set, the orthogonal offset is mirrored so it stays on the same visual
                 // side.
-                if (linear.ib)
+                if (linear.Reversed)
                 {
                     offset = -offset;
                     reversedOffsets = true;
@@ -1625,21 +1625,21 @@ namespace C1.Win.CynoLio
                 bool reversedLocOffset = false;
                 // Reversing the direction also mirrors the alignment offset. The flag records this
                 // so the In and Out shifts below are mirrored as well.
-                if (linear.u)
+                if (linear.Mirrored)
                 {
                     locOffset = -locOffset;
                     reversedLocOffset = true;
                 }
-                locOffset += (this.Location * ((p) linear).a) + linear.o;
-                double len = this.Length * linear.p;
+                locOffset += (this.Location * ((CynoLioGeometry) linear).ScaleFactor) + linear.CrossOrigin;
+                double len = this.Length * linear.PixelFactor;
                 double dx = 0.0;
                 double dy = 0.0;
-                aa ds = new aa();
+                ElementBounds ds = new ElementBounds();
                 double y;
                 double x;
                 // For a vertical gauge, the scale position is y and the cross offset is x. For a
                 // horizontal gauge it is the other way round.
-                if (linear.v)
+                if (linear.Vertical)
                 {
                     y = position;
                     x = locOffset;
@@ -1651,8 +1651,8 @@ namespace C1.Win.CynoLio
                 }
                 if (isShadow)
                 {
-                    x += this.Shadow.ab_;
-                    y += this.Shadow.ac_;
+                    x += this.Shadow.OffsetXInternal;
+                    y += this.Shadow.OffsetYInternal;
                 }
                 GraphicsPath shapePath = null;
                 if (hasImage)
@@ -1660,28 +1660,28 @@ namespace C1.Win.CynoLio
                     if (img.KeepSize)
                     {
                         len = imageHeight;
-                        ds.iy = imageWidth;
+                        ds.Width = imageWidth;
                     }
                     else if (img.KeepAspectRatio)
                     {
-                        ds.iy = (len * imageWidth) / imageHeight;
+                        ds.Width = (len * imageWidth) / imageHeight;
                     }
                     else
                     {
-                        ds.iy = this.Width * linear.p;
+                        ds.Width = this.Width * linear.PixelFactor;
                     }
-                    ds.d = len;
-                    ds.iw = -ds.iy * 0.5;
-                    ds.ix = -len * 0.5;
+                    ds.Height = len;
+                    ds.X = -ds.Width * 0.5;
+                    ds.Y = -len * 0.5;
                 }
                 else
                 {
-                    shapePath = this.CustomShape.j(ds, -len * 0.5, len, linear.p);
+                    shapePath = this.CustomShape.CreatePath(ds, -len * 0.5, len, linear.PixelFactor);
                 }
                 if (hAlig != CynoLioAlignment.Center || vAlig != CynoLioAlignment.Center)
                 {
                     bool doComplexTransform = false;
-                    if (linear.v)
+                    if (linear.Vertical)
                     {
                         // These are right angles, so width and length map straight onto x and y.
                         // Other angles fall through to the rotation of the shift vector below.
@@ -1689,38 +1689,38 @@ namespace C1.Win.CynoLio
                         {
                             if (vAlig == CynoLioAlignment.Out)
                             {
-                                dy = reversedOffsets ? ds.ix : -ds.ix;
+                                dy = reversedOffsets ? ds.Y : -ds.Y;
                             }
                             else if (vAlig == CynoLioAlignment.In)
                             {
-                                dy = reversedOffsets ? -ds.ix : ds.ix;
+                                dy = reversedOffsets ? -ds.Y : ds.Y;
                             }
                             if (hAlig == CynoLioAlignment.Out)
                             {
-                                dx = !reversedLocOffset ? -ds.iw : ds.iw;
+                                dx = !reversedLocOffset ? -ds.X : ds.X;
                             }
                             else if (hAlig == CynoLioAlignment.In)
                             {
-                                dx = !reversedLocOffset ? ds.iw : -ds.iw;
+                                dx = !reversedLocOffset ? ds.X : -ds.X;
                             }
                         }
                         else
                         {
                             if (vAlig == CynoLioAlignment.Out)
                             {
-                                dy = reversedOffsets ? ds.iw : -ds.iw;
+                                dy = reversedOffsets ? ds.X : -ds.X;
                             }
                             else if (vAlig == CynoLioAlignment.In)
                             {
-                                dy = reversedOffsets ? -ds.iw : ds.iw;
+                                dy = reversedOffsets ? -ds.X : ds.X;
                             }
                             if (hAlig == CynoLioAlignment.Out)
                             {
-                                dx = !reversedLocOffset ? -ds.ix : ds.ix;
+                                dx = !reversedLocOffset ? -ds.Y : ds.Y;
                             }
                             else if (hAlig == CynoLioAlignment.In)
                             {
-                                dx = !reversedLocOffset ? ds.ix : -ds.ix;
+                                dx = !reversedLocOffset ? ds.Y : -ds.Y;
                             }
                             if (angle != 90 && angle != 270)
                             {
@@ -1734,38 +1734,38 @@ namespace C1.Win.CynoLio
                         {
                             if (vAlig == CynoLioAlignment.Out)
                             {
-                                dx = reversedOffsets ? ds.ix : -ds.ix;
+                                dx = reversedOffsets ? ds.Y : -ds.Y;
                             }
                             else if (vAlig == CynoLioAlignment.In)
                             {
-                                dx = reversedOffsets ? -ds.ix : ds.ix;
+                                dx = reversedOffsets ? -ds.Y : ds.Y;
                             }
                             if (hAlig == CynoLioAlignment.Out)
                             {
-                                dy = !reversedLocOffset ? -ds.iw : ds.iw;
+                                dy = !reversedLocOffset ? -ds.X : ds.X;
                             }
                             else if (hAlig == CynoLioAlignment.In)
                             {
-                                dy = !reversedLocOffset ? ds.iw : -ds.iw;
+                                dy = !reversedLocOffset ? ds.X : -ds.X;
                             }
                         }
                         else
                         {
                             if (vAlig == CynoLioAlignment.Out)
                             {
-                                dx = reversedOffsets ? ds.iw : -ds.iw;
+                                dx = reversedOffsets ? ds.X : -ds.X;
                             }
                             else if (vAlig == CynoLioAlignment.In)
                             {
-                                dx = reversedOffsets ? -ds.iw : ds.iw;
+                                dx = reversedOffsets ? -ds.X : ds.X;
                             }
                             if (hAlig == CynoLioAlignment.Out)
                             {
-                                dy = !reversedLocOffset ? -ds.ix : ds.ix;
+                                dy = !reversedLocOffset ? -ds.Y : ds.Y;
                             }
                             else if (hAlig == CynoLioAlignment.In)
                             {
-                                dy = !reversedLocOffset ? ds.ix : -ds.ix;
+                                dy = !reversedLocOffset ? ds.Y : -ds.Y;
                             }
                             if (angle != 0 && angle != 180)
                             {
@@ -1792,7 +1792,7 @@ namespace C1.Win.CynoLio
                         }
                     }
                 }
-                if (ds.iy > 0.0 && ds.d > 0.0)
+                if (ds.Width > 0.0 && ds.Height > 0.0)
                 {
                     // The shift from alignment is added to the translation rather than to the
                     // position, so the shape is moved after its position on the scale is fixed.
@@ -1802,21 +1802,21 @@ namespace C1.Win.CynoLio
                     {
                         if (isShadow)
                         {
-                            global::ah.e(g, img, ds, this.Shadow.ad_);
+                            GaugeHelper.DrawImageShadow(g, img, ds, this.Shadow.OpacityInternal);
                         }
                         else
                         {
-                            g.DrawImage(img.r_, ds.b());
-                            if (this.e())
+                            g.DrawImage(img.RenderedImage_, ds.GetRect());
+                            if (this.IsEnabled())
                             {
                                 Matrix transform = new Matrix();
                                 transform.Translate((float) (x + dx), (float) (y + dy));
                                 transform.Rotate((float) angle);
-                                Region gr = new Region(ds.b());
+                                Region gr = new Region(ds.GetRect());
                                 gr.Transform(transform);
                                 transform.Dispose();
-                                region = new v(this);
-                                region.e(gr);
+                                region = new CynoLioHitRegion(this);
+                                region.Add(gr);
                                 gr.Dispose();
                             }
                         }
@@ -1826,7 +1826,7 @@ namespace C1.Win.CynoLio
                         Brush fill = null;
                         if (isShadow)
                         {
-                            fill = new SolidBrush(this.Shadow.ae_);
+                            fill = new SolidBrush(this.Shadow.ColorInternal);
                             g.FillPath(fill, shapePath);
                             fill.Dispose();
                         }
@@ -1839,17 +1839,17 @@ namespace C1.Win.CynoLio
                                 if ((((bt == CynoLioBrushType.SolidColor) || (bt == CynoLioBrushType.Gradient)) || (bt == CynoLioBrushType.Hatch)))
                                 {
                                     ValueColorCollection cols;
-                                    CynoLioValueColorFalloff falloff = this.g(out cols);
-                                    System.Collections.Generic.List<CynoLioValueColor> svc = cols.e(this);
+                                    CynoLioValueColorFalloff falloff = this.GetValueColors(out cols);
+                                    System.Collections.Generic.List<CynoLioValueColor> svc = cols.GetSortedList(this);
                                     if (svc.Count > 0)
                                     {
                                         int colorInd = 0;
                                         vc = svc[0];
                                         CynoLioValueColor nextVc = vc;
-                                        u color1 = new u(vc.ai_, 0f);
-                                        u color2 = color1;
+                                        ColorStop color1 = new ColorStop(vc.InnerColorDefaulted2, 0f);
+                                        ColorStop color2 = color1;
                                         double valFraction = 0.0;
-                                        if (value >= nextVc.af_)
+                                        if (value >= nextVc.InnerValue)
                                         {
                                             do
                                             {
@@ -1861,36 +1861,36 @@ namespace C1.Win.CynoLio
                                                     break;
                                                 }
                                                 nextVc = svc[colorInd];
-                                                color2 = new u(nextVc.ai_, 0f);
+                                                color2 = new ColorStop(nextVc.InnerColorDefaulted2, 0f);
                                             }
-                                            while (value >= nextVc.af_);
-                                            valFraction = nextVc.af_ - vc.af_;
+                                            while (value >= nextVc.InnerValue);
+                                            valFraction = nextVc.InnerValue - vc.InnerValue;
                                             if (valFraction != 0.0)
                                             {
                                                 valFraction = 1.0 / valFraction;
                                             }
                                         }
-                                        colorInd = ((falloff == CynoLioValueColorFalloff.None) || (valFraction == 0.0)) ? vc.ai_.ToArgb() : color1.e((float) ((value - vc.af_) * valFraction), color2, falloff);
-                                        fill = this.Filling.f(ds, colorInd);
+                                        colorInd = ((falloff == CynoLioValueColorFalloff.None) || (valFraction == 0.0)) ? vc.InnerColorDefaulted2.ToArgb() : color1.Blend((float) ((value - vc.InnerValue) * valFraction), color2, falloff);
+                                        fill = this.Filling.GetBrush(ds, colorInd);
                                     }
                                 }
                             }
                             if (vc == null)
                             {
-                                fill = this.Filling.e(ds);
+                                fill = this.Filling.GetBrush(ds);
                             }
                             if (fill != null)
                             {
                                 g.FillPath(fill, shapePath);
                                 fill.Dispose();
                             }
-                            Pen borderPen = this.Border.e(linear.p);
+                            Pen borderPen = this.Border.GetPen(linear.PixelFactor);
                             if (borderPen != null)
                             {
                                 g.DrawPath(borderPen, shapePath);
                                 borderPen.Dispose();
                             }
-                            if (this.e())
+                            if (this.IsEnabled())
                             {
                                 Matrix transform2 = new Matrix();
                                 transform2.Translate((float) (x + dx), (float) (y + dy));
@@ -1898,8 +1898,8 @@ namespace C1.Win.CynoLio
                                 Region gr2 = new Region(shapePath);
                                 gr2.Transform(transform2);
                                 transform2.Dispose();
-                                region = new v(this);
-                                region.e(gr2);
+                                region = new CynoLioHitRegion(this);
+                                region.Add(gr2);
                                 gr2.Dispose();
                             }
                         }

@@ -145,7 +145,7 @@ namespace C1.Win.CynoLio
 				if (_marginX != value)
 				{
 					_marginX = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -164,7 +164,7 @@ namespace C1.Win.CynoLio
 				if (_marginY != value)
 				{
 					_marginY = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -183,7 +183,7 @@ namespace C1.Win.CynoLio
 				if (_x != value)
 				{
 					_x = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -202,7 +202,7 @@ namespace C1.Win.CynoLio
 				if (_y != value)
 				{
 					_y = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -221,7 +221,7 @@ namespace C1.Win.CynoLio
 				if (_width != value)
 				{
 					_width = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -240,7 +240,7 @@ namespace C1.Win.CynoLio
 				if (_height != value)
 				{
 					_height = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -263,7 +263,7 @@ namespace C1.Win.CynoLio
 					if (value > -1e5 && value < 1e5)
 					{
 						_translateX = value;
-						_owner.OnPropertyChanged(true);
+						_owner.Invalidate(true);
 					}
 				}
 			}
@@ -287,7 +287,7 @@ namespace C1.Win.CynoLio
 					if (value > -1e5 && value < 1e5)
 					{
 						_translateY = value;
-						_owner.OnPropertyChanged(true);
+						_owner.Invalidate(true);
 					}
 				}
 			}
@@ -311,7 +311,7 @@ namespace C1.Win.CynoLio
 					if (value >= 0.0)
 					{
 						_scaleX = value;
-						_owner.OnPropertyChanged(true);
+						_owner.Invalidate(true);
 					}
 				}
 			}
@@ -334,7 +334,7 @@ namespace C1.Win.CynoLio
 					if (value >= 0.0)
 					{
 						_scaleY = value;
-						_owner.OnPropertyChanged(true);
+						_owner.Invalidate(true);
 					}
 				}
 			}
@@ -360,7 +360,7 @@ namespace C1.Win.CynoLio
 					if (value > 0.0 || double.IsNaN(value))
 					{
 						_aspectRatio = value;
-						_owner.OnPropertyChanged(true);
+						_owner.Invalidate(true);
 					}
 				}
 			}
@@ -382,7 +382,7 @@ namespace C1.Win.CynoLio
 				if (!_aspectPinX.Equals(value))
 				{
 					_aspectPinX = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -402,7 +402,7 @@ namespace C1.Win.CynoLio
 				if (!_aspectPinY.Equals(value))
 				{
 					_aspectPinY = value;
-					_owner.OnPropertyChanged(true);
+					_owner.Invalidate(true);
 				}
 			}
 		}
@@ -414,7 +414,7 @@ namespace C1.Win.CynoLio
         /// Translate and scale are fractions of r0's size; margins, offsets and sizes are pixels.
         /// The pin arguments are used only where this viewport's own pin is NaN.
         /// </summary>
-        internal void _CalcBounds(_Rect r0, _Rect r1, double aspectPinX, double aspectPinY)
+        internal void _CalcBounds(ProjectionInfo r0, ProjectionInfo r1, double aspectPinX, double aspectPinY)
         {
             double deviceScaleX = r0.Width;
             double deviceScaleY = r0.Height;

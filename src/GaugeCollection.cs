@@ -289,30 +289,30 @@ namespace C1.Win.CynoLio
 		{
 			if (!(value is CynoLioBase))
 			{
-				CynoLioHelper.RaiseValidationException("CynoLioBase");
+				ThrowHelper.ThrowInvalidItemType("CynoLioBase");
 			}
 		}
 
 		private void ResetOwner(object item)
 		{
-			((CynoLioBase)item).Owner = null;
+			((CynoLioBase)item).GaugeContainer = null;
 		}
 
 		private void SetOwner(object item)
 		{
 			CynoLioBase gauge = (CynoLioBase)item;
 			// A gauge may sit in only one container; a second add throws.
-			if (gauge.Owner != null)
+			if (gauge.GaugeContainer != null)
 				throw new System.ApplicationException(Strings.Common.GaugeAlreadyAdded);
-			gauge.Owner = _owner;
+			gauge.GaugeContainer = _owner;
 			// At run time, a gauge that has no site is registered in the owner's container under a
 			// name generated from BaseName. In design mode this step is skipped.
 			if (gauge.Site == null && !_owner.IsDesignMode)
 			{
-				IContainer cont = _owner.OwnerContainer;
+				IContainer cont = _owner.Container;
 				if (cont != null)
 				{
-					cont.Add(gauge, CynoLioHelper.GetName(cont, gauge.BaseName));
+					cont.Add(gauge, GaugeHelper.GetName(cont, gauge.BaseName));
 				}
 			}
 		}

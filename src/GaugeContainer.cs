@@ -56,9 +56,9 @@ namespace C1.Win.CynoLio
     private int[] _pixelsTo;
 
     private HotSpotList _hotSpotList;
-    private HotSpotHtmlItem _hotItem;
-    private HotSpotHtmlItem _hoveredItem;
-    private HotSpotHtmlItem _pressedItem;
+    private IGaugeElement _hotItem;
+    private IGaugeElement _hoveredItem;
+    private IGaugeElement _pressedItem;
     private double _valueBeforeDragging;
     private List<CynoLioBase> _enabledGauges = new List<CynoLioBase>();
     private ProjectionInfo _spi1 = new ProjectionInfo();
@@ -90,6 +90,7 @@ namespace C1.Win.CynoLio
     private bool _controlEnabled;
     private bool _initializing = true;
     private bool _waiting;
+    private bool _loading;
 
     #endregion fields
 
@@ -97,7 +98,7 @@ namespace C1.Win.CynoLio
     internal GaugeContainer(GaugeHost host)
     {
       _host = host;
-      _viewTag = Util.CreateViewTag();
+      _viewTag = GaugeHelper.NewViewTag();
 
       if (host is Control)
       {
@@ -196,11 +197,13 @@ namespace C1.Win.CynoLio
       BeginUpdate();
       try
       {
+        _loading = true;
         LoadAttributes(backupNode);
         LoadProperties(backupNode);
       }
       finally
       {
+        _loading = false;
         EndUpdate();
       }
     }
@@ -253,7 +256,7 @@ namespace C1.Win.CynoLio
 
     private void LoadAttributes(XmlNode backupNode)
     {
-      ViewTag = Util.LoadViewState(backupNode);
+      ViewTag = GaugeHelper.ReadViewTag(backupNode);
       CacheBackground = XmlUtil.Read(backupNode, "cacheBackground", true);
       CacheForeground = XmlUtil.Read(backupNode, "cacheForeground", true);
       FramesPerSecond = XmlUtil.Read(backupNode, "framesPerSecond", 30.0);
@@ -270,9 +273,9 @@ namespace C1.Win.CynoLio
 
     private void LoadProperties(XmlNode backupNode)
     {
-      this.HotBrush.LoadView(XmlUtil.GetSubNode(backupNode, "hotBrush"));
-      this.Viewport.LoadView(XmlUtil.GetSubNode(backupNode, "viewport"));
-      this.Shadow.LoadView(XmlUtil.GetSubNode(backupNode, "shadow"));
+      this.HotBrush.Read(XmlUtil.GetSubNode(backupNode, "hotBrush"));
+      this.Viewport._Load(XmlUtil.GetSubNode(backupNode, "viewport"));
+      this.Shadow.Read(XmlUtil.GetSubNode(backupNode, "shadow"));
 
       // Each shared collection is replaced, not merged, so items missing from the XML are removed.
       _commonBorders.ClearAndDispose();
@@ -280,7 +283,7 @@ namespace C1.Win.CynoLio
       {
         CommonBorder cb = new CommonBorder();
         _commonBorders.Add(cb);
-        cb.Load(nd);
+        cb.Read(nd);
       }
 
       _commonFillings.ClearAndDispose();
@@ -288,7 +291,7 @@ namespace C1.Win.CynoLio
       {
         CommonFilling cf = new CommonFilling();
         _commonFillings.Add(cf);
-        cf.Load(nd);
+        cf.Read(nd);
       }
 
       _commonFonts.ClearAndDispose();
@@ -296,7 +299,7 @@ namespace C1.Win.CynoLio
       {
         CommonFont cf = new CommonFont();
         _commonFonts.Add(cf);
-        cf.Load(nd);
+        cf.Read(nd);
       }
 
       _commonGradients.ClearAndDispose();
@@ -304,7 +307,7 @@ namespace C1.Win.CynoLio
       {
         CommonGradient cg = new CommonGradient();
         _commonGradients.Add(cg);
-        cg.Load(nd);
+        cg.Read(nd);
       }
 
       _commonImages.ClearAndDispose();
@@ -312,7 +315,7 @@ namespace C1.Win.CynoLio
       {
         CommonImage cim = new CommonImage();
         _commonImages.Add(cim);
-        cim.Load(nd);
+        cim.Read(nd);
       }
 
       _commonShadows.ClearAndDispose();
@@ -320,7 +323,7 @@ namespace C1.Win.CynoLio
       {
         CommonShadow cs = new CommonShadow();
         _commonShadows.Add(cs);
-        cs.Load(nd);
+        cs.Read(nd);
       }
 
       _commonShapes.ClearAndDispose();
@@ -328,23 +331,23 @@ namespace C1.Win.CynoLio
       {
         CommonShape cs = new CommonShape();
         _commonShapes.Add(cs);
-        cs.Load(nd);
+        cs.Read(nd);
       }
 
       _faceShapes.ClearAndDispose();
-      Util.LoadCustomShapes(backupNode, _faceShapes, "faceShapes");
+      GaugeHelper.LoadCustomShapes(backupNode, _faceShapes, "faceShapes");
 
       _coverShapes.ClearAndDispose();
-      Util.LoadCustomShapes(backupNode, _coverShapes, "coverShapes");
+      GaugeHelper.LoadCustomShapes(backupNode, _coverShapes, "coverShapes");
 
       // Unlike LoadView, a full definition rebuilds the gauges themselves.
       _gauges.ClearAndDispose();
-      Util.LoadGauges(backupNode, _gauges, "gauges");
+      GaugeHelper.LoadGauges(backupNode, _gauges, "gauges");
     }
 
     private void SaveAttributes(XmlWriter writerOut)
     {
-      Util.SaveViewState(writerOut, ViewTag);
+      GaugeHelper.WriteViewTag(writerOut, ViewTag);
       XmlUtil.Write(writerOut, "cacheBackground", CacheBackground, true);
       XmlUtil.Write(writerOut, "cacheForeground", CacheForeground, true);
       XmlUtil.Write(writerOut, "framesPerSecond", FramesPerSecond, 30.0);
@@ -360,17 +363,17 @@ namespace C1.Win.CynoLio
     private void SaveProperties(XmlWriter writerOut)
     {
       if (HasHotBrush())
-        this.HotBrush.SaveParent(writerOut, "hotBrush");
+        this.HotBrush.Write(writerOut, "hotBrush");
       if (HasViewport())
-        this.Viewport.SaveParent(writerOut, "viewport");
+        this.Viewport._Save(writerOut, "viewport");
       if (HasShadow())
-        this.Shadow.SaveParent(writerOut, "shadow");
+        this.Shadow.Write(writerOut, "shadow");
 
       if (HasCommonBorders())
       {
         writerOut.WriteStartElement("commonBorders");
         foreach (CommonBorder c in _commonBorders)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -378,7 +381,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonFillings");
         foreach (CommonFilling c in _commonFillings)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -386,7 +389,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonFonts");
         foreach (CommonFont c in _commonFonts)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -394,7 +397,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonGradients");
         foreach (CommonGradient c in _commonGradients)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -402,7 +405,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonImages");
         foreach (CommonImage c in _commonImages)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -410,7 +413,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonShadows");
         foreach (CommonShadow c in _commonShadows)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -418,7 +421,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonShapes");
         foreach (CommonShape c in _commonShapes)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -454,7 +457,7 @@ namespace C1.Win.CynoLio
         throw new XmlException(CommonStrings.ContainerViewNotFound);
 
       // A view only applies to the container whose ViewTag it carries.
-      if (Util.LoadViewState(nd) != ViewTag)
+      if (GaugeHelper.ReadViewTag(nd) != ViewTag)
         throw new XmlException(CommonStrings.ViewCreatedForOtherContainer);
 
       IComponentChangeService ccs = null;
@@ -464,11 +467,13 @@ namespace C1.Win.CynoLio
       BeginUpdate();
       try
       {
+        _loading = true;
         LoadAttributesView(nd);
         LoadPropertiesView(nd, ccs);
       }
       finally
       {
+        _loading = false;
         EndUpdate();
       }
     }
@@ -536,16 +541,16 @@ namespace C1.Win.CynoLio
 
     private void LoadPropertiesView(XmlNode backupNode, IComponentChangeService ccs)
     {
-      this.HotBrush.LoadView(XmlUtil.GetSubNode(backupNode, "hotBrush"));
-      this.Viewport.LoadView(XmlUtil.GetSubNode(backupNode, "viewport"));
-      this.Shadow.LoadView(XmlUtil.GetSubNode(backupNode, "shadow"));
+      this.HotBrush.Read(XmlUtil.GetSubNode(backupNode, "hotBrush"));
+      this.Viewport._Load(XmlUtil.GetSubNode(backupNode, "viewport"));
+      this.Shadow.Read(XmlUtil.GetSubNode(backupNode, "shadow"));
 
       _commonBorders.ClearAndDispose();
       foreach (XmlNode nd in backupNode.SelectNodes("commonBorders/commonBorder"))
       {
         CommonBorder cb = new CommonBorder();
         _commonBorders.Add(cb);
-        cb.Load(nd);
+        cb.Read(nd);
       }
 
       _commonFillings.ClearAndDispose();
@@ -553,7 +558,7 @@ namespace C1.Win.CynoLio
       {
         CommonFilling cf = new CommonFilling();
         _commonFillings.Add(cf);
-        cf.Load(nd);
+        cf.Read(nd);
       }
 
       _commonFonts.ClearAndDispose();
@@ -561,7 +566,7 @@ namespace C1.Win.CynoLio
       {
         CommonFont cf = new CommonFont();
         _commonFonts.Add(cf);
-        cf.Load(nd);
+        cf.Read(nd);
       }
 
       _commonGradients.ClearAndDispose();
@@ -569,7 +574,7 @@ namespace C1.Win.CynoLio
       {
         CommonGradient cg = new CommonGradient();
         _commonGradients.Add(cg);
-        cg.Load(nd);
+        cg.Read(nd);
       }
 
       _commonImages.ClearAndDispose();
@@ -577,7 +582,7 @@ namespace C1.Win.CynoLio
       {
         CommonImage cim = new CommonImage();
         _commonImages.Add(cim);
-        cim.Load(nd);
+        cim.Read(nd);
       }
 
       _commonShadows.ClearAndDispose();
@@ -585,7 +590,7 @@ namespace C1.Win.CynoLio
       {
         CommonShadow cs = new CommonShadow();
         _commonShadows.Add(cs);
-        cs.Load(nd);
+        cs.Read(nd);
       }
 
       _commonShapes.ClearAndDispose();
@@ -593,21 +598,21 @@ namespace C1.Win.CynoLio
       {
         CommonShape cs = new CommonShape();
         _commonShapes.Add(cs);
-        cs.Load(nd);
+        cs.Read(nd);
       }
 
       _faceShapes.ClearAndDispose();
-      Util.LoadCustomShapes(backupNode, _faceShapes, "faceShapes");
+      GaugeHelper.LoadCustomShapes(backupNode, _faceShapes, "faceShapes");
 
       _coverShapes.ClearAndDispose();
-      Util.LoadCustomShapes(backupNode, _coverShapes, "coverShapes");
+      GaugeHelper.LoadCustomShapes(backupNode, _coverShapes, "coverShapes");
 
       // Gauges are matched by view tag, and tags with no match are skipped. Each change is
       // reported to the designer so undo and serialization see it.
       foreach (XmlNode gaugeNode in backupNode.SelectNodes("gauges/gaugeView"))
       {
-        long viewTag = Util.LoadViewState(gaugeNode);
-        CynoLioBase gauge = _gauges.Find(viewTag);
+        long viewTag = GaugeHelper.ReadViewTag(gaugeNode);
+        CynoLioBase gauge = _gauges.FindByViewTag(viewTag);
         if (gauge != null)
         {
           if (ccs != null)
@@ -624,7 +629,7 @@ namespace C1.Win.CynoLio
 
     private void SaveAttributesView(XmlWriter writerOut)
     {
-      Util.SaveViewState(writerOut, ViewTag);
+      GaugeHelper.WriteViewTag(writerOut, ViewTag);
       XmlUtil.Write(writerOut, "cacheBackground", CacheBackground, true);
       XmlUtil.Write(writerOut, "cacheForeground", CacheForeground, true);
       XmlUtil.Write(writerOut, "framesPerSecond", FramesPerSecond, 30.0);
@@ -638,17 +643,17 @@ namespace C1.Win.CynoLio
     private void SavePropertiesView(XmlWriter writerOut)
     {
       if (HasHotBrush())
-        this.HotBrush.SaveParent(writerOut, "hotBrush");
+        this.HotBrush.Write(writerOut, "hotBrush");
       if (HasViewport())
-        this.Viewport.SaveParent(writerOut, "viewport");
+        this.Viewport._Save(writerOut, "viewport");
       if (HasShadow())
-        this.Shadow.SaveParent(writerOut, "shadow");
+        this.Shadow.Write(writerOut, "shadow");
       
       if (HasCommonBorders())
       {
         writerOut.WriteStartElement("commonBorders");
         foreach (CommonBorder c in _commonBorders)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -656,7 +661,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonFillings");
         foreach (CommonFilling c in _commonFillings)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -664,7 +669,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonFonts");
         foreach (CommonFont c in _commonFonts)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -672,7 +677,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonGradients");
         foreach (CommonGradient c in _commonGradients)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -680,7 +685,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonImages");
         foreach (CommonImage c in _commonImages)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -688,7 +693,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonShadows");
         foreach (CommonShadow c in _commonShadows)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -696,7 +701,7 @@ namespace C1.Win.CynoLio
       {
         writerOut.WriteStartElement("commonShapes");
         foreach (CommonShape c in _commonShapes)
-          c.Save(writerOut);
+          c.Write(writerOut);
         writerOut.WriteEndElement();
       }
 
@@ -763,7 +768,7 @@ namespace C1.Win.CynoLio
       foreach (CynoLioBaseShape shape in coll)
       {
         if (!shape.Visible) continue;
-        shape.Viewport.CalculateView(_cpi, _spi1, shape.CenterPointX, shape.CenterPointY);
+        shape.Viewport._CalcBounds(_cpi, _spi1, shape.CenterPointX, shape.CenterPointY);
         if (_spi1.IsEmpty()) continue;
         shape.Draw(graphics, _spi1);
       }
@@ -776,47 +781,55 @@ namespace C1.Win.CynoLio
 
     CynoLioFilledShape IGaugeHelper.FindShape(string shapeName)
     {
-      return Util.FindShape(shapeName, _faceShapes, _coverShapes);
+      return GaugeHelper.FindShape(shapeName, _faceShapes, _coverShapes);
     }
 
     void IGaugeHelper.OnMouseEnter(object sender)
     {
-      ((CynoLio)_host).InvokeMouseEnter(sender);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemMouseEnter(sender);
     }
 
     void IGaugeHelper.OnMouseLeave(object sender)
     {
-      ((CynoLio)_host).InvokeMouseLeave(sender);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemMouseLeave(sender);
     }
 
     void IGaugeHelper.OnMouseHover(object sender)
     {
-      ((CynoLio)_host).InvokeMouseHover(sender);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemDoubleClick(sender);
     }
 
     void IGaugeHelper.OnClick(object sender)
     {
-      ((CynoLio)_host).InvokeClick(sender);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemClick(sender);
     }
 
     void IGaugeHelper.OnMouseDown(object sender, MouseEventArgs e)
     {
-      ((CynoLio)_host).InvokeMouseDown(sender, e);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemMouseDown(sender, e);
     }
 
     void IGaugeHelper.OnMouseMove(object sender, MouseEventArgs e)
     {
-      ((CynoLio)_host).InvokeMouseMove(sender, e);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemMouseMove(sender, e);
     }
 
     void IGaugeHelper.OnMouseUp(object sender, MouseEventArgs e)
     {
-      ((CynoLio)_host).InvokeMouseUp(sender, e);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemMouseUp(sender, e);
     }
 
     void IGaugeHelper.SetHotSpotHtmlItem(object item)
     {
-      ((CynoLio)_host).SetHotSpotHtmlItem(item);
+      CynoLio control = _host as CynoLio;
+      if (control != null) control.OnItemStateChanged(item);
     }
 
     #endregion methods
@@ -855,13 +868,13 @@ namespace C1.Win.CynoLio
       get { return _host; }
     }
 
-    internal HotSpotHtmlItem HoveredItem
+    internal IGaugeElement HoveredItem
     {
       get { return _hoveredItem; }
       set { _hoveredItem = value; }
     }
 
-    internal HotSpotHtmlItem PressedItem
+    internal IGaugeElement PressedItem
     {
       get { return _pressedItem; }
       set { _pressedItem = value; }
@@ -939,6 +952,28 @@ namespace C1.Win.CynoLio
     internal bool UpdateSuspended
     {
       get { return _initializing || _updating > 0; }
+    }
+
+    /// <summary>
+    /// Gets whether the host control is sited in design mode.
+    /// </summary>
+    internal bool IsDesignMode
+    {
+      get
+      {
+        ISite site = Site;
+        return site != null && site.DesignMode;
+      }
+    }
+
+    /// <summary>
+    /// Gets whether elements that switch to a custom shape start it from the default values rather
+    /// than from their current preset. This holds while a definition or view is loaded and during
+    /// designer initialization, because both set only the values that differ from the defaults.
+    /// </summary>
+    internal bool UseDefaults
+    {
+      get { return _loading || _initializing; }
     }
 
     #endregion not documented properties
@@ -1063,7 +1098,7 @@ namespace C1.Win.CynoLio
 
     internal bool HasShadow()
     {
-      return Util.HasProperties(_shadow);
+      return GaugeHelper.ShouldSerialize(_shadow);
     }
 
     internal CynoLioViewport Viewport
@@ -1073,7 +1108,7 @@ namespace C1.Win.CynoLio
 
     internal bool HasViewport()
     {
-      return Util.HasProperties(_viewport);
+      return GaugeHelper.ShouldSerialize(_viewport);
     }
 
     internal CynoLioHotBrush HotBrush
@@ -1083,7 +1118,7 @@ namespace C1.Win.CynoLio
 
     internal bool HasHotBrush()
     {
-      return Util.HasProperties(_hotBrush);
+      return GaugeHelper.ShouldSerialize(_hotBrush);
     }
 
     internal bool CacheBackground
@@ -1133,7 +1168,7 @@ namespace C1.Win.CynoLio
       get { return _hotSpotList; }
     }
 
-    internal HotSpotHtmlItem HotItem
+    internal IGaugeElement HotItem
     {
       get { return _hotItem; }
       set
@@ -1297,8 +1332,9 @@ namespace C1.Win.CynoLio
     }
     /// <summary>
     /// Like EndUpdate. If repainting is pending and the duration is longer than one frame, it also
-    /// starts a cross-fade. Duration is in milliseconds, times 10,000 to give DateTime ticks. For
-    /// example, 500 ms at 30 fps (33.3 ms per frame) starts a transition of 5,000,000 ticks.
+    /// starts a cross-fade. Duration is in seconds, as CynoLio.EndUpdate(duration) documents, times
+    /// 10,000,000 to give DateTime ticks. For example, 0.5 s at 30 fps (0.033 s per frame) starts a
+    /// transition of 5,000,000 ticks.
     /// </summary>
     internal void EndUpdateDuration(double duration)
     {
@@ -1313,11 +1349,11 @@ namespace C1.Win.CynoLio
           Invalidate(true);
           if (_supportsTransitionEffect && _waiting)
           {
-            if (1000.0 / _framesPerSecond < duration)
+            if (1.0 / _framesPerSecond < duration)
             {
               _transitionInProgress = true;
               _startTick = Convert.ToDouble(DateTime.UtcNow.Ticks);
-              _duration = duration * 10000;
+              _duration = duration * 10000000;
             }
           }
         }
@@ -1327,7 +1363,7 @@ namespace C1.Win.CynoLio
     /// Hot-item changes go straight through unless a repaint is pending or a callback is asked for.
     /// Otherwise they are queued, one entry per state, until SendWaitingState.
     /// </summary>
-    internal void AddWaitingState(IGaugeHelper helper, HotSpotHtmlItem state, bool requiresCallback)
+    internal void AddWaitingState(IGaugeHelper helper, IGaugeElement state, bool requiresCallback)
     {
       if (!_waiting && !requiresCallback)
       {
@@ -1361,6 +1397,25 @@ namespace C1.Win.CynoLio
           w[n].Set(this);
       }
     }
+
+    /// <summary>
+    /// Called by an element of a gauge when it is shown or hidden or its hit-testability changes.
+    /// A hidden or no longer hit-testable element stops being the highlighted item, and the change
+    /// is reported (ItemStateChanged) after the next paint.
+    /// </summary>
+    internal void OnElementChanged(CynoLioBase gauge, object element, bool clearCache)
+    {
+      IGaugeElement item = element as IGaugeElement;
+      if (item != null)
+      {
+        if (_hotItem == item && !item.IsEnabled())
+          HotItem = null;
+        IGaugeHelper helper = item.GetOwner();
+        AddWaitingState(helper != null ? helper : this, item, true);
+      }
+      Invalidate(clearCache);
+    }
+
     internal void AttachEnabledGauge(CynoLioBase gauge)
     {
       List<CynoLioBase> coll = _enabledGauges;
@@ -1458,7 +1513,7 @@ namespace C1.Win.CynoLio
         else if (!ReferenceEquals(this, helper) && name.Length > 0)
         {
           // Search control shape with name.
-          clippingShape = Util.FindShape(name, _faceShapes, _coverShapes);
+          clippingShape = GaugeHelper.FindShape(name, _faceShapes, _coverShapes);
           if (clippingShape != null)
             region = CreateScaledRegion(clippingShape, cf.ScaleFactor);
         }
@@ -1500,7 +1555,7 @@ namespace C1.Win.CynoLio
     {
       _spi2.Mapping = _cpi.Mapping;
       ProjectionInfo spi = _spi2;
-      shape.Viewport.CalculateView(_cpi, spi, shape.CenterPointX, shape.CenterPointY);
+      shape.Viewport._CalcBounds(_cpi, spi, shape.CenterPointX, shape.CenterPointY);
       Region region = null;
       if (!spi.IsEmpty())
         region = shape.CreateScaledRegion(spi, factor);
@@ -1539,7 +1594,7 @@ namespace C1.Win.CynoLio
       {
         _waiting = false;
         _cacheIsValid = false;
-        _host.ForceInvalidate();
+        _host.RequestRedraw();
       }
     }
 
@@ -1576,7 +1631,7 @@ namespace C1.Win.CynoLio
         else
         {
           _cacheIsValid = false; ;
-          _host.ForceInvalidate();
+          _host.RequestRedraw();
         }
       }
     }
@@ -1611,7 +1666,7 @@ namespace C1.Win.CynoLio
       if (TryInvalidate() || _transitionInProgress)
       {
         if (_updating == 0 && !_initializing)
-          _host.ForceInvalidate();
+          _host.RequestRedraw();
       }
     }
     // Paint = background + gauges(sliding scale+foreground) + foreground
@@ -1629,7 +1684,7 @@ namespace C1.Win.CynoLio
     }
     internal void PaintPushButtonHotSpots(Graphics g)
     {
-      HotSpotItem state = _hotSpotList.ItemAt(_hotItem);
+      CynoLioHitRegion state = _hotSpotList.ItemAt(_hotItem);
       if (state != null)
       {
         CynoLioHotBrush hb = _hotBrush;
@@ -1717,14 +1772,14 @@ namespace C1.Win.CynoLio
           {
             // Once one decorator lands in sList, all later ones must follow. Keeping them in fList
             // would paint them into the bitmap under the moving layers in the wrong order.
-            if (gauge.SlidingScale || decorator.SupportsSlidingScale())
+            if (gauge.SlidingScale || decorator.RequiresMainPointer())
             {
               pList = sList;
               addFilter = true;
               hotspotDrawing = false;
             }
           }
-          if (addFilter && decorator.SupportsFilter()) gauge.UseFilter = true;
+          if (addFilter && decorator.RequiresRange()) gauge.UseFilter = true;
           pList.Add(decorator);
         }
       }
@@ -1757,12 +1812,12 @@ namespace C1.Win.CynoLio
           CynoLioPointer pointer = gauge.MorePointers[m];
           // Any pointer still animating keeps _waiting set, so the timer repaints on the next
           // tick.
-          _waiting |= pointer.CalculateAnimation(startTicks);
+          _waiting |= pointer.SetSweeping(startTicks);
           if (pointer.Visible) sList.Add(pointer);
         }
 
         CynoLioPointer gaugePointer = gauge.Pointer;
-        _waiting |= gaugePointer.CalculateAnimation(startTicks);
+        _waiting |= gaugePointer.SetSweeping(startTicks);
         if (gaugePointer.Visible) sList.Add(gaugePointer);
         if (cap != null && cap.Visible && !cap.BehindPointers) sList.Add(cap);
         if (HasVisibleShapes(gauge.CoverShapes)) sList.Add(gauge.CoverShapes);
@@ -1885,7 +1940,7 @@ namespace C1.Win.CynoLio
                 // Looping decorators are painted once with true and queued. When the next
                 // non-looping painter comes, the queue is replayed with false, after any filters
                 // it started are ended first.
-                if (flt != null && !flt.Owner.m_UseFilter && flt.SupportsFilter())
+                if (flt != null && !flt.Owner.m_UseFilter && flt.RequiresRange())
                 {
                   flt.Owner.m_UseFilter = true;
                   flt.Owner.BeginPaintFilter(false);
@@ -1922,7 +1977,7 @@ namespace C1.Win.CynoLio
                 if (ip.IsLoopingType())
                 {
                   CynoLioDecorator flt = ip as CynoLioDecorator;
-                  if (flt != null && !flt.Owner.m_UseFilter && flt.SupportsFilter())
+                  if (flt != null && !flt.Owner.m_UseFilter && flt.RequiresRange())
                   {
                     flt.Owner.m_UseFilter = true;
                     flt.Owner.BeginPaintFilter(false);
@@ -1977,7 +2032,7 @@ namespace C1.Win.CynoLio
               if (ip.IsLoopingType())
               {
                 CynoLioDecorator flt = ip as CynoLioDecorator;
-                if (flt != null && !flt.Owner.m_UseFilter && flt.SupportsFilter())
+                if (flt != null && !flt.Owner.m_UseFilter && flt.RequiresRange())
                 {
                   flt.Owner.m_UseFilter = true;
                   flt.Owner.BeginPaintFilter(false);

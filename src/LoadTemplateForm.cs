@@ -58,7 +58,7 @@ internal partial class LoadTemplateForm : Form
         {
             _inst = new LoadTemplateForm();
         }
-        _inst.Text = string.Format(DesignStrings.Misc.LoadTemplateFormat, fn);
+        _inst.Text = string.Format(DesignStrings.Misc.LoadFromTemplate, fn);
         _inst._kind = gk;
         if (_inst.ShowDialog() == DialogResult.OK)
         {
@@ -149,7 +149,7 @@ internal partial class LoadTemplateForm : Form
                 string text2;
                 if (num2 < 0)
                 {
-                    text2 = DesignStrings.Misc.BuiltInGaugesContainer;
+                    text2 = DesignStrings.Misc.DefaultItem;
                 }
                 else
                 {
@@ -372,7 +372,7 @@ internal partial class LoadTemplateForm : Form
         resetButton.Enabled = !_ts;
         if (_ts)
         {
-            pathLabel.Text = DesignStrings.Misc.BuiltInGaugesPath;
+            pathLabel.Text = DesignStrings.Misc.BuiltInGallery;
             switch (_kind)
             {
             case GaugeKind.Container:
@@ -396,7 +396,7 @@ internal partial class LoadTemplateForm : Form
             {
                 // XML files directly in the chosen folder go into the default group. Each
                 // subfolder becomes its own group, named after the folder.
-                ScanFiles(_tmpldir, DesignStrings.Misc.BuiltInGaugesContainer);
+                ScanFiles(_tmpldir, DesignStrings.Misc.DefaultItem);
                 string[] directories = null;
                 try
                 {

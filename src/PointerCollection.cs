@@ -187,7 +187,7 @@ namespace C1.Win.CynoLio
 				this.Clear();
 				for (int i = 0; i < objs.Count; i++)
 				{
-					((CynoLioPointer)objs[i]).Dispose();
+					((CynoLioPointer)objs[i]).ClearPointer();
 				}
 			}
 		}
@@ -215,7 +215,7 @@ namespace C1.Win.CynoLio
 				list.RemoveAt(fromIndex);
 				list.Insert(toIndex, pointer);
 				// Raised after the move because the hooks that would normally react are bypassed.
-				pointer.OnValueChanged();
+				pointer.Invalidate();
 			}
 		}
 
@@ -286,13 +286,13 @@ namespace C1.Win.CynoLio
 		{
 			if (!(value is CynoLioPointer))
 			{
-				CynoLioHelper.RaiseValidationException("CynoLioPointer");
+				ThrowHelper.ThrowInvalidItemType("CynoLioPointer");
 			}
 		}
 
 		private void ResetOwner(object item)
 		{
-			((CynoLioPointer)item).SetOwner(null);
+			((CynoLioPointer)item).ChangeOwner(null);
 		}
 
 		private void SetOwner(object item)
@@ -301,7 +301,7 @@ namespace C1.Win.CynoLio
 			// A pointer may belong to only one gauge; a second add throws.
 			if (pointer.Owner != null)
 				throw new ApplicationException(Localization.Strings.Common.PointerAlreadyUsed);
-			pointer.SetOwner(_owner);
+			pointer.ChangeOwner(_owner);
 		}
 	}
 }

@@ -13,9 +13,9 @@ namespace C1.Win.CynoLio
 	[ListBindable(false)]
 	public class ShapeCollection : CollectionBase, CynoLioBaseShape.IShapeOwner
 	{
-		private IShapeHost _owner;
+		private IGaugeHelper _owner;
 
-		internal ShapeCollection(IShapeHost owner)
+		internal ShapeCollection(IGaugeHelper owner)
 		{
 			_owner = owner;
 		}
@@ -24,15 +24,15 @@ namespace C1.Win.CynoLio
 		/// The opaque flag is ignored; drawing is delegated to the host with this collection as the
 		/// set of shapes.
 		/// </summary>
-		void CynoLioBaseShape.IShapeOwner.DrawChildShapes(System.Drawing.Graphics g, bool opaque)
+		void IPainter.Paint(System.Drawing.Graphics g, bool opaque)
 		{
-			_owner.DrawChildShapes(g, this);
+			_owner.PaintCustomShapes(g, this);
 		}
 
 		/// <summary>
 		/// Always false for shapes in this collection.
 		/// </summary>
-		bool CynoLioBaseShape.IShapeOwner.UseRightToLeft()
+		bool IPainter.IsLoopingType()
 		{
 			return false;
 		}
@@ -287,7 +287,7 @@ namespace C1.Win.CynoLio
 		{
 			if (!(value is CynoLioBaseShape))
 			{
-				CynoLioHelper.RaiseValidationException("CynoLioBaseShape");
+				ThrowHelper.ThrowInvalidItemType("CynoLioBaseShape");
 			}
 		}
 
@@ -302,7 +302,7 @@ namespace C1.Win.CynoLio
 			// A shape may have only one owner; adding one that is still owned elsewhere is
 			// rejected.
 			if (shape.Owner != null)
-				CynoLioHelper.RaiseOwnerValidationException("CynoLioBaseShape");
+				ThrowHelper.ThrowItemIsAlreadyUsed("CynoLioBaseShape");
 			shape.Owner = _owner;
 		}
 	}

@@ -24,7 +24,7 @@ namespace C1.Win.CynoLio.Design
 		/// <summary>
 		/// Each concrete designer reports which template scope LoadXml should list templates for.
 		/// </summary>
-		internal abstract C1.Win.CynoLio.Templates.TemplateScopeType GetTemplateType();
+		internal abstract GaugeKind GetTemplateType();
 
 		#region IDesigner
 
@@ -275,7 +275,7 @@ namespace C1.Win.CynoLio.Design
 			{
 				// A null document means no template was picked, and in that case nothing is
 				// changed.
-				System.Xml.XmlDocument doc = TemplateLoader.LoadTemplate(GetTemplateType(), GaugeTypeName);
+				System.Xml.XmlDocument doc = LoadTemplateForm.Execute(GetTemplateType(), GaugeTypeName);
 
 				if (doc != null)
 				{
@@ -506,17 +506,17 @@ namespace C1.Win.CynoLio.Design
 
 	internal class RadialGaugeDesigner : GaugeBaseDesigner
 	{
-		internal override C1.Win.CynoLio.Templates.TemplateScopeType GetTemplateType()
+		internal override GaugeKind GetTemplateType()
 		{
-			return Templates.TemplateScopeType.RadialGauge;
+			return GaugeKind.Radial;
 		}
 	}
 	
 	internal class LinearGaugeDesigner : GaugeBaseDesigner
 	{
-		internal override C1.Win.CynoLio.Templates.TemplateScopeType GetTemplateType()
+		internal override GaugeKind GetTemplateType()
 		{
-			return Templates.TemplateScopeType.LinearGauge;
+			return GaugeKind.Linear;
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace C1.Win.CynoLio.Design
 
         CynoLio _container;
         PropertyDescriptor _pd;
-        am _sh;
+        GaugeDesignHost _sh;
         DesignerVerb _launchEditorVerb;
         Adorner _adorner;
         PasteMenuCommand _newPasteCommand;
@@ -57,18 +57,18 @@ namespace C1.Win.CynoLio.Design
 			if (this.InheritanceAttribute == InheritanceAttribute.InheritedReadOnly) return;
 			
 			// install adornments and glyphs and gui enhacements
-			_sh = am.a(_container, this);
+			_sh = GaugeDesignHost.CreateFor(_container, this);
 			if (_sh != null)
 			{
                 _adorner = new Adorner();
-                _sh.u.Adorners.Add(_adorner);
+                _sh.BehaviorService.Adorners.Add(_adorner);
 
-				_adorner.Glyphs.Add(new ai(_sh));
-				_adorner.Glyphs.Add(new ak(_sh));
-				_adorner.Glyphs.Add(new an(_sh));
+				_adorner.Glyphs.Add(new SelectionGlyph(_sh));
+				_adorner.Glyphs.Add(new HotElementGlyph(_sh));
+				_adorner.Glyphs.Add(new GaugeStatusGlyph(_sh));
 
 				// wire-up selection changed event
-				_sh.t.SelectionChanged += new EventHandler(SelectionService_SelectionChanged);
+				_sh.SelectionService.SelectionChanged += new EventHandler(SelectionService_SelectionChanged);
 
 				// add items to verb collection
 				_launchEditorVerb = new DesignerVerb(DesignStrings.Action.LaunchItemEditor, new EventHandler(LaunchEditor));
@@ -96,7 +96,7 @@ namespace C1.Win.CynoLio.Design
 		private void CynoLio_StatusSuppressed(object sender, EventArgs e)
 		{
 			if (_sh != null)
-				_sh.i(null);
+				_sh.SetStatusText(null);
 		}
 		
 		public override void InitializeNewComponent(IDictionary defaultValues)
@@ -105,7 +105,7 @@ namespace C1.Win.CynoLio.Design
 			base.InitializeNewComponent(defaultValues);
 
 			// add custom gauge instance to container
-			CynoLioBase gauge = d.a((IDesignerHost)GetService(typeof(IDesignerHost)));
+			CynoLioBase gauge = NewGaugeForm.CreateGauge((IDesignerHost)GetService(typeof(IDesignerHost)));
 			if (gauge != null)
 			{
 				_container.Gauges.Add(gauge);
@@ -118,7 +118,7 @@ namespace C1.Win.CynoLio.Design
 			if (disposing && _sh != null)
 			{
 				// Only revokes the commands if they are currently installed.
-                if (_sh.z)
+                if (_sh.HasDesignServices)
 				{
 					if (_newDeleteCommand != null)
                         RevokeGaugeCommands();
@@ -135,8 +135,8 @@ namespace C1.Win.CynoLio.Design
 				}
 
 				// release resources
-                _sh.u.Adorners.Remove(_adorner);
-				_sh.t.SelectionChanged -= new EventHandler(SelectionService_SelectionChanged);
+                _sh.BehaviorService.Adorners.Remove(_adorner);
+				_sh.SelectionService.SelectionChanged -= new EventHandler(SelectionService_SelectionChanged);
 				_sh = null;
 				_pd = null;
 			}
@@ -188,8 +188,8 @@ namespace C1.Win.CynoLio.Design
 			object o = _container.HotElement;
 			if (_sh != null && o != null)
 			{
-				_sh.b();
-				if (_sh.k())
+				_sh.HideDesignerUI();
+				if (_sh.IsRuntimeMode())
 				{
 					MessageBox.Show(DesignStrings.Misc.FrozenWhileRunning, DesignStrings.Misc.GaugeItemEditor);
 					return;
@@ -201,13 +201,13 @@ namespace C1.Win.CynoLio.Design
 				try
 				{
                     C1.Shared.Design.CynoLio.GaugeItemEditor dialog = new C1.Shared.Design.CynoLio.GaugeItemEditor();
-                    string text = o is Control ? _sh.j() : o.ToString();
-                    dialog.AssignItem(o, text, _sh.s, this);
+                    string text = o is Control ? _sh.GetDisplayName() : o.ToString();
+                    dialog.AssignItem(o, text, _sh.ComponentChangeService, this);
 
 					DesignerTransaction trans = null;
 					try
 					{
-						trans = _sh.r.CreateTransaction(String.Format(DesignStrings.Misc.ModifyX, text));
+						trans = _sh.DesignerHost.CreateTransaction(String.Format(DesignStrings.Misc.ModifyX, text));
 						dialog.ShowDialog();
 
 						// Commit or cancel changes.
@@ -236,8 +236,8 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh != null)
 			{
-				_sh.b();
-				if (_sh.k())
+				_sh.HideDesignerUI();
+				if (_sh.IsRuntimeMode())
 				{
 					MessageBox.Show(DesignStrings.Misc.FrozenWhileRunning, DesignStrings.Action.AddNewGauge);
 					return;
@@ -249,14 +249,14 @@ namespace C1.Win.CynoLio.Design
 				SuppressStatus(true);
 				try
 				{
-                    CynoLioBase gauge = d.a(null);
+                    CynoLioBase gauge = NewGaugeForm.CreateGauge(_sh.DesignerHost);
                     if (gauge != null)
 					{
-						if (_sh.c(ar_pd))
+						if (_sh.BeginChange(ar_pd))
 						{
 							_container.Gauges.Add(gauge);
-							_sh.d(ar_pd);
-							_sh.t.SetSelectedComponents( new IComponent[] { gauge }, SelectionTypes.Replace );
+							_sh.EndChange(ar_pd);
+							_sh.SelectionService.SetSelectedComponents( new IComponent[] { gauge }, SelectionTypes.Replace );
 						}
 						else
 							gauge.Dispose();
@@ -274,7 +274,7 @@ namespace C1.Win.CynoLio.Design
         {
             if (_sh != null)
             {
-                _sh.b();
+                _sh.HideDesignerUI();
                 SuppressStatus(true);
                 try
                 {
@@ -297,7 +297,7 @@ namespace C1.Win.CynoLio.Design
         {
             if (_sh != null)
             {
-                _sh.b();
+                _sh.HideDesignerUI();
                 SuppressStatus(true);
                 try
                 {
@@ -320,7 +320,7 @@ namespace C1.Win.CynoLio.Design
         {
             if (_sh != null)
             {
-                _sh.b();
+                _sh.HideDesignerUI();
                 SuppressStatus(true);
                 try
                 {
@@ -342,8 +342,8 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh != null)
 			{
-				_sh.b();
-				if (_sh.k())
+				_sh.HideDesignerUI();
+				if (_sh.IsRuntimeMode())
 				{
 					MessageBox.Show(DesignStrings.Misc.FrozenWhileRunning, DesignStrings.Misc.LoadContainer);
 					return;
@@ -352,11 +352,11 @@ namespace C1.Win.CynoLio.Design
 				SuppressStatus(true);
 				try
 				{
-					XmlDocument doc = c.a(a.b, "CynoLio");
+					XmlDocument doc = LoadTemplateForm.Execute(GaugeKind.Container, "CynoLio");
 					if (doc != null)
 					{
-						DesignerTransaction trans = _sh.r.CreateTransaction(String.Format(DesignStrings.Misc.LoadFromXml, _container.Name));
-						if (!_sh.c(null))
+						DesignerTransaction trans = _sh.DesignerHost.CreateTransaction(String.Format(DesignStrings.Misc.LoadFromXml, _container.Name));
+						if (!_sh.BeginChange(null))
 						{
 							if (trans != null)
 								trans.Cancel();
@@ -366,7 +366,7 @@ namespace C1.Win.CynoLio.Design
 						try
 						{
 							_container.Load(doc);
-							_sh.d(null);
+							_sh.EndChange(null);
 							if (trans != null) trans.Commit();
 						}
 						catch (Exception exc)
@@ -387,7 +387,7 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh != null)
 			{
-				_sh.b();
+				_sh.HideDesignerUI();
 				SuppressStatus(true);
 				try
 				{
@@ -413,9 +413,9 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh != null)
 			{
-				_sh.b();
+				_sh.HideDesignerUI();
 				string title = string.Format(DesignStrings.Misc.LoadViewFromXml, _container.Name);
-				if (_sh.k())
+				if (_sh.IsRuntimeMode())
 				{
 					MessageBox.Show(DesignStrings.Misc.FrozenWhileRunning, title);
 					return;
@@ -432,8 +432,8 @@ namespace C1.Win.CynoLio.Design
 					
 						if (dlg.ShowDialog() == DialogResult.OK)
 						{
-							DesignerTransaction trans = _sh.r.CreateTransaction( title );
-							if ( !_sh.c(null) )
+							DesignerTransaction trans = _sh.DesignerHost.CreateTransaction( title );
+							if ( !_sh.BeginChange(null) )
 							{
 								if (trans != null)
 									trans.Cancel();
@@ -443,7 +443,7 @@ namespace C1.Win.CynoLio.Design
 							try
 							{
 								_container.LoadView( dlg.FileName );
-								_sh.d(null);
+								_sh.EndChange(null);
 								if (trans != null) trans.Commit();
 							}
 							catch ( Exception ex )
@@ -465,7 +465,7 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh != null)
 			{
-				_sh.b();
+				_sh.HideDesignerUI();
 				SuppressStatus(true);
 				try
 				{
@@ -491,9 +491,9 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh != null)
 			{
-				_sh.b();
+				_sh.HideDesignerUI();
 				string title = String.Format(DesignStrings.Misc.ResettingX, _container.Name);
-				if (_sh.k())
+				if (_sh.IsRuntimeMode())
 				{
 					MessageBox.Show(DesignStrings.Misc.FrozenWhileRunning, title);
 					return;
@@ -506,8 +506,8 @@ namespace C1.Win.CynoLio.Design
 						title, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question)
 						 == DialogResult.Yes)
 					{
-						DesignerTransaction trans = _sh.r.CreateTransaction(title);
-						if (!_sh.c(null))
+						DesignerTransaction trans = _sh.DesignerHost.CreateTransaction(title);
+						if (!_sh.BeginChange(null))
 						{
 							if (trans != null)
 								trans.Cancel();
@@ -517,7 +517,7 @@ namespace C1.Win.CynoLio.Design
 						try
 						{
 							_container.Reset();
-							_sh.d(null);
+							_sh.EndChange(null);
 							if (trans != null) trans.Commit();
 						}
 						catch (Exception exc)
@@ -537,7 +537,7 @@ namespace C1.Win.CynoLio.Design
 		internal void ShowAboutBox(object sender, EventArgs e)
 		{
 			if (_sh != null)
-				_sh.b();
+				_sh.HideDesignerUI();
 			SuppressStatus(true);
 			try
 			{
@@ -558,19 +558,19 @@ namespace C1.Win.CynoLio.Design
 		{
 			if (_sh == null || _ignoreSelectionChanges)
 				return;
-			_sh.b();
+			_sh.HideDesignerUI();
 
-			List<CynoLioBase> ar_sel = _sh.ad;
+			List<CynoLioBase> ar_sel = _sh.Items;
 			ar_sel.Clear();
 			
-			ICollection items = _sh.t.GetSelectedComponents();
-            _sh.ae = false;
+			ICollection items = _sh.SelectionService.GetSelectedComponents();
+            _sh.IsEditing = false;
             foreach (IComponent component in items)
 			{
                 if (component is CynoLio)
 				{
                     if (component == _container)
-                        _sh.ae = true;
+                        _sh.IsEditing = true;
 				}
                 else
                 {
@@ -589,14 +589,14 @@ namespace C1.Win.CynoLio.Design
                 IComponent[] components = new IComponent[ar_sel.Count];
                 for (int i = 0; i < ar_sel.Count; i++)
                     components[i] = ar_sel[i];
-                _sh.t.SetSelectedComponents(components, SelectionTypes.Remove);
+                _sh.SelectionService.SetSelectedComponents(components, SelectionTypes.Remove);
 				return;
 			}
             // swap in or restore the menu commands depending on the selection.
-			if (_sh.z)
+			if (_sh.HasDesignServices)
 			{
                 bool fEnableDelete = (ar_sel.Count > 0) && (ar_sel.Count == items.Count);
-			    bool fEnablePaste = (_sh.ae && items.Count == 1);
+			    bool fEnablePaste = (_sh.IsEditing && items.Count == 1);
                 if ( !fEnableDelete && _newDeleteCommand != null )
                     RevokeGaugeCommands();
 
@@ -637,7 +637,7 @@ namespace C1.Win.CynoLio.Design
                 _newSendToBackCommand.Properties[OwnerRef] = this;
             }
 						
-			IMenuCommandService mcs = _sh.w;
+			IMenuCommandService mcs = _sh.MenuCommandService;
 			MenuCommand cmd;
 
 			cmd = mcs.FindCommand(StandardCommands.Paste);
@@ -700,7 +700,7 @@ namespace C1.Win.CynoLio.Design
 		private void RevokeGaugeCommands()
 		{
 			// Revoke per-menu-command-type events.
-			IMenuCommandService mcs = _sh.w;
+			IMenuCommandService mcs = _sh.MenuCommandService;
 			MenuCommand cmd;
 
 			cmd = mcs.FindCommand(StandardCommands.Paste);
@@ -758,7 +758,7 @@ namespace C1.Win.CynoLio.Design
 				_newPanelPasteCommand.Properties[OwnerRef] = this;
 			}
 						
-			IMenuCommandService mcs = _sh.w;
+			IMenuCommandService mcs = _sh.MenuCommandService;
 			MenuCommand cmd = mcs.FindCommand(StandardCommands.Paste);
             if (cmd != _newPanelPasteCommand && cmd != null)
 			{
@@ -776,7 +776,7 @@ namespace C1.Win.CynoLio.Design
 	        if (_newPanelPasteCommand != null)
 			{
 				// Revoke per-menu-command-type events.
-				IMenuCommandService mcs = _sh.w;
+				IMenuCommandService mcs = _sh.MenuCommandService;
 				MenuCommand cmd = mcs.FindCommand(StandardCommands.Paste);
                 if (cmd == _newPanelPasteCommand)
 				{
@@ -812,7 +812,7 @@ namespace C1.Win.CynoLio.Design
 			DesignerTransaction trans = null;
 			try
 			{
-				trans = _sh.r.CreateTransaction("Paste Gauge(s)");
+				trans = _sh.DesignerHost.CreateTransaction("Paste Gauge(s)");
 			}
 			catch(CheckoutException checkoutException)
 			{
@@ -831,7 +831,7 @@ namespace C1.Win.CynoLio.Design
 				// Restore the serialized components from the clipboard data.
 				object serializableMembers = b.Deserialize(m);
 				
-				ICollection components = _sh.x.Deserialize(serializableMembers);
+				ICollection components = _sh.SerializationService.Deserialize(serializableMembers);
                 // parse serialized gauges
 				int count = 0;
 				if (components.Count > 0)
@@ -850,7 +850,7 @@ namespace C1.Win.CynoLio.Design
 								list.Add(gauge);
 
 							EventDescriptorCollection ar_events = TypeDescriptor.GetEvents(gauge);
-							foreach (PropertyDescriptor ar_pd1 in _sh.y.GetEventProperties(ar_events))
+							foreach (PropertyDescriptor ar_pd1 in _sh.EventBindingService.GetEventProperties(ar_events))
 							{
 								if (ar_pd1 != null && !ar_pd1.IsReadOnly && ar_pd1.GetValue(gauge) is string)
 									ar_pd1.SetValue(gauge, null);
@@ -863,7 +863,7 @@ namespace C1.Win.CynoLio.Design
 				if (list != null && count > 0 && list.Count == count)
 				{
 					// notify host form that component is changing
-					_sh.s.OnComponentChanging( _container, ar_pd );
+					_sh.ComponentChangeService.OnComponentChanging( _container, ar_pd );
 					bChanging = true;
 					_container.BeginUpdate();
 					GaugeCollection ar_list = _container.Gauges;
@@ -882,7 +882,7 @@ namespace C1.Win.CynoLio.Design
 				{
 					if ( bChanging )
 					{
-						_sh.s.OnComponentChanged( _container, ar_pd, null, null );
+						_sh.ComponentChangeService.OnComponentChanged( _container, ar_pd, null, null );
 						_container.EndUpdate();
 						bCommitted = true;
 					}
@@ -892,23 +892,23 @@ namespace C1.Win.CynoLio.Design
 			
 			// if paste transaction succeeded change selection to gauges added.
 			if ( bCommitted )
-				_sh.t.SetSelectedComponents( list, SelectionTypes.Replace );
+				_sh.SelectionService.SetSelectedComponents( list, SelectionTypes.Replace );
 		}
 		
 		// removes selected gauges
 		private void DeleteSelectedItems(object sender, EventArgs e)
 		{
 			PropertyDescriptor ar_pd = TypeDescriptor.GetProperties(_container).Find("Gauges", false);
-			if (!_sh.k() && _sh.ad.Count > 0 && ar_pd != null)
+			if (!_sh.IsRuntimeMode() && _sh.Items.Count > 0 && ar_pd != null)
 			{
 				_ignoreSelectionChanges = true;
-				_sh.t.SetSelectedComponents(new IComponent[] { _container }, SelectionTypes.Replace);
+				_sh.SelectionService.SetSelectedComponents(new IComponent[] { _container }, SelectionTypes.Replace);
 				_ignoreSelectionChanges = false;
 
 				DesignerTransaction trans = null;
 				try
 				{
-					trans = _sh.r.CreateTransaction( String.Format(DesignStrings.Misc.DeleteXGauges, _sh.ad.Count) );
+					trans = _sh.DesignerHost.CreateTransaction( String.Format(DesignStrings.Misc.DeleteXGauges, _sh.Items.Count) );
 				}
 				catch (CheckoutException checkoutException)
 				{
@@ -918,7 +918,7 @@ namespace C1.Win.CynoLio.Design
 				
 				try
 				{
-					_sh.s.OnComponentChanging( _container, ar_pd );
+					_sh.ComponentChangeService.OnComponentChanging( _container, ar_pd );
 				}
 				catch (InvalidOperationException ex)
 				{
@@ -930,12 +930,12 @@ namespace C1.Win.CynoLio.Design
 				try
 				{
                     _container.BeginUpdate();
-                    foreach (CynoLioBase gauge in _sh.ad)
+                    foreach (CynoLioBase gauge in _sh.Items)
 					{
-						_sh.r.DestroyComponent( gauge );
+						_sh.DesignerHost.DestroyComponent( gauge );
 					}
                     _container.EndUpdate();
-					_sh.s.OnComponentChanged( _container, ar_pd, null, null );
+					_sh.ComponentChangeService.OnComponentChanged( _container, ar_pd, null, null );
 					trans.Commit();
 					trans = null;
 				}
@@ -954,7 +954,7 @@ namespace C1.Win.CynoLio.Design
 		{
 			int count = list.Count;
 			object[] components = new object[ count + 1 ];
-			components[0] = _sh.ad.Count;
+			components[0] = _sh.Items.Count;
 			for ( int i = 0; i < count; i++ )
 				components[i+1] = list[i];
 			return components;
@@ -964,10 +964,10 @@ namespace C1.Win.CynoLio.Design
 		private void CopySelectedItems(object sender, EventArgs e)
 		{
 			// collect selected gauges with their count
-			ICollection components = PrependGaugeCount(_sh.ad);			
+			ICollection components = PrependGaugeCount(_sh.Items);			
 			
 			// save it out
-			object iDataObject = _sh.x.Serialize(components);
+			object iDataObject = _sh.SerializationService.Serialize(components);
 			MemoryStream m = new MemoryStream();
 			BinaryFormatter b = new BinaryFormatter();
 
@@ -980,7 +980,7 @@ namespace C1.Win.CynoLio.Design
 		// cut selection gauges to buffer
 		private void CutSelectedItems(object sender, EventArgs e)
 		{
-			if (!_sh.k())
+			if (!_sh.IsRuntimeMode())
 			{
 				CopySelectedItems(sender, e);
 				DeleteSelectedItems(sender, e);
@@ -990,21 +990,21 @@ namespace C1.Win.CynoLio.Design
 		// escape key selects the control
 		private void KeyCancelPressed(object sender, EventArgs e)
 		{
-			_sh.t.SetSelectedComponents( new IComponent[] { _container }, SelectionTypes.Replace );
+			_sh.SelectionService.SetSelectedComponents( new IComponent[] { _container }, SelectionTypes.Replace );
 		}
 
 		// move gauge to end of array (topmost)
 		private void BringSelectionToFront(object sender, EventArgs e)
 		{
-			if (_sh.ad.Count == 1)
+			if (_sh.Items.Count == 1)
 			{
 				GaugeCollection ar_list = _container.Gauges;
-				int index = ar_list.IndexOf(_sh.ad[0]);
+				int index = ar_list.IndexOf(_sh.Items[0]);
 				PropertyDescriptor ar_pd = TypeDescriptor.GetProperties(_container).Find("Gauges", false);
-				if (index >= 0 && index < ar_list.Count - 1 && ar_pd != null && _sh.c(ar_pd))
+				if (index >= 0 && index < ar_list.Count - 1 && ar_pd != null && _sh.BeginChange(ar_pd))
 				{
 					ar_list.Move(index, ar_list.Count - 1);
-					_sh.d(ar_pd);
+					_sh.EndChange(ar_pd);
 				}
 			}
 		}
@@ -1012,15 +1012,15 @@ namespace C1.Win.CynoLio.Design
 		// move gauge to begin of array (bottommost)
 		private void SendSelectionToBack(object sender, EventArgs e)
 		{
-			if (_sh.ad.Count == 1)
+			if (_sh.Items.Count == 1)
 			{
 				GaugeCollection ar_list = _container.Gauges;
-				int index = ar_list.IndexOf(_sh.ad[0]);
+				int index = ar_list.IndexOf(_sh.Items[0]);
 				PropertyDescriptor ar_pd = TypeDescriptor.GetProperties(_container).Find("Gauges", false);
-				if (index > 0 && ar_pd != null && _sh.c(ar_pd))
+				if (index > 0 && ar_pd != null && _sh.BeginChange(ar_pd))
 				{
 					ar_list.Move( index, 0 );
-					_sh.d(ar_pd);
+					_sh.EndChange(ar_pd);
 				}
 			}
 		}
@@ -1072,12 +1072,12 @@ namespace C1.Win.CynoLio.Design
 
 		bool ITypeDescriptorContext.OnComponentChanging()
 		{
-			return (_sh == null) ? false : _sh.c(_pd);
+			return (_sh == null) ? false : _sh.BeginChange(_pd);
 		}
 
 		void ITypeDescriptorContext.OnComponentChanged()
 		{
-			if (_sh != null) _sh.d(_pd);
+			if (_sh != null) _sh.EndChange(_pd);
 		}
 
 		#endregion
@@ -1134,18 +1134,18 @@ namespace C1.Win.CynoLio.Design
         // for bringing gauges to the front
         internal class BringToFrontCommand : BaseMenuCommand
 		{
-			am _sh;
-			public BringToFrontCommand( am sh, EventHandler handler ) : base(handler, StandardCommands.BringToFront)
+			GaugeDesignHost _sh;
+			public BringToFrontCommand( GaugeDesignHost sh, EventHandler handler ) : base(handler, StandardCommands.BringToFront)
 			{
 				_sh = sh;
 			}
 			protected override bool ShouldEnable()
 			{
 				bool rc = false;
-				if (!_sh.k() && _sh.ad.Count == 1)
+				if (!_sh.IsRuntimeMode() && _sh.Items.Count == 1)
 				{
-				    GaugeCollection gauges = _sh.p.Gauges;
-				    int index = gauges.IndexOf(_sh.ad[0]);
+				    GaugeCollection gauges = _sh.Gauge.Gauges;
+				    int index = gauges.IndexOf(_sh.Items[0]);
                     rc = (index >= 0 && index < gauges.Count - 1);
 				}
 				return rc;
@@ -1155,37 +1155,37 @@ namespace C1.Win.CynoLio.Design
 		// for sending gauges bach
         internal class SendToBackCommand : BaseMenuCommand
 		{
-			am _sh;
-			public SendToBackCommand( am sh, EventHandler handler ) : base(handler, StandardCommands.SendToBack)
+			GaugeDesignHost _sh;
+			public SendToBackCommand( GaugeDesignHost sh, EventHandler handler ) : base(handler, StandardCommands.SendToBack)
 			{
 				_sh = sh;
 			}
 			protected override bool ShouldEnable()
 			{
 				bool rc = false;
-				if (!_sh.k() && _sh.ad.Count == 1)
-                    rc = _sh.p.Gauges.IndexOf(_sh.ad[0]) > 0;
+				if (!_sh.IsRuntimeMode() && _sh.Items.Count == 1)
+                    rc = _sh.Gauge.Gauges.IndexOf(_sh.Items[0]) > 0;
 				return rc;
 			}
 		}
 
 		internal class PasteMenuCommand : BaseMenuCommand
 		{
-            protected am _sh;
-			public PasteMenuCommand( am sh, EventHandler handler ) : base(handler, StandardCommands.Paste)
+            protected GaugeDesignHost _sh;
+			public PasteMenuCommand( GaugeDesignHost sh, EventHandler handler ) : base(handler, StandardCommands.Paste)
 			{
 				_sh = sh;
 			}
 			protected override bool ShouldEnable()
 			{
-				return (!_sh.k() && Clipboard.ContainsData(Gauges_ClipboardFormat));
+				return (!_sh.IsRuntimeMode() && Clipboard.ContainsData(Gauges_ClipboardFormat));
 			}
 		}
 
 		internal class PanelPasteCommand : PasteMenuCommand
 		{
 			MenuCommand _controlPasteCommand;
-			public PanelPasteCommand( am sh, EventHandler handler ) : base(sh, handler) {}
+			public PanelPasteCommand( GaugeDesignHost sh, EventHandler handler ) : base(sh, handler) {}
 			internal MenuCommand ControlPasteCommand
 			{
 				set { _controlPasteCommand = value; }
@@ -1194,7 +1194,7 @@ namespace C1.Win.CynoLio.Design
 			// both data formats work - gauge native or visual studio components
 			protected override bool ShouldEnable()
 			{
-				return (!_sh.k() && (Clipboard.ContainsData(Gauges_ClipboardFormat) || Clipboard.ContainsData(VisualStudio_ClipboardFormat)));
+				return (!_sh.IsRuntimeMode() && (Clipboard.ContainsData(Gauges_ClipboardFormat) || Clipboard.ContainsData(VisualStudio_ClipboardFormat)));
 			}
 		}
 

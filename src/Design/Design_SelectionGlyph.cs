@@ -24,9 +24,9 @@ namespace C1.Win.CynoLio.Design
 		private const int GWL_EXSTYLE = -20;
 		private const int WS_EX_TOOLWINDOW = 0x8;
 
-		private GaugeBehaviorModule _behaviorModule;
+		private GaugeDesignHost _behaviorModule;
 
-		public SelectionGlyph(GaugeBehaviorModule behaviorModule) : base(new SelectionBehavior(behaviorModule))
+		public SelectionGlyph(GaugeDesignHost behaviorModule) : base(new SelectionBehavior(behaviorModule))
 		{
 			_behaviorModule = behaviorModule;
 		}
@@ -37,17 +37,17 @@ namespace C1.Win.CynoLio.Design
 			bool ok = false;
 			// Selected gauges get full handles. The hovered gauge gets a focus rectangle alone
 			// unless it is already selected, so it is never drawn twice.
-			for (int i = 0; i < _behaviorModule._selectedComponents.Count; i++)
+			for (int i = 0; i < _behaviorModule.Items.Count; i++)
 			{
-				CynoLioBase item = _behaviorModule._selectedComponents[i];
+				CynoLioBase item = _behaviorModule.Items[i];
 				PaintHandle(g, item, false);
-				if (item == _behaviorModule._component)
+				if (item == _behaviorModule.SelectedGauge)
 					ok = true;
 			}
 
-			if (!ok && _behaviorModule._component != null)
+			if (!ok && _behaviorModule.SelectedGauge != null)
 			{
-				PaintHandle(g, _behaviorModule._component, true);
+				PaintHandle(g, _behaviorModule.SelectedGauge, true);
 			}
 		}
 		
@@ -55,12 +55,12 @@ namespace C1.Win.CynoLio.Design
 		{
 			// Only visible gauges belonging to the control this module serves are drawn. Empty
 			// bounds draw nothing.
-			if (object.Equals(component.Owner, _behaviorModule._control) && component.Visible)
+			if (object.Equals(component.Owner, _behaviorModule.Gauge) && component.Visible)
 			{
 				Rectangle r = component.Bounds;
 				if (!r.IsEmpty)
 				{
-					Point offset = _behaviorModule._adjust;
+					Point offset = _behaviorModule.GlyphOrigin;
 					r.Offset(offset.X, offset.Y);
 					// Inflating by 2 keeps the outline just outside the gauge's own pixels.
 					r.Inflate(2, 2);
@@ -114,7 +114,7 @@ namespace C1.Win.CynoLio.Design
 		{
 			// While an editor has status suppressed, hit testing does nothing, which leaves hot
 			// state and status text as they are.
-			if (_behaviorModule._control.SuppressStatus)
+			if (_behaviorModule.Gauge.SuppressStatus)
 				return null;
 			
 			IntPtr ch = Win32.GetActiveWindow();
@@ -140,17 +140,17 @@ namespace C1.Win.CynoLio.Design
 
 			Cursor cursor = null;
 			CynoLioBase c0, c2 = null;
-			CynoLio c = _behaviorModule._control;
+			CynoLio c = _behaviorModule.Gauge;
 			string status = null;
 			object elt = null;
-			Point offset = _behaviorModule._adjust;
-			c0 = _behaviorModule._component;
+			Point offset = _behaviorModule.GlyphOrigin;
+			c0 = _behaviorModule.SelectedGauge;
 			// The point passed in is ignored, and the live cursor position is used instead. It is
-			// shifted by _adjust for Inside, then shifted back for gauge bounds and GetItemAt.
+			// shifted by GlyphOrigin for IsPointUncovered, then shifted back for gauge bounds and GetItemAt.
 			p = c.PointToClient(Cursor.Position);
 			p.X += offset.X;
 			p.Y += offset.Y;
-			if (_behaviorModule.Inside(p))
+			if (_behaviorModule.IsPointUncovered(p))
 			{
 				p.X -= offset.X;
 				p.Y -= offset.Y;
@@ -191,7 +191,7 @@ namespace C1.Win.CynoLio.Design
 					}
 					else if (c2 == null)
 					{
-						status = _behaviorModule.UpdateStatus();
+						status = _behaviorModule.GetDisplayName();
 					}
 				}
 			}
@@ -200,30 +200,30 @@ namespace C1.Win.CynoLio.Design
 			if (c2 != c0)
 			{
 				bool b0 = false, b2 = false;
-				for (int i = 0; i < _behaviorModule._selectedComponents.Count; i++)
+				for (int i = 0; i < _behaviorModule.Items.Count; i++)
 				{
-					if (_behaviorModule._selectedComponents[i] == c0)
+					if (_behaviorModule.Items[i] == c0)
 					{
 						b0 = true;
 					}
-					if (_behaviorModule._selectedComponents[i] == c2)
+					if (_behaviorModule.Items[i] == c2)
 					{
 						b2 = true;
 					}
 				}
-				_behaviorModule._component = c2;
+				_behaviorModule.SelectedGauge = c2;
 				if (c0 != null && !b0)
 				{
-					_behaviorModule.OnInvalidateRectangle(c0);
+					_behaviorModule.InvalidateItem(c0);
 				}
 				if (c2 != null && !b2)
 				{
-					_behaviorModule.OnInvalidateRectangle(c2);
+					_behaviorModule.InvalidateItem(c2);
 				}
 			}
 			
 			c.SetHotItem(elt);
-			_behaviorModule.OnSetStatusText(status);
+			_behaviorModule.SetStatusText(status);
 			// HotElement falls back to the hot gauge, and then to the control when any status was
 			// produced. This is what enables the launch-editor verb and double-click.
 			if (elt == null)
@@ -241,10 +241,10 @@ namespace C1.Win.CynoLio.Design
 
 	internal class SelectionBehavior : Behavior
 	{
-		private GaugeBehaviorModule _behaviorModule;
+		private GaugeDesignHost _behaviorModule;
 		private object _mouseDown;
 
-		public SelectionBehavior(GaugeBehaviorModule behaviorModule)
+		public SelectionBehavior(GaugeDesignHost behaviorModule)
 		{
 			_behaviorModule = behaviorModule;
 		}
@@ -257,28 +257,28 @@ namespace C1.Win.CynoLio.Design
 			bool shft = ((mks & Keys.Shift) == Keys.Shift);
 			bool left = ((button & MouseButtons.Left) == MouseButtons.Left);
 			bool right = ((button & MouseButtons.Right) == MouseButtons.Right);
-			CynoLioBase h = _behaviorModule._component;
+			CynoLioBase h = _behaviorModule.SelectedGauge;
 			if (h != null)
 			{
-				bool s = _behaviorModule.IsSelected(h);
+				bool s = _behaviorModule.ContainsItem(h);
 				// A left click with Ctrl or Shift, or any click on an unselected gauge, selects it
 				// at mouse-down. A plain left click on a gauge that is already selected waits for
 				// mouse-up, so a drag keeps a multiple selection.
 				if ((left && ((ctrl | shft) || !s)) || (right && !s))
 				{
-					_behaviorModule._selectionService.SetSelectedComponents(new IComponent[] { h }, SelectionTypes.Auto);
+					_behaviorModule.SelectionService.SetSelectedComponents(new IComponent[] { h }, SelectionTypes.Auto);
 					_mouseDown = h;
 				}
 			}
-			else if (_behaviorModule._control.HotElement != null)
+			else if (_behaviorModule.Gauge.HotElement != null)
 			{
-				// The same rule applies to the control itself. When _enable is set, a plain left
+				// The same rule applies to the control itself. When IsEditing is set, a plain left
 				// click selects the control only at mouse-up, and a right click then leaves the
 				// selection unchanged.
-				if ((left && (ctrl | shft || !_behaviorModule._enable)) || (right && !_behaviorModule._enable))
+				if ((left && (ctrl | shft || !_behaviorModule.IsEditing)) || (right && !_behaviorModule.IsEditing))
 				{
-					_behaviorModule._selectionService.SetSelectedComponents(new IComponent[] { _behaviorModule._control }, SelectionTypes.Auto);
-					_mouseDown = _behaviorModule._control;
+					_behaviorModule.SelectionService.SetSelectedComponents(new IComponent[] { _behaviorModule.Gauge }, SelectionTypes.Auto);
+					_mouseDown = _behaviorModule.Gauge;
 				}
 			}
 			return base.OnMouseDown(g, button, mouseLoc);
@@ -286,21 +286,21 @@ namespace C1.Win.CynoLio.Design
 		
 		public override bool OnMouseUp(Glyph g, MouseButtons button)
 		{
-			CynoLioBase h = _behaviorModule._component;
+			CynoLioBase h = _behaviorModule.SelectedGauge;
 			// This runs only if mouse-down did not already select anything.
 			if ((_mouseDown == null) && ((button & MouseButtons.Left) == MouseButtons.Left))
 			{
 				if (h != null)
 				{
-					bool s = _behaviorModule.IsSelected(h);
+					bool s = _behaviorModule.ContainsItem(h);
 					if (s)
 					{
-						_behaviorModule._selectionService.SetSelectedComponents(new IComponent[] { h }, SelectionTypes.Auto);
+						_behaviorModule.SelectionService.SetSelectedComponents(new IComponent[] { h }, SelectionTypes.Auto);
 					}
 				}
-				else if (_behaviorModule._control.HotElement != null && _behaviorModule._enable)
+				else if (_behaviorModule.Gauge.HotElement != null && _behaviorModule.IsEditing)
 				{
-					_behaviorModule._selectionService.SetSelectedComponents(new IComponent[] { _behaviorModule._control }, SelectionTypes.Auto);
+					_behaviorModule.SelectionService.SetSelectedComponents(new IComponent[] { _behaviorModule.Gauge }, SelectionTypes.Auto);
 				}
 			}
 			_mouseDown = null;
@@ -310,9 +310,9 @@ namespace C1.Win.CynoLio.Design
 		public override bool OnMouseDoubleClick(Glyph g, MouseButtons button, Point mouseLoc)
 		{
 			// A left double-click on a hot element opens its editor and consumes the event.
-			if (((button & MouseButtons.Left) == MouseButtons.Left) && _behaviorModule._control.HotElement != null)
+			if (((button & MouseButtons.Left) == MouseButtons.Left) && _behaviorModule.Gauge.HotElement != null)
 			{
-				_behaviorModule._control.OnLaunchEditor();
+				_behaviorModule.Gauge.OnLaunchEditor();
 				return true;
 			}
 			else

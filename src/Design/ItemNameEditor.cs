@@ -240,10 +240,10 @@ namespace C1.Win.CynoLio.Design
         // Propagate up the calling.
         internal override void FillItemNames(object instance, System.Collections.IList list)
         {
-            // Only CynoLioImage instances supply image names.
-            if(instance is CynoLioImage)
+            // Only CynoLioCustomImage instances supply image names.
+            if(instance is CynoLioCustomImage)
             {
-                ((CynoLioImage)instance).FillCommonImageNames(list);
+                ((CynoLioCustomImage)instance).FillCommonImageNames(list);
             }
         }
     }
