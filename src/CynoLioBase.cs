@@ -1501,7 +1501,11 @@ namespace C1.Win.CynoLio
 		internal void BeginPaintFilter(bool cached)
 		{
 			_filterActive = true;
+			// The shadow pass inside the bracket records its sequence values in a geometry of its
+			// own, so the normal pass that follows still finds its values free.
+			if (!cached) { _savedGeometry = _geometry; _geometry = null; }
 		}
+		private CynoLioGeometry _savedGeometry;
 
 		/// <summary>
 		/// Closes the filter bracket opened by <see cref="BeginPaintFilter"/>.
@@ -1509,6 +1513,7 @@ namespace C1.Win.CynoLio
 		internal void EndPaintFilter(bool cached)
 		{
 			_filterActive = false;
+			if (!cached && _savedGeometry != null) { _geometry = _savedGeometry; _savedGeometry = null; }
 		}
 
 		/// <summary>

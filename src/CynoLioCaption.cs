@@ -453,6 +453,11 @@ namespace C1.Win.CynoLio
 			// made here, because not every GDI+ implementation supports DirectionVertical.
 			RectangleF box = new RectangleF((float)(-w * 0.5), (float)(-h * 0.5), (float)w, (float)h);
 			float angle = (float)(_directionVertical ? _rotateAngle + 90 : _rotateAngle);
+			// Across the text line the centre point is an anchor: at an edge of the view (0 or 1)
+			// the line lies inside the view beside that edge, at 0.5 it is centred.
+			double across = drawFont.GetHeight(g) / 2, rad = angle * Math.PI / 180;
+			cx += (float)((1 - 2 * CenterPointX) * across * Math.Abs(Math.Sin(rad)));
+			cy += (float)((1 - 2 * CenterPointY) * across * Math.Abs(Math.Cos(rad)));
 
 			StringFormat sf = new StringFormat();
 			sf.Alignment = _alignment;

@@ -1074,7 +1074,7 @@ namespace C1.Win.CynoLio
 		/// Builds the outline in a local frame. Ang acts as the horizontal offset across the shape
 		/// and Dist as the position along it; distances grow more negative toward the end cap. The
 		/// right side, end cap, left side and start cap are added in that order by mirroring Ang.
-		/// The path is returned unclosed, and the caller owns and must dispose it.
+		/// The path is returned closed, and the caller owns and must dispose it.
 		/// </summary>
 		internal GraphicsPath CreatePath(ElementBounds info, double position, double length, double scale)
 		{
@@ -1699,8 +1699,8 @@ namespace C1.Win.CynoLio
 				pos0e.Ang = -pos0e.Ang;
 			}
 
-			// Closes the start swell back toward the first point. The figure is left open and
-			// relies on fill closing it.
+			// Closes the start swell back toward the first point. The figure is closed after
+			// this.
 			if (startSwellWidth > 0)
 			{
 				if (startSwellLength == 0)
@@ -1711,6 +1711,7 @@ namespace C1.Win.CynoLio
 					path.AddLine(pos0g.ToPoint(), pos0h.ToPoint());
 				}
 			}
+			path.CloseFigure();
 
 			return path;
 		}
