@@ -573,7 +573,7 @@ namespace C1.Win.CynoLio
 
             // value
             bgRange = new CynoLioRange() { Name = "Value", From = 0, ToPointerIndex = 1 };
-            _valueRange = new BulletGraphRange(bgRange, double.NaN, double.NaN);
+            _valueRange = new BulletGraphRange(bgRange, 0, double.NaN);
 
             // line marks
             _lineMark = new CynoLioSingleMark()

@@ -38,8 +38,8 @@ return color!=defaultColor;
 
 internal void ResetColor()
 {
-// Assigns the field directly, so a reset raises no PropertyChanged.
-color=defaultColor;
+// Goes through the setter, so a reset raises PropertyChanged like any other change.
+Color=defaultColor;
 }
 
 /// <summary>Gets or sets the thickness of the C1BulletGraph element.</summary>
@@ -54,7 +54,7 @@ return this.thickness!=defaultThickness;
 
 internal void ResetThickness()
 {
-this.thickness=defaultThickness;
+Thickness=defaultThickness;
 }
 
 /// <summary>Specifies the style of lines drawn with a border.</summary>
@@ -71,7 +71,7 @@ return this.lineStyle!=this.defaultLineStyle;
 
 internal void ResetLineStyle()
 {
-this.lineStyle=this.defaultLineStyle;
+LineStyle=this.defaultLineStyle;
 }
 
 #region ICloneable Members

@@ -213,7 +213,7 @@ namespace C1.Win.CynoLio.BulletGraph
         protected void ResetWidth()
         {
             // Must match the width of 40 set in the constructor.
-            ResetProperty("Width", 40);
+            ResetProperty("Width", 40d);
         }
     }
 }

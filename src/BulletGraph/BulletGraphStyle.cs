@@ -419,7 +419,7 @@ namespace C1.Win.CynoLio.BulletGraph
         protected void ResetThickness()
         {
             // The reset default must match the value set in the constructor.
-            ResetProperty("Thickness", 1);
+            ResetProperty("Thickness", 1d);
         }
 
         /// <summary>
@@ -448,7 +448,7 @@ namespace C1.Win.CynoLio.BulletGraph
         /// </summary>
         protected void ResetWidth()
         {
-            ResetProperty("Width", 6);
+            ResetProperty("Width", 6d);
         }
     }
 }

@@ -173,22 +173,21 @@ namespace C1.Win.CynoLio.Tests
         }
 
         [Fact]
-        public void RangeTakesItsColourFromValueColorsWithTheFalloff()
+        public void MarksTakeTheColourOfTheValueBelowThemWithoutFalloff()
         {
             var c = NewContainer();
             var g = new C1LinearGauge();
             c.Gauges.Add(g);
-            var r = new CynoLioRange { From = 0, To = 100, Width = 40, Location = 50 };
-            r.ValueColors.Add(new CynoLioValueColor(0, Color.Blue, 1));
-            r.ValueColors.Add(new CynoLioValueColor(100, Color.Red, 1));
-            g.Decorators.Add(r);
+            g.Value = 50;
+            var m = new CynoLioMarks { Interval = 20, Width = 4, Length = 20, ValueColorFalloff = CynoLioValueColorFalloff.None };
+            m.ValueColors.Add(new CynoLioValueColor(0, Color.Blue, 1));
+            m.ValueColors.Add(new CynoLioValueColor(double.NaN, 0, Color.Red, 1));   // at the pointer's value
+            g.Decorators.Add(m);
             Bitmap b = Render(c, 400, 100);
-            Assert.True(Near(b.GetPixel(45, 50), Color.Blue));
-            Assert.True(Near(b.GetPixel(200, 50), Color.FromArgb(128, 0, 128)));
-            Assert.True(Near(b.GetPixel(355, 50), Color.Red));
-            Assert.True(Near(b.GetPixel(200, 10), Color.White));
-            r.ValueColorFalloff = CynoLioValueColorFalloff.None;
-            Assert.True(Near(Render(c, 400, 100).GetPixel(355, 50), Color.Blue));
+            Assert.True(Near(b.GetPixel(164, 80), Color.Blue));   // 40
+            Assert.True(Near(b.GetPixel(236, 80), Color.Red));    // 60
+            Assert.True(Near(b.GetPixel(380, 80), Color.Red));    // 100
+            Assert.True(Near(b.GetPixel(200, 80), Color.White));
         }
 
         [Fact]
