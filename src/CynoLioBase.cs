@@ -62,7 +62,6 @@ namespace C1.Win.CynoLio
 
 		private bool _animatable;
 		private bool _useFilter;
-		private bool _filterActive;
 
 		/// <summary>
 		/// Set by the container while it replays looping decorators of this gauge inside a filter
@@ -1485,8 +1484,9 @@ namespace C1.Win.CynoLio
 		}
 
 		/// <summary>
-		/// Gets or sets whether some decorators of this gauge are painted in a filter bracket in
-		/// the current paint.
+		/// Gets or sets whether some decorators of this gauge that share scale sequences (marks and
+		/// labels with a sequence number) are painted over the cached background in the current
+		/// paint, so the values used in the cached pass must be kept for them.
 		/// </summary>
 		internal bool UseFilter
 		{
@@ -1495,25 +1495,34 @@ namespace C1.Win.CynoLio
 		}
 
 		/// <summary>
-		/// Opens the filter bracket of the gauge (<paramref name="cached"/> is true for the pass
-		/// that paints over the cached background).
+		/// Opens a bracket over the values used by the scale sequences. With
+		/// <paramref name="cached"/> true (called right after the cached background is painted) the
+		/// values used so far are stored, to be given back to every later paint that reuses that
+		/// background. With false (called before the shadow pass of decorators that share
+		/// sequences) the shadow pass records its values apart, starting from those used so far.
 		/// </summary>
 		internal void BeginPaintFilter(bool cached)
 		{
-			_filterActive = true;
-			// The shadow pass inside the bracket records its sequence values in a geometry of its
-			// own, so the normal pass that follows still finds its values free.
-			if (!cached) { _savedGeometry = _geometry; _geometry = null; }
+			CynoLioGeometry geometry = InternalState;
+			if (cached)
+				geometry.StoreSequences();
+			else
+				geometry.BeginSeparatePass();
 		}
-		private CynoLioGeometry _savedGeometry;
 
 		/// <summary>
-		/// Closes the filter bracket opened by <see cref="BeginPaintFilter"/>.
+		/// Closes the bracket opened by <see cref="BeginPaintFilter"/>. With
+		/// <paramref name="cached"/> true (called after each drawing of the cached background) the
+		/// stored values are given back; with false the values of the shadow pass are dropped, so
+		/// the normal pass that follows finds them free.
 		/// </summary>
 		internal void EndPaintFilter(bool cached)
 		{
-			_filterActive = false;
-			if (!cached && _savedGeometry != null) { _geometry = _savedGeometry; _savedGeometry = null; }
+			CynoLioGeometry geometry = InternalState;
+			if (cached)
+				geometry.RestoreSequences();
+			else
+				geometry.EndSeparatePass();
 		}
 
 		/// <summary>

@@ -22,6 +22,12 @@ namespace C1.Win.CynoLio
 		// sequence can share a value while two marks cannot.
 		private Dictionary<int, List<double>> _sequenceValues = new Dictionary<int, List<double>>();
 		private Dictionary<int, List<double>> _values = new Dictionary<int, List<double>>();
+		// The lists of the normal pass while a shadow pass records its values apart.
+		private Dictionary<int, List<double>> _savedSequenceValues;
+		private Dictionary<int, List<double>> _savedValues;
+		// The lists as they were when the cached background was painted.
+		private Dictionary<int, List<double>> _cachedSequenceValues;
+		private Dictionary<int, List<double>> _cachedValues;
 
 		#endregion fields
 
@@ -85,8 +91,68 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		internal void ResetSequences()
 		{
-			_sequenceValues.Clear();
-			_values.Clear();
+			_sequenceValues = new Dictionary<int, List<double>>();
+			_values = new Dictionary<int, List<double>>();
+			_savedSequenceValues = null;
+			_savedValues = null;
+		}
+
+		/// <summary>
+		/// Starts a pass (the shadow pass) whose used values are kept apart from those of the
+		/// normal pass. It starts from a copy of the values used so far.
+		/// </summary>
+		internal void BeginSeparatePass()
+		{
+			if (_savedValues != null)
+				return;
+			_savedSequenceValues = _sequenceValues;
+			_savedValues = _values;
+			_sequenceValues = Copy(_savedSequenceValues);
+			_values = Copy(_savedValues);
+		}
+
+		/// <summary>
+		/// Ends the pass started by <see cref="BeginSeparatePass"/>: its values are dropped and the
+		/// values of the normal pass are in use again.
+		/// </summary>
+		internal void EndSeparatePass()
+		{
+			if (_savedValues == null)
+				return;
+			_sequenceValues = _savedSequenceValues;
+			_values = _savedValues;
+			_savedSequenceValues = null;
+			_savedValues = null;
+		}
+
+		/// <summary>
+		/// Stores the values used so far, those of the decorators painted into the cached
+		/// background.
+		/// </summary>
+		internal void StoreSequences()
+		{
+			_cachedSequenceValues = Copy(_sequenceValues);
+			_cachedValues = Copy(_values);
+		}
+
+		/// <summary>
+		/// Gives back the values stored by <see cref="StoreSequences"/>, for a paint that reuses the
+		/// cached background without painting its decorators again.
+		/// </summary>
+		internal void RestoreSequences()
+		{
+			if (_cachedValues == null)
+				return;
+			_sequenceValues = Copy(_cachedSequenceValues);
+			_values = Copy(_cachedValues);
+		}
+
+		private static Dictionary<int, List<double>> Copy(Dictionary<int, List<double>> lists)
+		{
+			Dictionary<int, List<double>> copy = new Dictionary<int, List<double>>();
+			foreach (KeyValuePair<int, List<double>> pair in lists)
+				copy.Add(pair.Key, new List<double>(pair.Value));
+			return copy;
 		}
 
 		/// <summary>
