@@ -18,7 +18,7 @@ namespace C1.Win.CynoLio
 	/// fractions of that area). Shapes are drawn in the order of their <see cref="ShapeCollection"/>:
 	/// face shapes below the other gauge elements, cover shapes above them.
 	/// </remarks>
-	public abstract class CynoLioBaseShape : ICloneable, IDisposable, IGaugeElementOwner, IGaugeElement
+	public abstract class CynoLioBaseShape : IDisposable, IGaugeElementOwner, IGaugeElement
 	{
 		/// <summary>
 		/// The owner of a set of shapes (a <see cref="ShapeCollection"/>) as it takes part in the
@@ -80,7 +80,7 @@ namespace C1.Win.CynoLio
 		internal abstract string GetTagName();
 
 		/// <summary>
-		/// Creates an empty shape of the same kind (used by <see cref="Clone"/>).
+		/// Creates an empty shape of the same kind.
 		/// </summary>
 		internal abstract CynoLioBaseShape CreateInstance();
 
@@ -468,9 +468,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		internal void SetHitRegion(CynoLioHitRegion hitRegion)
 		{
-			GaugeContainer container = GetContainer();
-			if (container != null && hitRegion != null)
-				container.HotSpotList.Add(hitRegion);
+			GetContainer().HotSpotList.Add(hitRegion);
 		}
 
 		/// <summary>
@@ -531,18 +529,7 @@ namespace C1.Win.CynoLio
 
 		#endregion
 
-		#region ICloneable, IDisposable
-
-		/// <summary>
-		/// Creates a copy of the shape, without owner.
-		/// </summary>
-		/// <returns>The new shape.</returns>
-		public object Clone()
-		{
-			CynoLioBaseShape shape = CreateInstance();
-			shape.Assign(this);
-			return shape;
-		}
+		#region IDisposable
 
 		/// <summary>
 		/// Releases the shape: its clippings are removed. Called by

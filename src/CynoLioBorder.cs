@@ -263,7 +263,7 @@ namespace C1.Win.CynoLio
             // A negative thickness is a width in pixels and is not scaled. For example, 0.5 at
             // scale 4 gives 2 pixels, and -3 gives 3 pixels at any scale.
             double width = thickness < 0 ? -thickness : thickness * scale;
-            if (!(width > 0) || double.IsInfinity(width))
+            if (!(width > 0))
             {
                 return null;
             }

@@ -113,22 +113,6 @@ namespace C1.Win.CynoLio
 			return new CynoLioCaption();
 		}
 
-		internal override void Assign(CynoLioBaseShape src)
-		{
-			base.Assign(src);
-			CynoLioCaption c = (CynoLioCaption)src;
-			_text = c._text;
-			_alignment = c._alignment;
-			_directionVertical = c._directionVertical;
-			_rotateAngle = c._rotateAngle;
-			_width = c._width;
-			_height = c._height;
-			_color = c._color;
-			_font = c._font;
-			_fontSize = c._fontSize;
-			_commonFontName = c._commonFontName;
-		}
-
 		#endregion
 
 		#region Public properties

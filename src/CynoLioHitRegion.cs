@@ -84,7 +84,6 @@ namespace C1.Win.CynoLio
     /// <param name="region">The outline in device coordinates.</param>
     internal void Add(Region region)
     {
-      if (region == null) return;
       _parts.Add(region.Clone());
       ReleaseCombined();
     }
@@ -96,7 +95,7 @@ namespace C1.Win.CynoLio
     /// <param name="clip">The clip, usually <see cref="Graphics.Clip"/>.</param>
     internal void IntersectMask(Region clip)
     {
-      if (clip == null || IsInfinite(clip)) return;
+      if (IsInfinite(clip)) return;
       _masks.Add(clip.Clone());
       ReleaseCombined();
     }

@@ -30,12 +30,6 @@ namespace C1.Win.CynoLio
 
         #region Construction
         /// <exclude/>
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public CynoLioHotBrush()
-        {
-        }
-
-        /// <exclude/>
         internal CynoLioHotBrush(IGaugeElementOwner owner)
         {
             _owner = owner;
@@ -225,7 +219,7 @@ namespace C1.Win.CynoLio
         private void Changed()
         {
             // The hot item is painted over the cached images, so they need not be rebuilt.
-            if (_owner != null) _owner.Invalidate(false);
+            _owner.Invalidate(false);
         }
         #endregion
     }

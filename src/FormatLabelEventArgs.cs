@@ -69,13 +69,7 @@ namespace C1.Win.CynoLio
 		public string Text
 		{
 			get { return _text; }
-			set
-			{
-				// Null is stored as empty so that the decorators can test the length.
-				if (value == null)
-					value = string.Empty;
-				_text = value;
-			}
+			set { _text = value; }
 		}
 	}
 }

@@ -233,8 +233,6 @@ namespace C1.Win.CynoLio
 		/// <param name="opacity">The opacity of the shadow, from 0 (invisible) to 1.</param>
 		internal static void DrawImageShadow(Graphics g, CynoLioCustomImage image, ElementBounds bounds, double opacity)
 		{
-			if (image == null || bounds == null)
-				return;
 			Image img = image.RenderedImage_;
 			if (img == null)
 				return;
@@ -277,8 +275,6 @@ namespace C1.Win.CynoLio
 		/// <param name="height">The number of rows.</param>
 		internal static void FillRectangle(Graphics g, int[] pixels, int x, int y, int width, int height)
 		{
-			if (width <= 0 || height <= 0 || pixels == null || pixels.Length < width * height)
-				return;
 			using (Bitmap bmp = new Bitmap(width, height, PixelFormat.Format32bppArgb))
 			{
 				BitmapData data = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
@@ -309,8 +305,6 @@ namespace C1.Win.CynoLio
 		/// <returns>The shape, or null if no filled shape has that name.</returns>
 		internal static CynoLioFilledShape FindShape(string name, ShapeCollection faceShapes, ShapeCollection coverShapes)
 		{
-			if (string.IsNullOrEmpty(name))
-				return null;
 			CynoLioFilledShape shape = FindShape(name, faceShapes);
 			if (shape == null)
 				shape = FindShape(name, coverShapes);
@@ -319,8 +313,6 @@ namespace C1.Win.CynoLio
 
 		private static CynoLioFilledShape FindShape(string name, ShapeCollection shapes)
 		{
-			if (shapes == null)
-				return null;
 			foreach (CynoLioBaseShape shape in shapes)
 			{
 				CynoLioFilledShape filled = shape as CynoLioFilledShape;
@@ -345,8 +337,6 @@ namespace C1.Win.CynoLio
 
 		private static void AddShapeNames(IList list, ShapeCollection shapes)
 		{
-			if (shapes == null)
-				return;
 			foreach (CynoLioBaseShape shape in shapes)
 			{
 				if (!(shape is CynoLioFilledShape))
@@ -367,7 +357,7 @@ namespace C1.Win.CynoLio
 		/// <param name="elementName">The name of the sub-element.</param>
 		internal static void LoadCustomShapes(XmlNode node, ShapeCollection shapes, string elementName)
 		{
-			XmlNode parent = node != null ? node.SelectSingleNode(elementName) : null;
+			XmlNode parent = node.SelectSingleNode(elementName);
 			if (parent == null)
 				return;
 			foreach (XmlNode child in parent.ChildNodes)
@@ -393,7 +383,7 @@ namespace C1.Win.CynoLio
 		/// <param name="elementName">The name of the sub-element.</param>
 		internal static void LoadGauges(XmlNode node, GaugeCollection gauges, string elementName)
 		{
-			XmlNode parent = node != null ? node.SelectSingleNode(elementName) : null;
+			XmlNode parent = node.SelectSingleNode(elementName);
 			if (parent == null)
 				return;
 			foreach (XmlNode child in parent.ChildNodes)

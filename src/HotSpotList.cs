@@ -45,7 +45,6 @@ namespace C1.Win.CynoLio
     /// <param name="region">The hit region; the list takes ownership of it.</param>
     internal void Add(CynoLioHitRegion region)
     {
-      if (region == null) return;
       if (_stage == StageIndex.Last || region.IsEmpty)
       {
         region.Dispose();
@@ -73,7 +72,6 @@ namespace C1.Win.CynoLio
     /// <param name="stage">The stage.</param>
     internal void Restore(StageIndex stage)
     {
-      if (stage == StageIndex.Last) return;
       ClearList(_stages[(int)stage]);
       switch (stage)
       {
@@ -148,7 +146,6 @@ namespace C1.Win.CynoLio
     /// <param name="item">The element.</param>
     internal CynoLioHitRegion ItemAt(IGaugeElement item)
     {
-      if (item == null) return null;
       foreach (List<CynoLioHitRegion> list in ActiveStages())
       {
         for (int n = list.Count - 1; n >= 0; n--)
@@ -176,7 +173,6 @@ namespace C1.Win.CynoLio
     /// <param name="gauge">The gauge.</param>
     internal void OnGaugeEnabled(CynoLioBase gauge)
     {
-      if (gauge == null) return;
       foreach (IGaugeElement element in GetElements(gauge))
         _owner.AddWaitingState(element.GetOwner(), element, true);
     }

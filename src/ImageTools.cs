@@ -39,8 +39,6 @@ namespace C1.Win.CynoLio
         {
             if (src == null || color.IsEmpty)
                 return src;
-            if (_cache == null)
-                throw new ObjectDisposedException(GetType().Name);
 
             int argb = color.ToArgb();
             KeyValuePair<int, Image> entry;

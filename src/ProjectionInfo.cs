@@ -76,32 +76,29 @@ namespace C1.Win.CynoLio
 		}
 
 		/// <summary>
-		/// Gets or sets the number of pixels per logical unit.
+		/// Gets the number of pixels per logical unit.
 		/// </summary>
 		internal double Scale
 		{
 			get { return _scale; }
-			set { _scale = value; }
 		}
 
 		/// <summary>
-		/// Gets or sets the width, in pixels, of the reference frame. Sizes given as negative
+		/// Gets the width, in pixels, of the reference frame. Sizes given as negative
 		/// numbers are fractions of it (-1 is the full width).
 		/// </summary>
 		internal double FullWidth
 		{
 			get { return _fullWidth; }
-			set { _fullWidth = value; }
 		}
 
 		/// <summary>
-		/// Gets or sets the height, in pixels, of the reference frame. Sizes given as negative
+		/// Gets the height, in pixels, of the reference frame. Sizes given as negative
 		/// numbers are fractions of it (-1 is the full height).
 		/// </summary>
 		internal double FullHeight
 		{
 			get { return _fullHeight; }
-			set { _fullHeight = value; }
 		}
 
 		/// <summary>
@@ -205,35 +202,17 @@ namespace C1.Win.CynoLio
 			ProjectionInfo device = new ProjectionInfo();
 			device.Width = width;
 			device.Height = height;
-			if (viewport != null)
-				viewport._CalcBounds(device, this, 0.5, 0.5);
-			else
-			{
-				X = 0;
-				Y = 0;
-				Width = width;
-				Height = height;
-			}
+			viewport._CalcBounds(device, this, 0.5, 0.5);
 			SetOwnFrame();
 		}
 
 		/// <summary>
 		/// Recomputes the projection of a gauge from the projection of its container and the
-		/// gauge's viewport. A gauge that is not in a container gets an empty projection.
-		/// Does nothing for the projection of a container.
+		/// gauge's viewport.
 		/// </summary>
 		internal void Update()
 		{
-			if (_gauge == null)
-				return;
-			GaugeContainer container = _gauge.GaugeContainer;
-			if (container == null)
-			{
-				Width = 0;
-				Height = 0;
-			}
-			else
-				_gauge.Viewport._CalcBounds(container.CPI, this, 0.5, 0.5);
+			_gauge.Viewport._CalcBounds(_gauge.GaugeContainer.CPI, this, 0.5, 0.5);
 			SetOwnFrame();
 		}
 	}

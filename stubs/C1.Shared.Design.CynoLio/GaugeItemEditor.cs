@@ -65,7 +65,7 @@ namespace C1.Shared.Design.CynoLio
             _hasChanges = false;
             _changing = false;
             _ccs = ccs;
-            _component = designer != null ? designer.Component : null;
+            _component = designer.Component;
             _grid.SelectedObject = item;
             if (!string.IsNullOrEmpty(displayText))
                 Text = string.Format("{0} - {1}", global::C1.Win.CynoLio.Localization.DesignStrings.Misc.GaugeItemEditor, displayText);
@@ -75,21 +75,10 @@ namespace C1.Shared.Design.CynoLio
         {
             base.OnLoad(e);
             // Announced before any edit so that the undo engine records the state before it.
-            if (_ccs != null && _component != null)
+            if (_ccs != null)
             {
-                try
-                {
-                    _ccs.OnComponentChanging(_component, null);
-                    _changing = true;
-                }
-                catch (CheckoutException)
-                {
-                    _grid.Enabled = false;
-                }
-                catch (InvalidOperationException)
-                {
-                    _grid.Enabled = false;
-                }
+                _ccs.OnComponentChanging(_component, null);
+                _changing = true;
             }
         }
 
@@ -105,10 +94,6 @@ namespace C1.Shared.Design.CynoLio
         void Grid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
         {
             _hasChanges = true;
-            // The item may draw from cached state; repaint the designed control.
-            Control c = _component as Control;
-            if (c != null)
-                c.Invalidate();
         }
     }
 }

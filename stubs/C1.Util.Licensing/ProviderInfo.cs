@@ -25,7 +25,7 @@ namespace C1.Util.Licensing
         /// </summary>
         public static void ShowAboutBox(object control)
         {
-            string name = control == null ? string.Empty : control.GetType().Name;
+            string name = control.GetType().Name;
             MessageBox.Show(name, "About " + name);
         }
     }

@@ -5,6 +5,9 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
+// GDI+ and TypeDescriptor under Mono are not safe to drive from parallel test classes.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace C1.Win.CynoLio.Tests
 {
     /// <summary>
