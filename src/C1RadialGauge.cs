@@ -48,7 +48,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && _cap != null)
+			if (disposing)
 				_cap.ReleaseCommonImages();
 			base.Dispose(disposing);
 		}
@@ -178,7 +178,7 @@ namespace C1.Win.CynoLio
 			get { return _startAngle; }
 			set
 			{
-				if (_startAngle != value && !double.IsNaN(value) && !double.IsInfinity(value))
+				if (_startAngle != value && !double.IsNaN(value))
 				{
 					_startAngle = value;
 					OnLayoutChanged();
@@ -198,7 +198,7 @@ namespace C1.Win.CynoLio
 			get { return _sweepAngle; }
 			set
 			{
-				if (_sweepAngle != value && !double.IsNaN(value) && !double.IsInfinity(value))
+				if (_sweepAngle != value && !double.IsNaN(value))
 				{
 					_sweepAngle = value;
 					OnLayoutChanged();
@@ -218,7 +218,7 @@ namespace C1.Win.CynoLio
 			get { return _radius; }
 			set
 			{
-				if (_radius != value && value >= 0 && !double.IsInfinity(value))
+				if (_radius != value && value >= 0)
 				{
 					_radius = value;
 					OnLayoutChanged();
@@ -238,7 +238,7 @@ namespace C1.Win.CynoLio
 			get { return _pointerOriginX; }
 			set
 			{
-				if (_pointerOriginX != value && !double.IsNaN(value) && !double.IsInfinity(value))
+				if (_pointerOriginX != value && !double.IsNaN(value))
 				{
 					_pointerOriginX = value;
 					OnLayoutChanged();
@@ -258,7 +258,7 @@ namespace C1.Win.CynoLio
 			get { return _pointerOriginY; }
 			set
 			{
-				if (_pointerOriginY != value && !double.IsNaN(value) && !double.IsInfinity(value))
+				if (_pointerOriginY != value && !double.IsNaN(value))
 				{
 					_pointerOriginY = value;
 					OnLayoutChanged();
@@ -279,7 +279,7 @@ namespace C1.Win.CynoLio
 			set
 			{
 				// NaN is accepted and means "no off angle".
-				if (!_offAngle.Equals(value) && !double.IsInfinity(value))
+				if (!_offAngle.Equals(value))
 				{
 					_offAngle = value;
 					OnLayoutChanged();

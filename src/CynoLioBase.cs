@@ -359,7 +359,7 @@ namespace C1.Win.CynoLio
 			get { return _minimum; }
 			set
 			{
-				if (_minimum != value && !double.IsNaN(value) && !double.IsInfinity(value))
+				if (_minimum != value && !double.IsNaN(value))
 				{
 					_minimum = value;
 					OnScaleChanged();
@@ -378,7 +378,7 @@ namespace C1.Win.CynoLio
 			get { return _maximum; }
 			set
 			{
-				if (_maximum != value && !double.IsNaN(value) && !double.IsInfinity(value))
+				if (_maximum != value && !double.IsNaN(value))
 				{
 					_maximum = value;
 					OnScaleChanged();

@@ -14,7 +14,6 @@ namespace C1.Win.CynoLio
 	{
 		#region fields
 
-		private CynoLioBase _gauge;
 		private double _scaleFactor;
 
 		// Values already taken by the scale decorators of each sequence number during the
@@ -30,19 +29,6 @@ namespace C1.Win.CynoLio
 		private Dictionary<int, List<double>> _cachedValues;
 
 		#endregion fields
-
-		protected CynoLioGeometry(CynoLioBase gauge)
-		{
-			_gauge = gauge;
-		}
-
-		/// <summary>
-		/// The gauge this geometry belongs to.
-		/// </summary>
-		internal CynoLioBase Gauge
-		{
-			get { return _gauge; }
-		}
 
 		/// <summary>
 		/// Pixels per logical unit of the gauge: locations, radii and offsets given in logical
@@ -180,7 +166,6 @@ namespace C1.Win.CynoLio
 		private bool _vertical;
 
 		internal CynoLioGeometryLinear(C1LinearGauge gauge)
-			: base(gauge)
 		{
 			_linear = gauge;
 		}
@@ -324,7 +309,6 @@ namespace C1.Win.CynoLio
 		private double _offAngle = double.NaN;
 
 		internal CynoLioGeometryRadial(C1RadialGauge gauge)
-			: base(gauge)
 		{
 			_radial = gauge;
 		}
