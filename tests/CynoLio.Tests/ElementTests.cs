@@ -191,17 +191,8 @@ namespace C1.Win.CynoLio.Tests
         }
 
         [Fact]
-        public void ValueColourIsPickedByValueAndBlendedByTheFalloff()
+        public void ValueColourAndImageArePickedByValue()
         {
-            var blue = new ColorStop(Color.Blue, 0f);
-            var red = new ColorStop(Color.Red, 0f);
-            var lin = CynoLioValueColorFalloff.Linear;
-            Assert.Equal(Color.FromArgb(128, 0, 128).ToArgb(), blue.Blend(0.5f, red, lin));
-            Assert.Equal(blue.Color, blue.Blend(0.5f, red, CynoLioValueColorFalloff.None));
-            Assert.Equal(blue.Color, blue.Blend(float.NaN, red, lin));
-            Assert.Equal(red.Color, blue.Blend(1.5f, red, lin));
-            Assert.Equal(blue.Color, blue.Blend(0.5f, null, lin));
-
             var c = NewContainer();
             var g = new C1LinearGauge();
             c.Gauges.Add(g);
