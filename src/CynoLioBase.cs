@@ -1683,15 +1683,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		void IGaugeHelper.PaintCustomShapes(Graphics g, ShapeCollection shapes)
 		{
-			ProjectionInfo spi = _spi1;
-			spi.Mapping = _cpi.Mapping;
-			foreach (CynoLioBaseShape shape in shapes)
-			{
-				if (!shape.Visible) continue;
-				shape.Viewport._CalcBounds(_cpi, spi, shape.CenterPointX, shape.CenterPointY);
-				if (spi.IsEmpty()) continue;
-				shape.Draw(g, spi);
-			}
+			_cpi.PaintShapes(g, shapes, _spi1);
 		}
 
 		/// <summary>
@@ -1700,13 +1692,7 @@ namespace C1.Win.CynoLio
 		/// </summary>
 		Region IGaugeHelper.CreateScaledRegion(CynoLioFilledShape shape, double factor)
 		{
-			ProjectionInfo spi = _spi2;
-			spi.Mapping = _cpi.Mapping;
-			shape.Viewport._CalcBounds(_cpi, spi, shape.CenterPointX, shape.CenterPointY);
-			Region region = null;
-			if (!spi.IsEmpty())
-				region = shape.CreateScaledRegion(spi, factor);
-			return region;
+			return _cpi.CreateScaledRegion(shape, factor, _spi2);
 		}
 
 		CynoLioFilledShape IGaugeHelper.FindShape(string shapeName)

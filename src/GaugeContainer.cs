@@ -764,14 +764,7 @@ namespace C1.Win.CynoLio
 
     void IGaugeHelper.PaintCustomShapes(Graphics graphics, ShapeCollection coll)
     {
-      _spi1.Mapping = _cpi.Mapping;
-      foreach (CynoLioBaseShape shape in coll)
-      {
-        if (!shape.Visible) continue;
-        shape.Viewport._CalcBounds(_cpi, _spi1, shape.CenterPointX, shape.CenterPointY);
-        if (_spi1.IsEmpty()) continue;
-        shape.Draw(graphics, _spi1);
-      }
+      _cpi.PaintShapes(graphics, coll, _spi1);
     }
 
     Region IGaugeHelper.CreateScaledRegion(CynoLioFilledShape shape, double factor)
@@ -1553,14 +1546,7 @@ namespace C1.Win.CynoLio
     /// </summary>
     private Region CreateScaledRegion(CynoLioFilledShape shape, double factor)
     {
-      _spi2.Mapping = _cpi.Mapping;
-      ProjectionInfo spi = _spi2;
-      shape.Viewport._CalcBounds(_cpi, spi, shape.CenterPointX, shape.CenterPointY);
-      Region region = null;
-      if (!spi.IsEmpty())
-        region = shape.CreateScaledRegion(spi, factor);
-
-      return region;
+      return _cpi.CreateScaledRegion(shape, factor, _spi2);
     }
 
     /// <summary>

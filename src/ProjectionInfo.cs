@@ -215,5 +215,40 @@ namespace C1.Win.CynoLio
 			_gauge.Viewport._CalcBounds(_gauge.GaugeContainer.CPI, this, 0.5, 0.5);
 			SetOwnFrame();
 		}
+
+		/// <summary>
+		/// Paints the visible shapes of a collection in this projection.
+		/// </summary>
+		/// <param name="g">The graphics to paint on.</param>
+		/// <param name="shapes">The shapes to paint.</param>
+		/// <param name="spi">Receives the projection of each shape.</param>
+		internal void PaintShapes(Graphics g, ShapeCollection shapes, ProjectionInfo spi)
+		{
+			spi.Mapping = Mapping;
+			foreach (CynoLioBaseShape shape in shapes)
+			{
+				if (!shape.Visible) continue;
+				shape.Viewport._CalcBounds(this, spi, shape.CenterPointX, shape.CenterPointY);
+				if (spi.IsEmpty()) continue;
+				shape.Draw(g, spi);
+			}
+		}
+
+		/// <summary>
+		/// Returns the region of a shape in this projection, scaled by <paramref name="factor"/>,
+		/// or null when the shape projects to nothing.
+		/// </summary>
+		/// <param name="shape">The shape.</param>
+		/// <param name="factor">The scale factor.</param>
+		/// <param name="spi">Receives the projection of the shape.</param>
+		internal Region CreateScaledRegion(CynoLioFilledShape shape, double factor, ProjectionInfo spi)
+		{
+			spi.Mapping = Mapping;
+			shape.Viewport._CalcBounds(this, spi, shape.CenterPointX, shape.CenterPointY);
+			Region region = null;
+			if (!spi.IsEmpty())
+				region = shape.CreateScaledRegion(spi, factor);
+			return region;
+		}
 	}
 }
