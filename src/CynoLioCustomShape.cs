@@ -1259,7 +1259,7 @@ namespace C1.Win.CynoLio
 					endAngle = Math.Atan(delta / halfEndWidth);
 				}
 				length -= delta;
-				pis0.Dist += delta;
+				pos0.Dist += delta;
 			}
 			if (startAngle > 0)
 			{
@@ -1270,7 +1270,7 @@ namespace C1.Win.CynoLio
 					startAngle = Math.Atan(delta / halfStartWidth);
 				}
 				length -= delta;
-				ori1.Dist -= delta;
+				pos1.Dist -= delta;
 			}
 
 			// Negative swell angles consume length the same way and are flattened when they

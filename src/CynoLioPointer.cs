@@ -1439,7 +1439,7 @@ namespace C1.Win.CynoLio
 							double offset = _offset;
 							switch ( this.Alignment )
 							{
-								case CynoLioAlignment.In:
+								case CynoLioAlignment.Out:
 									break;
 
 								case CynoLioAlignment.Center:

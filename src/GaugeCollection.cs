@@ -147,13 +147,13 @@ namespace C1.Win.CynoLio
 		public void AddRange(CynoLioBase[] gauges)
 		{
 			// Bypasses CollectionBase hooks by writing InnerList directly. Each item is validated,
-			// added, then linked to the container; there is one redraw after the loop.
+			// linked to the container, then added; there is one redraw after the loop.
 			ArrayList list = this.InnerList;
 			foreach (CynoLioBase gauge in gauges)
 			{
 				this.OnValidate(gauge);
-				list.Add(gauge);
 				this.SetOwner(gauge);
+				list.Add(gauge);
 			}
 			_owner.Invalidate(true);
 		}

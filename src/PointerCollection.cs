@@ -151,8 +151,8 @@ namespace C1.Win.CynoLio
 			foreach (CynoLioPointer pointer in pointers)
 			{
 				this.OnValidate(pointer);
-				list.Add(pointer);
 				this.SetOwner(pointer);
+				list.Add(pointer);
 			}
 			_owner.Invalidate(true);
 		}

@@ -181,6 +181,47 @@ namespace C1.Win.CynoLio.Tests
         }
 
         [Fact]
+        public void DraggedPointerIsGrippedOnlyWhereItIsDrawn()
+        {
+            var c = NewContainer();
+            CynoLioPointer p = Dial(c).Pointer;
+            p.Value = 30;   // 54 degrees left of straight up
+            p.Offset = 0;
+            p.Length = 90;
+            Render(c);
+            p.Alignment = CynoLioAlignment.In;  // drawn through the centre to the opposite side
+            Assert.Equal(30, p.GetValueAt(132, 124, true), 1.0);
+            p.Alignment = CynoLioAlignment.Out; // nothing opposite: the point's own value
+            Assert.Equal(30 + 200 / 3.0, p.GetValueAt(132, 124, true), 1.0);
+        }
+
+        [Fact]
+        public void PointerTipWithAPositiveEndAngleIsPointed()
+        {
+            var c = NewContainer();
+            var g = Bar(c, Color.Red);
+            g.Pointer.Shape = CynoLioPointerShape.Custom;
+            g.Pointer.Width = 30;
+            g.Pointer.CustomShape.EndAngle = 45;
+            g.Value = 50;
+            Bitmap b = Render(c);
+            Assert.True(Red(b, 100, 95) && !Red(b, 80, 95) && Red(b, 80, 70));
+        }
+
+        [Fact]
+        public void RefusedAddRangeLeavesTheCollectionAsItWas()
+        {
+            var c = NewContainer();
+            var a = Bar(c, Color.Red);
+            var other = NewContainer();
+            Assert.Throws<ApplicationException>(() => other.Gauges.AddRange(new CynoLioBase[] { a }));
+            Assert.Empty(other.Gauges);
+            var b = Bar(other, Color.Blue);
+            Assert.Throws<ApplicationException>(() => b.MorePointers.AddRange(new[] { a.Pointer }));
+            Assert.Empty(b.MorePointers);
+        }
+
+        [Fact]
         public void GaugePointerAndCapSaveAndLoadAsXml()
         {
             var c = NewContainer();
