@@ -870,12 +870,12 @@ namespace C1.Win.CynoLio
             CynoLioValueColorFalloff spositions = this.GetValueColors(out vcc);
             List<CynoLioValueColor> mappings = null;
             SolidBrush brush = null;
-            // Shadows use Shadow.Color for every label. mappings stays null and firstMap stays
+            // Shadows use Shadow.ColorInternal for every label. mappings stays null and firstMap stays
             // null, so value colors are never applied to a shadow.
             if (drawAsShadow)
             {
                 // drawing labels as shadows
-                brush = new SolidBrush(Shadow.Color);
+                brush = new SolidBrush(Shadow.ColorInternal);
             }
             else
             {
@@ -1556,7 +1556,7 @@ namespace C1.Win.CynoLio
             if (drawAsShadow)
             {
                 // drawing labels as shadows
-                brush = new SolidBrush(Shadow.Color);
+                brush = new SolidBrush(Shadow.ColorInternal);
             }
             else
             {

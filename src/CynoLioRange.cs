@@ -630,7 +630,7 @@ namespace C1.Win.CynoLio
 
             if (shadow)
             {
-                SolidBrush brush = new SolidBrush(Shadow.Color);
+                SolidBrush brush = new SolidBrush(Shadow.ColorInternal);
                 g.FillPath(brush, path);
                 brush.Dispose();
             }
@@ -1180,7 +1180,7 @@ namespace C1.Win.CynoLio
 
             if (shadow)
             {
-                SolidBrush brush = new SolidBrush(Shadow.Color);
+                SolidBrush brush = new SolidBrush(Shadow.ColorInternal);
                 g.TranslateTransform((float)Shadow.OffsetXInternal, (float)Shadow.OffsetYInternal);
                 g.FillPath(brush, path);
                 g.ResetTransform();

@@ -276,6 +276,24 @@ namespace C1.Win.CynoLio.Tests
         }
 
         [Fact]
+        public void LabelsAndRangeDrawTheShadowThatTheirSettingsResolveTo()
+        {
+            var c = NewContainer();
+            var g = Linear(c);
+            c.CommonShadows.Add(new CommonShadow { Name = "Drop", Color = Color.Black, Opacity = 1, OffsetX = 3, OffsetY = 3, Visible = true });
+            var r = Range(g);
+            r.To = 40;
+            r.Filling.Color = Color.White;
+            r.Shadow.CommonShadowName = "Drop";
+            var l = new CynoLioLabels { Interval = 50, Color = Color.White };
+            l.Shadow.CommonShadowName = "Drop";
+            g.Decorators.Add(l);
+            Bitmap b = Render(c);
+            Assert.True(Dark(b, 95, 112) && Dark(b, 83, 85, 88, 96));
+            Assert.False(Dark(b, 120, 170, 80, 130));
+        }
+
+        [Fact]
         public void LabelsHideColorFontAndFontSizeWhenACommonFontIsSet()
         {
             var c = NewContainer();
