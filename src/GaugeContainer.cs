@@ -1666,7 +1666,19 @@ namespace C1.Win.CynoLio
     }
     internal void Paint(Graphics g, int left, int top, int width, int height, bool repaintContainer, Image image, CynoLioImageLayout layout)
     {
-      PaintCore(g, left, top, width, height, repaintContainer, true, image, layout);
+      // The painters place themselves from (0, 0) and reset the transform, so away from the
+      // origin the whole picture is painted on a bitmap of its own and copied to (left, top).
+      if (left == 0 && top == 0)
+      {
+        PaintCore(g, left, top, width, height, repaintContainer, true, image, layout);
+        return;
+      }
+      using (Bitmap bmp = new Bitmap(width, height, PixelFormat.Format32bppPArgb))
+      {
+        using (Graphics bg = Graphics.FromImage(bmp))
+          PaintCore(bg, 0, 0, width, height, repaintContainer, true, image, layout);
+        g.DrawImage(bmp, left, top);
+      }
     }
     internal void PaintPushButtonHotSpots(Graphics g)
     {

@@ -193,17 +193,32 @@ namespace C1.Win.CynoLio.Tests
                 b = (Bitmap)r.GetImage(400, 60, PixelFormat.Format32bppArgb, red, ImageLayout.Stretch);
                 Assert.Equal(Color.Red.ToArgb(), b.GetPixel(200, 2).ToArgb());
             }
+        }
 
-            b = new Bitmap(600, 300);
+        [Fact]
+        public void GraphsDrawnAtAnOffsetStayWholeInTheirRectangles()
+        {
+            var b = new Bitmap(600, 300);
             using (Graphics g = Graphics.FromImage(b))
             {
-                g.Clear(Color.White);
-                r.Draw(g, 100, 100, 400, 60);
-                Assert.Throws<ArgumentNullException>(() => r.Draw(null, 400, 60));
+                g.Clear(Color.Red);
+                foreach (int top in new[] { 50, 180 })
+                {
+                    var r = NewGraph();
+                    r.Value = 60;
+                    r.Draw(g, 100, top, 400, 60);
+                    Assert.Throws<ArgumentNullException>(() => r.Draw(null, 400, 60));
+                }
             }
-            Assert.Equal(128, R(b, 150, 120));
-            Assert.Equal(231, R(b, 450, 120));
-            Assert.Equal(255, R(b, 50, 20));
+            foreach (int top in new[] { 50, 180 })
+            {
+                Assert.Equal(128, R(b, 150, top + 20));
+                Assert.True(R(b, 300, top + 28) < 10, "bar");
+                Assert.True(R(b, 390, top + 25) < 10, "target");
+                Assert.Equal(231, R(b, 450, top + 28));
+            }
+            foreach (Point p in new[] { new Point(200, 28), new Point(290, 25), new Point(50, 70), new Point(300, 150), new Point(550, 200) })
+                Assert.Equal(Color.Red.ToArgb(), b.GetPixel(p.X, p.Y).ToArgb());
         }
 
         // A theme object as a theme controller hands it to C1BulletGraph.ThemeChanged: ThemeApplier
