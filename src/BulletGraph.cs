@@ -989,24 +989,20 @@ namespace C1.Win.CynoLio
         }
 
         /// <summary>
-        /// Gives 100 divided by the length along the bar in pixels: the viewport height when it is
-        /// set, otherwise the image height times AxisLength. Example: height 200 with AxisLength
-        /// 0.5 gives 1.0. When the denominator is zero the result is infinity.
+        /// Gives the caption units in one pixel of the gauge, in both directions: a shape's unit is
+        /// the smaller side of its gauge / 200, the gauge being its viewport where a size is set and
+        /// otherwise the whole image. Example: a 400 x 80 image gives 2.5.
         /// </summary>
         private double BulletsBarWidthInPercent(C1LinearGauge bullet)
         {
-            double MaxWidth = 100;
-            double currentBarWidth = bullet.Viewport.Height != 0 ? bullet.Viewport.Height : (ImageSize.Height * bullet.AxisLength);
+            double currentBarWidth = Math.Min(bullet.Viewport.Width != 0 ? bullet.Viewport.Width : ImageSize.Width, bullet.Viewport.Height != 0 ? bullet.Viewport.Height : ImageSize.Height);
 
-            return MaxWidth / currentBarWidth;
+            return ProjectionInfo.LogicalFrameSize / currentBarWidth;
         }
 
         private double BulletsBarHeightInPercent(C1LinearGauge bullet)
         {
-            double MaxWidth = 100;
-            double currentBarHeight = bullet.Viewport.Width != 0 ? bullet.Viewport.Width : (ImageSize.Width * bullet.AxisLength);
-
-            return MaxWidth / currentBarHeight;
+            return BulletsBarWidthInPercent(bullet);
         }
 
         /// <summary>

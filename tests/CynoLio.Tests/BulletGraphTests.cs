@@ -101,12 +101,12 @@ namespace C1.Win.CynoLio.Tests
             var r = NewGraph();
             r.Caption.Text = "Revenue";
             Bitmap b = Img(r);
-            Assert.True(Ink(b, 60, 7, 200, 10) > 0, "top");
-            Assert.Equal(0, Ink(b, 101, 49, 119, 52));
+            Assert.True(Ink(b, 0, 7, 50, 10) > 0, "top");
+            Assert.Equal(0, Ink(b, 26, 54, 45, 57));
 
             r.Caption.Position = BulletGraphCaptionPosition.Bottom;
             b = Img(r);
-            Assert.True(Ink(b, 101, 49, 119, 52) > 0, "bottom");
+            Assert.True(Ink(b, 26, 54, 45, 57) > 0, "bottom");
             Assert.Equal(0, Ink(b, 60, 0, 200, 10));
 
             r.Caption.Position = BulletGraphCaptionPosition.Left;
@@ -114,6 +114,18 @@ namespace C1.Win.CynoLio.Tests
             Assert.True(Ink(b, 0, 20, 49, 40) > 0, "left");
             Assert.Equal(255, R(b, 40, 20));
             Assert.Equal(128, R(b, 80, 20));
+        }
+
+        [Fact]
+        public void FarCaptionInTheLeftStripLiesWhollyInsideIt()
+        {
+            var r = NewGraph(400, 80);
+            r.Caption.Text = "Revenue";
+            r.Caption.Position = BulletGraphCaptionPosition.Left;
+            r.Caption.Alignment = StringAlignment.Far;
+            Bitmap b = Img(r, 400, 80);
+            Assert.Equal(0, Ink(b, 0, 0, 1, 79));
+            Assert.True(Ink(b, 44, 20, 49, 60) > 0);
         }
 
         [Fact]
