@@ -127,7 +127,9 @@ namespace C1.Win.CynoLio
         /// </summary>
         public void Reset()
         {
-            Copy(DefaultStyle);
+            var ds = DefaultStyle;
+            if (ds == null) return;
+            Copy(ds);
         }
 
         /// <summary>

@@ -188,6 +188,9 @@ namespace C1.Win.CynoLio.Tests
             ResetProp(target, "Thickness");
             Assert.Equal(6d, target.Width);
             Assert.Equal(1d, target.Thickness);
+            var caption = new BulletGraphCaptionStyle { Color = Color.Red };
+            caption.Reset();   // no default style to copy: left as it is
+            Assert.Equal(Color.Red, caption.Color);
         }
 
         [Fact]
