@@ -523,6 +523,7 @@ namespace C1.Win.CynoLio
     private void RefreshImage()
     {
       _dirty = false;
+      FreeImage();
 
       if (_sourceImage == null)
       {

@@ -232,6 +232,20 @@ namespace C1.Win.CynoLio.Tests
         }
 
         [Fact]
+        public void CustomImageDisposesTheRenderingThatItRebuilds()
+        {
+            var c = NewContainer();
+            var g = new C1RadialGauge();
+            c.Gauges.Add(g);
+            CynoLioCustomImage image = g.Pointer.CustomImage;
+            image.Image = new Bitmap(4, 4);
+            Image first = image.RenderedImage_;
+            image.Opacity = 0.5;
+            Assert.NotSame(first, image.RenderedImage_);
+            Assert.Throws<ArgumentException>(() => first.Width);
+        }
+
+        [Fact]
         public void HotAreaOfCustomShapedMarksCoversEveryMark()
         {
             var c = NewContainer();
