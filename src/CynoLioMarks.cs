@@ -1221,6 +1221,7 @@ namespace C1.Win.CynoLio
 					}
 					double posX = Math.Cos(valueAngle) * posR + offsetX + centerX;
 					double posY = Math.Sin(valueAngle) * posR + offsetY + centerY;
+					GraphicsState markState = g.Save();
 					g.TranslateTransform((float)posX, (float)posY);
 					g.RotateTransform((float)angle);
 					if (imageable)
@@ -1322,9 +1323,9 @@ namespace C1.Win.CynoLio
 							r.Dispose();
 						}
 					}
-					// Each mark sets its own translate and rotate, so the transform is reset after
-					// every mark. This also drops the transform that Draw set with SetTransform.
-					g.ResetTransform();
+					// Each mark sets its own translate and rotate, so the saved state is restored after
+					// every mark. This keeps the transform that the Graphics had before the marks.
+					g.Restore(markState);
 				}
 			}
 			path?.Dispose();
@@ -1643,6 +1644,7 @@ namespace C1.Win.CynoLio
 				{
 					float x = (float)(shadowOffsetX + posX + offsetX);
 					float y = (float)(shadowOffsetY + posY + offsetY);
+					GraphicsState markState = g.Save();
 					g.TranslateTransform(x, y);
 					g.RotateTransform((float)shapeAngle);
 					if (imageable)
@@ -1737,7 +1739,7 @@ namespace C1.Win.CynoLio
 							r.Dispose();
 						}
 					}
-					g.ResetTransform();
+					g.Restore(markState);
 				}
 			}
 			path?.Dispose();
