@@ -145,13 +145,13 @@ namespace C1.Win.CynoLio
 		public void AddRange(CynoLioDecorator[] decorators)
 		{
 			// Bypasses CollectionBase hooks by writing InnerList directly. Each item is validated,
-			// then added, then given this gauge as owner; the owner redraws once after the loop.
+			// then given this gauge as owner, then added; the owner redraws once after the loop.
 			ArrayList list = this.InnerList;
 			foreach (CynoLioDecorator decorator in decorators)
 			{
 				this.OnValidate(decorator);
-				list.Add(decorator);
 				this.SetOwner(decorator);
+				list.Add(decorator);
 			}
 			_owner.Invalidate(true);
 		}

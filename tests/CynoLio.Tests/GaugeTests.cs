@@ -219,6 +219,10 @@ namespace C1.Win.CynoLio.Tests
             var b = Bar(other, Color.Blue);
             Assert.Throws<ApplicationException>(() => b.MorePointers.AddRange(new[] { a.Pointer }));
             Assert.Empty(b.MorePointers);
+            var marks = new CynoLioMarks();
+            a.Decorators.Add(marks);
+            Assert.Throws<InvalidOperationException>(() => b.Decorators.AddRange(new CynoLioDecorator[] { marks }));
+            Assert.Empty(b.Decorators);
         }
 
         [Fact]
