@@ -367,7 +367,7 @@ namespace C1.Win.CynoLio.Design
 				ccs.OnComponentChanging(_gauge, null);
 				rslt = true;
 			}
-			catch (InvalidOperationException ex)
+			catch (Exception ex)
 			{
 				DisplayError(ex);
 			}
