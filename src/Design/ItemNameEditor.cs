@@ -109,6 +109,7 @@ namespace C1.Win.CynoLio.Design
             {
                 // Ask the derived editor to provide the names...
                 System.Collections.IList items = _listBox.Items;
+                items.Clear();
                 // context is non-null here, because the service is fetched only when a context is
                 // given.
                 FillItemNames(context.Instance, items);
@@ -118,7 +119,7 @@ namespace C1.Win.CynoLio.Design
                 _listBox.SelectedIndex = -1;    // no selection
                 // value must be a string. An empty string selects nothing.
                 string valueStr = (string)value;
-                if (valueStr.Length > 0)
+                if (valueStr != null && valueStr.Length > 0)
                 {
                     for (int i = 0; i < size; i++)
                     {
