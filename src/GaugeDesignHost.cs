@@ -121,7 +121,7 @@ internal class GaugeDesignHost
     }
 
     /// <summary>
-    /// If the change service refuses the change with InvalidOperationException, the message is
+    /// If the change service refuses the change with any exception, the message is
     /// shown and false is returned. The caller should then leave the gauge untouched and skip
     /// EndChange.
     /// </summary>
@@ -131,7 +131,7 @@ internal class GaugeDesignHost
         {
             this.componentChangeService.OnComponentChanging(this.gauge, parPd);
         }
-        catch (System.InvalidOperationException exc)
+        catch (System.Exception exc)
         {
             this.gaugeDesigner.DisplayExceptionMessage(exc);
             return false;

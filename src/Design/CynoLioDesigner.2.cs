@@ -920,7 +920,7 @@ namespace C1.Win.CynoLio.Design
 				{
 					_sh.ComponentChangeService.OnComponentChanging( _container, ar_pd );
 				}
-				catch (InvalidOperationException ex)
+				catch (Exception ex)
 				{
 					trans.Cancel();
                     DisplayError(ex);
