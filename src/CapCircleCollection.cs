@@ -104,8 +104,8 @@ namespace C1.Win.CynoLio
             {
                 OnValidate(item);
 
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
 
             _owner.InvalidateSelf();

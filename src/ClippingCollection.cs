@@ -93,8 +93,8 @@ namespace C1.Win.CynoLio
 			foreach(CynoLioClipping item in items)
 			{
 				OnValidate(item);
-				arr.Add(item);
 				this._AttachItem(item);
+				arr.Add(item);
 			}
 			_owner.Invalidate(true);
 		}

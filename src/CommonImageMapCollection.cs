@@ -98,8 +98,8 @@ namespace C1.Win.CynoLio
 			foreach (CommonImageMap item in items)
 			{
 				this.OnValidate(item);
-				list.Add(item);
 				this._AttachItem(item);
+				list.Add(item);
 			}
 			Owner.Invalidate(true);
 		}

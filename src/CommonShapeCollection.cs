@@ -91,8 +91,8 @@ namespace C1.Win.CynoLio
 			foreach (CommonShape item in items)
 			{
 				this.OnValidate(item);
-				list.Add(item);
 				this._AttachItem(item);
+				list.Add(item);
 			}
 			// A single redraw for the whole batch. An empty array still redraws.
 			Owner.Invalidate(true);

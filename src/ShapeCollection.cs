@@ -146,13 +146,13 @@ namespace C1.Win.CynoLio
 		public void AddRange(CynoLioBaseShape[] items)
 		{
 			// Bypasses CollectionBase hooks by writing InnerList directly. Each item is validated,
-			// added and linked here, with one host redraw after the loop.
+			// linked and added here, with one host redraw after the loop.
 			ArrayList list = this.InnerList;
 			foreach (CynoLioBaseShape item in items)
 			{
 				this.OnValidate(item);
-				list.Add(item);
 				this.SetOwner(item);
+				list.Add(item);
 			}
 			_owner.Invalidate(true);
 		}

@@ -111,10 +111,10 @@ namespace C1.Win.CynoLio
             foreach (CynoLioValueImage item in items)
             {
                 OnValidate(item);
-                innerList.Add(item);
                 // Attaching throws if the item already has an owner. Items added before that point
                 // stay in the list, so a failing array is only partly added.
                 AttachItem(item);
+                innerList.Add(item);
             }
             ((IGaugeElementOwner)_owner).Invalidate(true);
         }

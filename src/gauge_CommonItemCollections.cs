@@ -316,8 +316,8 @@ namespace C1.Win.CynoLio
             foreach (CommonBorder item in items)
             {
                 OnValidate(item);
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
             Owner.Invalidate(true);
         }
@@ -442,8 +442,8 @@ namespace C1.Win.CynoLio
             foreach (CommonFilling item in items)
             {
                 OnValidate(item);
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
             Owner.Invalidate(true);
         }
@@ -566,8 +566,8 @@ namespace C1.Win.CynoLio
             foreach (CommonFont item in items)
             {
                 OnValidate(item);
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
             Owner.Invalidate(true);
         }
@@ -690,8 +690,8 @@ namespace C1.Win.CynoLio
             foreach (CommonGradient item in items)
             {
                 OnValidate(item);
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
             Owner.Invalidate(true);
         }
@@ -814,8 +814,8 @@ namespace C1.Win.CynoLio
             foreach (CommonImage item in items)
             {
                 OnValidate(item);
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
             Owner.Invalidate(true);
         }
@@ -938,8 +938,8 @@ namespace C1.Win.CynoLio
             foreach (CommonShadow item in items)
             {
                 OnValidate(item);
-                arr.Add(item);
                 this._AttachItem(item);
+                arr.Add(item);
             }
             Owner.Invalidate(true);
         }
