@@ -40,11 +40,11 @@ internal partial class LoadTemplateForm : Form
 
     private string _itemLinear;
 
-    private bool _ts;
+    private bool _builtInGallery;
 
-    private bool _u;
+    private bool _restoringSelection;
 
-    private bool _v;
+    private bool _ignoreSelection;
 
     private Panel gaugePanel1;
 
@@ -210,11 +210,11 @@ internal partial class LoadTemplateForm : Form
         }
         if (string.IsNullOrEmpty(text))
         {
-            _ts = true;
+            _builtInGallery = true;
         }
         else
         {
-            _ts = false;
+            _builtInGallery = false;
             _tmpldir = text;
         }
         string value = null;
@@ -255,9 +255,9 @@ internal partial class LoadTemplateForm : Form
         }
         // While this flag is set, Reset and UpdateItemsList skip focusing and previewing, so the
         // earlier group and item can be restored first.
-        _u = true;
+        _restoringSelection = true;
         Reset();
-        _u = false;
+        _restoringSelection = false;
         for (int i = 0; i < _groupsgauges.Count; i++)
         {
             if (_groupsgauges[i] != value)
@@ -266,21 +266,21 @@ internal partial class LoadTemplateForm : Form
             }
             // While this flag is set, the SelectedIndexChanged handlers return at once. The list
             // is then filled by the explicit call below.
-            _v = true;
+            _ignoreSelection = true;
             groupComboBox.SelectedIndex = i;
-            _v = false;
-            _u = true;
+            _ignoreSelection = false;
+            _restoringSelection = true;
             UpdateItemsList(null, EventArgs.Empty);
-            _u = false;
+            _restoringSelection = false;
             for (int j = 0; j < listBox1.Items.Count; j++)
             {
                 if (((Item)listBox1.Items[j]).text == value2)
                 {
                     // Sets the selection without triggering a preview. The preview is loaded once,
                     // just below, after the loop.
-                    _v = true;
+                    _ignoreSelection = true;
                     listBox1.SelectedIndex = j;
-                    _v = false;
+                    _ignoreSelection = false;
                     break;
                 }
             }
@@ -307,7 +307,7 @@ internal partial class LoadTemplateForm : Form
         {
             // A custom folder is saved for the user. Choosing the gallery deletes the value, so
             // the next run opens the gallery.
-            if (!_ts)
+            if (!_builtInGallery)
             {
                 registryKey = Registry.CurrentUser.CreateSubKey("Software\\VelteNor\\CynoLio");
                 if (registryKey != null)
@@ -345,7 +345,7 @@ internal partial class LoadTemplateForm : Form
             {
                 // Picking a folder discards the remembered groups, because group names from the
                 // old source mean nothing in the new one.
-                _ts = false;
+                _builtInGallery = false;
                 _tmpldir = folderBrowserDialog.SelectedPath;
                 _groupContainers = null;
                 _groupRadial = null;
@@ -357,7 +357,7 @@ internal partial class LoadTemplateForm : Form
 
     private void ResetPathClick(object sender, EventArgs e)
     {
-        _ts = true;
+        _builtInGallery = true;
         _groupContainers = null;
         _groupRadial = null;
         _groupLinear = null;
@@ -369,8 +369,8 @@ internal partial class LoadTemplateForm : Form
         _resgauges.Clear();
         _groupsgauges.Clear();
         // The gallery button is only enabled while a custom folder is shown.
-        resetButton.Enabled = !_ts;
-        if (_ts)
+        resetButton.Enabled = !_builtInGallery;
+        if (_builtInGallery)
         {
             pathLabel.Text = DesignStrings.Misc.BuiltInGallery;
             switch (_kind)
@@ -424,7 +424,7 @@ internal partial class LoadTemplateForm : Form
         }
         // Refilling the combo box fires SelectedIndexChanged. The flag stops the list from being
         // rebuilt halfway through.
-        _v = true;
+        _ignoreSelection = true;
         groupComboBox.Items.Clear();
         if (_groupsgauges.Count == 0)
         {
@@ -438,10 +438,10 @@ internal partial class LoadTemplateForm : Form
             }
             groupComboBox.SelectedIndex = 0;
         }
-        _v = false;
+        _ignoreSelection = false;
         // SelectFocus fills the item list and previews the first item, unless HandleLoad is about
         // to restore an earlier selection.
-        if (!_u)
+        if (!_restoringSelection)
         {
             SelectFocus();
         }
@@ -543,11 +543,11 @@ internal partial class LoadTemplateForm : Form
 
     private void UpdateItemsList(object sender, EventArgs e)
     {
-        if (_v)
+        if (_ignoreSelection)
         {
             return;
         }
-        _v = true;
+        _ignoreSelection = true;
         listBox1.BeginUpdate();
         listBox1.Items.Clear();
         int selectedIndex = groupComboBox.SelectedIndex;
@@ -565,12 +565,12 @@ internal partial class LoadTemplateForm : Form
                 }
             }
             // Every group was added together with at least one item, so index 0 exists. Setting it
-            // does not preview, because _v is set.
+            // does not preview, because _ignoreSelection is set.
             listBox1.SelectedIndex = 0;
         }
         listBox1.EndUpdate();
-        _v = false;
-        if (!_u)
+        _ignoreSelection = false;
+        if (!_restoringSelection)
         {
             UpdateGaugeFromItem(null, EventArgs.Empty);
         }
@@ -586,7 +586,7 @@ internal partial class LoadTemplateForm : Form
 
     private void UpdateGaugeFromItem(object sender, EventArgs e)
     {
-        if (_v)
+        if (_ignoreSelection)
         {
             return;
         }
@@ -605,7 +605,7 @@ internal partial class LoadTemplateForm : Form
                 {
                     string value = ((Item)listBox1.Items[selectedIndex]).resName;
                     XmlDocument xmlDocument2 = new XmlDocument();
-                    if (_ts)
+                    if (_builtInGallery)
                     {
                         xmlDocument2.Load(_asm.GetManifestResourceStream(value));
                     }
@@ -639,7 +639,7 @@ internal partial class LoadTemplateForm : Form
                 {
                     string value = ((Item)listBox1.Items[selectedIndex]).resName;
                     XmlDocument xmlDocument = new XmlDocument();
-                    if (_ts)
+                    if (_builtInGallery)
                     {
                         xmlDocument.Load(_asm.GetManifestResourceStream(value));
                     }
@@ -671,7 +671,7 @@ internal partial class LoadTemplateForm : Form
                 {
                     string value = ((Item)listBox1.Items[selectedIndex]).resName;
                     XmlDocument xmlDocument3 = new XmlDocument();
-                    if (_ts)
+                    if (_builtInGallery)
                     {
                         xmlDocument3.Load(_asm.GetManifestResourceStream(value));
                     }
