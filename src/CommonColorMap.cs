@@ -33,12 +33,12 @@ namespace C1.Win.CynoLio
         #region IGaugeElementOwner
         CynoLioBase IGaugeElementOwner.Gauge
         {
-            get { return (Owner2 != null) ? Owner2.Gauge : null; }
+            get { return (OwnerInternal != null) ? OwnerInternal.Gauge : null; }
         }
 
         GaugeContainer IGaugeElementOwner.GaugeContainer
         {
-            get { return (Owner2 != null) ? Owner2.GaugeContainer : null; }
+            get { return (OwnerInternal != null) ? OwnerInternal.GaugeContainer : null; }
         }
 
         /// <summary>

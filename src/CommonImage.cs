@@ -300,9 +300,9 @@ namespace C1.Win.CynoLio
 		{
 			get
 			{
-                if (Owner2 != null)
+                if (OwnerInternal != null)
                 {
-                    return Owner2.Gauge;
+                    return OwnerInternal.Gauge;
                 }
 
 				return null;
@@ -313,9 +313,9 @@ namespace C1.Win.CynoLio
 		{
 			get
             {
-                if (Owner2 != null)
+                if (OwnerInternal != null)
                 {
-                    return Owner2.GaugeContainer;
+                    return OwnerInternal.GaugeContainer;
                 }
 
                 return null;

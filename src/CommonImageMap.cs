@@ -180,7 +180,7 @@ namespace C1.Win.CynoLio
 		{ 
 			get 
 			{ 
-				var o = Owner2;
+				var o = OwnerInternal;
 				return  o== null ? null : o.Gauge; 
 			} 
 		}
@@ -189,7 +189,7 @@ namespace C1.Win.CynoLio
 		{ 
 			get
 			{
-				var o = Owner2;
+				var o = OwnerInternal;
 				return  o== null ? null : o.GaugeContainer; 
 			}
 		}

@@ -58,7 +58,7 @@ namespace C1.Win.CynoLio
             }
         }
 
-        internal IGaugeElementOwner Owner2
+        internal IGaugeElementOwner OwnerInternal
         {
             get
             {
@@ -96,7 +96,7 @@ namespace C1.Win.CynoLio
         #region ICloneable Members
 
         /// <summary>
-        /// A clone is a fresh instance from CreateInstance filled by CopyFrom. Its Owner2 is left
+        /// A clone is a fresh instance from CreateInstance filled by CopyFrom. Its OwnerInternal is left
         /// unset, so the clone raises no redraws until someone assigns an owner.
         /// </summary>
         object ICloneable.Clone()

@@ -187,7 +187,7 @@ namespace C1.Win.CynoLio
 
         internal void _DetachItem(Object item)
         {
-            ((CommonItem)item).Owner2 = null;
+            ((CommonItem)item).OwnerInternal = null;
         }
 
         /// <summary>
@@ -197,9 +197,9 @@ namespace C1.Win.CynoLio
         internal void _AttachItem(Object item)
         {
             CommonItem o = (CommonItem)item;
-            if (o.Owner2 != null)
+            if (o.OwnerInternal != null)
                 ThrowHelper.ThrowItemIsAlreadyUsed("CommonItem");
-            o.Owner2 = this._owner;
+            o.OwnerInternal = this._owner;
         }
 
         /// <summary>
