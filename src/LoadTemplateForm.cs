@@ -122,11 +122,11 @@ internal partial class LoadTemplateForm : Form
         string[] manifestResourceNames = _asm.GetManifestResourceNames();
         // Length of the resource prefix (22 characters). It is cut off together with the
         // 4-character ".xml" extension further down.
-        int num = "C1.Win.CynoLio.Gauges.".Length;
+        int prefixLength = "C1.Win.CynoLio.Gauges.".Length;
         for (int i = 0; i < manifestResourceNames.Length; i++)
         {
-            string text = manifestResourceNames[i];
-            if (!text.StartsWith("C1.Win.CynoLio.Gauges."))
+            string name = manifestResourceNames[i];
+            if (!name.StartsWith("C1.Win.CynoLio.Gauges."))
             {
                 continue;
             }
@@ -134,7 +134,7 @@ internal partial class LoadTemplateForm : Form
             {
                 // GetGaugeKind always closes this stream. A resource that fails to parse throws
                 // and is skipped by the empty catch.
-                Stream stream = _asm.GetManifestResourceStream(text);
+                Stream stream = _asm.GetManifestResourceStream(name);
                 GaugeKind gaugeKind = GetGaugeKind(stream);
                 if (gaugeKind == GaugeKind.None)
                 {
@@ -144,35 +144,35 @@ internal partial class LoadTemplateForm : Form
                 // "Round_Dials.Blue". The part before the first dot becomes the group "Round
                 // Dials" and the rest becomes the item "Blue". A name with no dot goes into the
                 // default group.
-                text = text.Substring(num, text.Length - num - 4);
-                int num2 = text.IndexOf('.');
-                string text2;
-                if (num2 < 0)
+                name = name.Substring(prefixLength, name.Length - prefixLength - 4);
+                int dot = name.IndexOf('.');
+                string group;
+                if (dot < 0)
                 {
-                    text2 = DesignStrings.Misc.DefaultItem;
+                    group = DesignStrings.Misc.DefaultItem;
                 }
                 else
                 {
-                    text2 = text.Substring(0, num2).Replace('_', ' ');
-                    text = text.Substring(num2 + 1);
+                    group = name.Substring(0, dot).Replace('_', ' ');
+                    name = name.Substring(dot + 1);
                 }
                 Item item;
                 switch (gaugeKind)
                 {
                 case GaugeKind.Container:
-                    item = new Item(manifestResourceNames[i], text, text2);
+                    item = new Item(manifestResourceNames[i], name, group);
                     _rescontainers.Add(item);
-                    AddUnique(text2, _groupscontainers);
+                    AddUnique(group, _groupscontainers);
                     break;
                 case GaugeKind.Radial:
-                    item = new Item(manifestResourceNames[i], text, text2);
+                    item = new Item(manifestResourceNames[i], name, group);
                     _resradial.Add(item);
-                    AddUnique(text2, _groupsradial);
+                    AddUnique(group, _groupsradial);
                     break;
                 case GaugeKind.Linear:
-                    item = new Item(manifestResourceNames[i], text, text2);
+                    item = new Item(manifestResourceNames[i], name, group);
                     _reslinear.Add(item);
-                    AddUnique(text2, _groupslinear);
+                    AddUnique(group, _groupslinear);
                     break;
                 }
             }
@@ -189,16 +189,16 @@ internal partial class LoadTemplateForm : Form
 
     private void HandleLoad(object sender, EventArgs e)
     {
-        string text = null;
+        string templatesPath = null;
         RegistryKey registryKey = null;
         try
         {
-            // If the key or value is missing, or reading fails, text stays null and the built-in
+            // If the key or value is missing, or reading fails, templatesPath stays null and the built-in
             // gallery is used.
             registryKey = Registry.CurrentUser.OpenSubKey("Software\\VelteNor\\CynoLio", writable: false);
             if (registryKey != null)
             {
-                text = registryKey.GetValue("TemplatesPath") as string;
+                templatesPath = registryKey.GetValue("TemplatesPath") as string;
             }
         }
         catch
@@ -208,27 +208,27 @@ internal partial class LoadTemplateForm : Form
         {
             registryKey.Close();
         }
-        if (string.IsNullOrEmpty(text))
+        if (string.IsNullOrEmpty(templatesPath))
         {
             _builtInGallery = true;
         }
         else
         {
             _builtInGallery = false;
-            _tmpldir = text;
+            _tmpldir = templatesPath;
         }
-        string value = null;
-        string value2 = null;
+        string groupName = null;
+        string itemName = null;
         switch (_kind)
         {
         case GaugeKind.Container:
-            value = _groupContainers;
-            value2 = _itemContainers;
+            groupName = _groupContainers;
+            itemName = _itemContainers;
             break;
         case GaugeKind.Radial:
         {
-            value = _groupRadial;
-            value2 = _itemRadial;
+            groupName = _groupRadial;
+            itemName = _itemRadial;
             // A fresh radial gauge is added on every show. HandleClose resets the container, which
             // removes it again.
             C1RadialGauge c1RadialGauge = new C1RadialGauge();
@@ -238,8 +238,8 @@ internal partial class LoadTemplateForm : Form
         }
         case GaugeKind.Linear:
         {
-            value = _groupLinear;
-            value2 = _itemLinear;
+            groupName = _groupLinear;
+            itemName = _itemLinear;
             C1LinearGauge c1LinearGauge = new C1LinearGauge();
             ((CynoLio)_gauge).Gauges.Add(c1LinearGauge);
             _linear = c1LinearGauge;
@@ -248,7 +248,7 @@ internal partial class LoadTemplateForm : Form
         }
         // Nothing was picked for this kind in an earlier run, so the list simply starts at the
         // first group.
-        if (value == null)
+        if (groupName == null)
         {
             Reset();
             return;
@@ -260,7 +260,7 @@ internal partial class LoadTemplateForm : Form
         _restoringSelection = false;
         for (int i = 0; i < _groupsgauges.Count; i++)
         {
-            if (_groupsgauges[i] != value)
+            if (_groupsgauges[i] != groupName)
             {
                 continue;
             }
@@ -274,7 +274,7 @@ internal partial class LoadTemplateForm : Form
             _restoringSelection = false;
             for (int j = 0; j < listBox1.Items.Count; j++)
             {
-                if (((Item)listBox1.Items[j]).text == value2)
+                if (((Item)listBox1.Items[j]).text == itemName)
                 {
                     // Sets the selection without triggering a preview. The preview is loaded once,
                     // just below, after the loop.
@@ -409,13 +409,13 @@ internal partial class LoadTemplateForm : Form
                 {
                     for (int i = 0; i < directories.Length; i++)
                     {
-                        string text = directories[i];
+                        string directory = directories[i];
                         // Keeps only the last path segment as the group name. For example,
                         // "C:\Tpl\Dials" gives "Dials".
-                        int num = text.LastIndexOf('\\');
-                        if (num > 0)
+                        int slash = directory.LastIndexOf('\\');
+                        if (slash > 0)
                         {
-                            ScanFiles(text, text.Substring(num + 1));
+                            ScanFiles(directory, directory.Substring(slash + 1));
                         }
                     }
                 }
@@ -555,11 +555,11 @@ internal partial class LoadTemplateForm : Form
         {
             // The combo box items were added in the same order as _groupsgauges, so the index maps
             // directly.
-            string text = _groupsgauges[selectedIndex];
+            string group = _groupsgauges[selectedIndex];
             for (int i = 0; i < _resgauges.Count; i++)
             {
                 Item item = _resgauges[i];
-                if (item.group == text)
+                if (item.group == group)
                 {
                     listBox1.Items.Add(item);
                 }
@@ -604,17 +604,17 @@ internal partial class LoadTemplateForm : Form
                 try
                 {
                     string value = ((Item)listBox1.Items[selectedIndex]).resName;
-                    XmlDocument xmlDocument2 = new XmlDocument();
+                    XmlDocument xmlDocument = new XmlDocument();
                     if (_builtInGallery)
                     {
-                        xmlDocument2.Load(_asm.GetManifestResourceStream(value));
+                        xmlDocument.Load(_asm.GetManifestResourceStream(value));
                     }
                     else
                     {
-                        xmlDocument2.Load(value);
+                        xmlDocument.Load(value);
                     }
-                    cynoLio.Load(xmlDocument2);
-                    _resXml = xmlDocument2;
+                    cynoLio.Load(xmlDocument);
+                    _resXml = xmlDocument;
                 }
                 catch
                 {
@@ -670,17 +670,17 @@ internal partial class LoadTemplateForm : Form
                 try
                 {
                     string value = ((Item)listBox1.Items[selectedIndex]).resName;
-                    XmlDocument xmlDocument3 = new XmlDocument();
+                    XmlDocument xmlDocument = new XmlDocument();
                     if (_builtInGallery)
                     {
-                        xmlDocument3.Load(_asm.GetManifestResourceStream(value));
+                        xmlDocument.Load(_asm.GetManifestResourceStream(value));
                     }
                     else
                     {
-                        xmlDocument3.Load(value);
+                        xmlDocument.Load(value);
                     }
-                    c1LinearGauge.Load(xmlDocument3);
-                    _resXml = xmlDocument3;
+                    c1LinearGauge.Load(xmlDocument);
+                    _resXml = xmlDocument;
                 }
                 catch
                 {
@@ -714,21 +714,21 @@ internal partial class LoadTemplateForm : Form
         }
         // The group and item are remembered per kind, so the next run of the dialog reopens at the
         // same place.
-        string text = _groupsgauges[groupComboBox.SelectedIndex];
-        string text2 = ((Item)listBox1.Items[listBox1.SelectedIndex]).text;
+        string groupName = _groupsgauges[groupComboBox.SelectedIndex];
+        string itemName = ((Item)listBox1.Items[listBox1.SelectedIndex]).text;
         switch (_kind)
         {
         case GaugeKind.Container:
-            _groupContainers = text;
-            _itemContainers = text2;
+            _groupContainers = groupName;
+            _itemContainers = itemName;
             break;
         case GaugeKind.Radial:
-            _groupRadial = text;
-            _itemRadial = text2;
+            _groupRadial = groupName;
+            _itemRadial = itemName;
             break;
         case GaugeKind.Linear:
-            _groupLinear = text;
-            _itemLinear = text2;
+            _groupLinear = groupName;
+            _itemLinear = itemName;
             break;
         }
         // Setting DialogResult closes the modal dialog, and Execute then returns _resXml.
