@@ -18,11 +18,11 @@ internal partial class LoadTemplateForm : Form
 
     private XmlDocument _resXml;
 
-    private object _gauge;
+    private CynoLio _gauge;
 
-    private object _radial;
+    private C1RadialGauge _radial;
 
-    private object _linear;
+    private C1LinearGauge _linear;
 
     private Assembly _asm;
 
@@ -232,7 +232,7 @@ internal partial class LoadTemplateForm : Form
             // A fresh radial gauge is added on every show. HandleClose resets the container, which
             // removes it again.
             C1RadialGauge c1RadialGauge = new C1RadialGauge();
-            ((CynoLio)_gauge).Gauges.Add(c1RadialGauge);
+            _gauge.Gauges.Add(c1RadialGauge);
             _radial = c1RadialGauge;
             break;
         }
@@ -241,7 +241,7 @@ internal partial class LoadTemplateForm : Form
             groupName = _groupLinear;
             itemName = _itemLinear;
             C1LinearGauge c1LinearGauge = new C1LinearGauge();
-            ((CynoLio)_gauge).Gauges.Add(c1LinearGauge);
+            _gauge.Gauges.Add(c1LinearGauge);
             _linear = c1LinearGauge;
             break;
         }
@@ -295,7 +295,7 @@ internal partial class LoadTemplateForm : Form
 
     private void HandleClose(object sender, FormClosedEventArgs e)
     {
-        CynoLio cynoLio = (CynoLio)_gauge;
+        CynoLio cynoLio = _gauge;
         // Removes the gauges added in HandleLoad so the next show starts from an empty container.
         cynoLio.Reset();
         cynoLio.CacheBackground = false;
@@ -598,7 +598,7 @@ internal partial class LoadTemplateForm : Form
         {
         case GaugeKind.Container:
         {
-            CynoLio cynoLio = (CynoLio)_gauge;
+            CynoLio cynoLio = _gauge;
             if (selectedIndex >= 0)
             {
                 try
@@ -632,7 +632,7 @@ internal partial class LoadTemplateForm : Form
         }
         case GaugeKind.Radial:
         {
-            C1RadialGauge c1RadialGauge = (C1RadialGauge)_radial;
+            C1RadialGauge c1RadialGauge = _radial;
             if (selectedIndex >= 0)
             {
                 try
@@ -664,7 +664,7 @@ internal partial class LoadTemplateForm : Form
         }
         case GaugeKind.Linear:
         {
-            C1LinearGauge c1LinearGauge = (C1LinearGauge)_linear;
+            C1LinearGauge c1LinearGauge = _linear;
             if (selectedIndex >= 0)
             {
                 try

@@ -23,8 +23,8 @@ namespace C1.Win.CynoLio
         private CynoLioBase _gauge;
         private object _gaugeControl1;
         private object _gaugeControl2;
-        private object _gauge1;
-        private object _gauge2;
+        private C1RadialGauge _gauge1;
+        private C1LinearGauge _gauge2;
         private Assembly _assembly;
         private string _path;
         private int _kind = -1;
@@ -542,7 +542,7 @@ namespace C1.Win.CynoLio
             if (!_initializing)
             {
                 int n = _list1.SelectedIndex;
-                C1RadialGauge gauge = (C1RadialGauge)_gauge1;
+                C1RadialGauge gauge = _gauge1;
                 if (n == 0)
                 {
                     gauge.Reset();
@@ -576,7 +576,7 @@ namespace C1.Win.CynoLio
             if (!_initializing)
             {
                 int n = _list2.SelectedIndex;
-                C1LinearGauge gauge = (C1LinearGauge)_gauge2;
+                C1LinearGauge gauge = _gauge2;
                 if (n == 0)
                 {
                     gauge.Reset();
