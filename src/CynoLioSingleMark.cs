@@ -1031,8 +1031,8 @@ namespace C1.Win.CynoLio
         /// </summary>
         internal override void Draw(Graphics g, bool isShadow)
         {
-            GaugeContainer h_ = this.Owner.GaugeContainer;
-            h_.ApplyClipOperations(g, this.Owner, null, this.Clippings);
+            GaugeContainer c = this.Owner.GaugeContainer;
+            c.ApplyClipOperations(g, this.Owner, null, this.Clippings);
             CynoLioHitRegion oa = null;
             if (this.Owner is C1RadialGauge)
             {
@@ -1047,9 +1047,9 @@ namespace C1.Win.CynoLio
                 // The click region is cut to the visible clip so that hidden parts of the mark do
                 // not respond to clicks.
                 oa.IntersectMask(g.Clip);
-                h_.HotSpotList.Add(oa);
+                c.HotSpotList.Add(oa);
             }
-            h_.CompleteClipping(g);
+            c.CompleteClipping(g);
         }
 
         /// <summary>
