@@ -8,15 +8,15 @@ namespace C1.Win.CynoLio
     /// <summary>
     /// Makes styled (colorized) copies of images and keeps them until it is disposed.
     /// </summary>
-    internal class ImageTools_ : IDisposable
+    internal class ImageTools : IDisposable
     {
         // The styled copy made for each source image, with the color it was made with.
         private Dictionary<Image, KeyValuePair<int, Image>> _cache = new Dictionary<Image, KeyValuePair<int, Image>>();
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ImageTools_"/> class.
+        /// Initializes a new instance of the <see cref="ImageTools"/> class.
         /// </summary>
-        internal ImageTools_()
+        internal ImageTools()
         {
         }
 

@@ -571,15 +571,15 @@ namespace C1.Win.CynoLio
         }
         #endregion//Implementation details
 
-        private ImageTools_ _imageTools;
-        private ImageTools_ ImageTools_
+        private ImageTools _imageTools;
+        private ImageTools ImageTools
         {
             get
             {
                 // Created on first use; Dispose releases it only if it was created.
                 if (_imageTools == null)
                 {
-                    _imageTools = new ImageTools_();
+                    _imageTools = new ImageTools();
                 }
                 return _imageTools;
             }
@@ -601,7 +601,7 @@ namespace C1.Win.CynoLio
         [Obsolete]
         protected internal Image GetStyledImage(string name, Color color)
         {
-            return ImageTools_.GetStyledImage((Image)GetProperty(name), color, false);
+            return ImageTools.GetStyledImage((Image)GetProperty(name), color, false);
         }
 
         /// <summary>
