@@ -916,14 +916,9 @@ namespace C1.Win.CynoLio.Design
 					return;
 				}
 				
-				try
-				{
-					_sh.ComponentChangeService.OnComponentChanging( _container, ar_pd );
-				}
-				catch (Exception ex)
+				if (!_sh.BeginChange(ar_pd))
 				{
 					trans.Cancel();
-                    DisplayError(ex);
 					return;
 				}
 				
