@@ -517,12 +517,11 @@ namespace C1.Win.CynoLio
 
     #region Refresh
     /// <summary>
-    /// Rebuilds the cached image from the current settings. _dirty is cleared first, so a null
+    /// Rebuilds the cached image from the current settings. FreeImage clears _dirty first, so a null
     /// source leaves _innerImage null until a new image is set.
     /// </summary>
     private void RefreshImage()
     {
-      _dirty = false;
       FreeImage();
 
       if (_sourceImage == null)
