@@ -397,7 +397,23 @@ namespace C1.Win.CynoLio
         /// </remarks>
         public virtual BaseStyle Clone()
         {
-            return (BaseStyle)MemberwiseClone();
+            // Each entry is copied into a store of the clone's own. Nested styles and nested
+            // parts such as borders are cloned.
+            var clone = (BaseStyle)MemberwiseClone();
+            clone.InitClonedPropertyStorage();
+            foreach (var pair in Properties)
+            {
+                if (pair.Value.HasValue)
+                {
+                    var value = pair.Value.Value;
+                    if (value is BaseStyle style)
+                        value = style.Clone();
+                    else if (value is INotifyPropertyChanged && value is ICloneable part)
+                        value = part.Clone();
+                    clone.SetPropertyValue(value, clone.Properties[pair.Key]);
+                }
+            }
+            return clone;
         }
 
         /// <summary>

@@ -598,33 +598,33 @@ namespace C1.Win.CynoLio
 
             if (hasImage)
             {
-                // overlayParam.Height is the extent across the pointer and Width the extent along
+                // overlayParam.Width is the extent across the pointer and Height the extent along
                 // it. KeepSize uses the image's own size, imageH along and imageW across.
                 // KeepAspectRatio scales the cross size: a length of 40 with a 10x20 image gives
                 // 20.
                 if (customImage.KeepSize)
                 {
                     pointerLength = imageH;
-                    overlayParam.Height = imageW;
+                    overlayParam.Width = imageW;
                 }
                 else
                 {
                     if (customImage.KeepAspectRatio)
                     {
-                        overlayParam.Height = pointerLength * imageW / imageH;
+                        overlayParam.Width = pointerLength * imageW / imageH;
                     }
                     else
                     {
-                        overlayParam.Height = pointer.Width * geom.PixelFactor;
+                        overlayParam.Width = pointer.Width * geom.PixelFactor;
                     }
                 }
-                overlayParam.Width = pointerLength; 
+                overlayParam.Height = pointerLength; 
 
                 if (overlayParam.Height > 0 && overlayParam.Width > 0)
                 {
                     // The image is centred across the pointer. Out places it from -length to 0,
                     // Center straddles the base, and In runs from 0 to length.
-                    overlayParam.X = -overlayParam.Height * 0.5;
+                    overlayParam.X = -overlayParam.Width * 0.5;
                     switch (pointer.Alignment)
                     {
                         case CynoLioAlignment.Out:

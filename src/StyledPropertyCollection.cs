@@ -206,6 +206,22 @@ namespace C1.Win.CynoLio
             }
         }
 
+        /// <summary>
+        /// Gives a memberwise copy its own empty entries, with no handlers and no image tools of
+        /// the original.
+        /// </summary>
+        internal void InitClonedPropertyStorage()
+        {
+            var infos = Properties.Values.Select(p => p.Info).ToArray();
+            Properties = new Dictionary<string, PropertyEntry>();
+            PropertyChanged = null;
+            _imageTools = null;
+            foreach (var info in infos)
+            {
+                CreateStyledProperty(info);
+            }
+        }
+
         private void CreateStyledProperty(StyledPropertyInfo info)
         {
             var property = new PropertyEntry(info);

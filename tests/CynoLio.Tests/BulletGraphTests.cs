@@ -155,7 +155,12 @@ namespace C1.Win.CynoLio.Tests
             var r = NewGraph();
             BulletGraphTheme t = r.CurrentTheme;
             Assert.True(t.IsDefault);
+            var copy = (BulletGraphTheme)t.Clone();
+            copy.Ranges.Good.Color = Color.Blue;   // a clone is a copy of its own
+            copy.Ranges.Good.Border.Thickness = 3;
+            Assert.True(t.IsDefault);
             t.Ranges.Good.Color = Color.Red;
+            Assert.Equal(Color.Blue, copy.Ranges.Good.Color);
             Assert.Equal(Color.Red.ToArgb(), Img(r).GetPixel(200, 20).ToArgb());
             Assert.False(t.IsDefault);
             Assert.True(TypeDescriptor.GetProperties(t.Ranges.Good)["Color"].ShouldSerializeValue(t.Ranges.Good));

@@ -74,6 +74,13 @@ namespace C1.Win.CynoLio.Tests
             g.Value = 50;
             Bitmap b = Render(c);
             Assert.True(Red(b, 100) && !Red(b, 40));
+            var image = new Bitmap(10, 40);
+            using (Graphics gr = Graphics.FromImage(image))
+                gr.Clear(Color.Red);
+            g.Pointer.CustomImage.Image = image;    // drawn upright along the pointer, as the shape is
+            b = Render(c);
+            Assert.True(Red(b, 100, 40) && Red(b, 100, 95) && !Red(b, 80));
+            g.Pointer.CustomImage.Image = null;
             g.Orientation = CynoLioOrientation.Vertical;
             b = Render(c);
             Assert.True(Red(b, 60, 100) && !Red(b, 100, 60));
